@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Achievements;
+using static Achievements;
 using Facebook.Unity;
-using Heathen.Andtastic.Snippets;
 using Newtonsoft.Json;
 using PlayFab.ClientModels;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using M8;
-using Struts;
+using static Struts;
 
 public class CreepChestMobItemRoll : MonoBehaviour {
 

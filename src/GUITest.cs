@@ -9,10 +9,9 @@ using PlayFab.ClientModels;
 using Newtonsoft.Json;
 using MiniJSON;
 using UnityEngine.Purchasing;
-using Stores;
 using Facebook.Unity;
 using M8;
-using Struts;
+using static Struts;
 using Fentetix;
 
 /// <summary>

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Diagnostics;
-using UnityEngine.Video;
 
 /// <summary>
 /// All gamedata to be serialized with save/load functions.

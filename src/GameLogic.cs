@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Diagnostics;
 using System.Collections.Generic;
-using Objectives;
 using PlayFab;
 
 public class GameLogic : MonoBehaviour

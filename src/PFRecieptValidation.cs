@@ -1,6 +1,5 @@
 using PlayFab;
 using PlayFab.ClientModels;
-using UnityEngine.Networking;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 using System;

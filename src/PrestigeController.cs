@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Fentetix;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using Fentetix;
 using UnityEngine;
-using UnityEngine.Assertions.Must;
 
 /// <summary>
 /// Lifetime player records, each stored in one dictionary chosen by the value type declared in

@@ -1,6 +1,5 @@
 using UnityEngine;
 using I2.Loc;
-using Game_Analytics;
 using System;
 using System.Collections.Generic;
 using Facebook.Unity;

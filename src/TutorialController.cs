@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Fentetix;
 using M8;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public class TutorialController : MonoBehaviour
 {

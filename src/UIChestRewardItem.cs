@@ -1,7 +1,7 @@
 using UnityEngine;
 using I2.Loc;
 using UnityEngine.UI;
-using Struts;
+using static Struts;
 using TMPro;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using I2.Loc;
-using I2.Loc.SimpleJSON;
 using M8;
 using UnityEngine.UI;
 
