@@ -2394,7 +2394,7 @@ public static class GameData
 
     }
 
-    public static void CloudLoadEncryptPrefs(EncryptPrefs encPrefs, bool checkHash, bool recovery = false)
+    public static void CloudLoadEncryptPrefs(EncryptPrefs encPrefs, bool checkHash = false, bool recovery = false)
     {
         if (encPrefs != null)
         {
