@@ -200,7 +200,7 @@ public class ChestAnimationNew : MonoBehaviour
 		if ( GameData.chestRepeatRemaining > 0 )
 		{
 			GameData.chestRepeatRemaining -= 1;
-			ChestController.instance.StartChestOpen( this.m_drops.size, openningComet: true );  // repeat the chest open
+			ChestController.instance.StartChestOpen( this.m_drops.size, repeatChest: true );  // repeat the chest open
 		}
 
 		// and destroy self

@@ -37,6 +37,7 @@ public static class SeasonalGear
 		SeasonalTreasure.Gravestone, SeasonalTreasure.CandyCorn, SeasonalTreasure.SkullCandle, SeasonalTreasure.WitchHat };
 	public static List<SeasonalTreasure> SeasonWinter_Treasures	= new List<SeasonalTreasure>() {
 		SeasonalTreasure.SnowGolem, SeasonalTreasure.MagicCrumbs, SeasonalTreasure.SantaHat };
+	public const SeasonalTreasure hat = SeasonalTreasure.SantaHat, pickaxe = SeasonalTreasure.MagicCrumbs;
 	public static List<SeasonalTreasure> SeasonLucky_Treasures 	= new List<SeasonalTreasure>() {
 		SeasonalTreasure.LuckyAmulet };
 	public static List<SeasonalTreasure> SeasonEaster_Treasures = new List<SeasonalTreasure>() {

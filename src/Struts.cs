@@ -227,7 +227,8 @@ public static class Struts
         Cake,
         Compass,
         Cookie,
-        TNT
+        TNT,
+        Apron, PulaxAmulet, GearRings, Grappling, SatchelBelt, RangerGloves, SilverChalice, GoldenSkull
     }
 
     public enum Chest_state
@@ -302,7 +303,8 @@ public static class Struts
         Horse,
         Squid,
         Villager,
-        Panda
+        Panda,
+        Bone
     }
 
     public enum RatePopUp

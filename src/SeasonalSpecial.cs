@@ -1,0 +1,7 @@
+/// <summary>
+/// Special seasonal chest rewards.
+/// </summary>
+public enum SeasonalSpecial
+{
+    EggBundle
+}

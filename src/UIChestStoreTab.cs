@@ -1,0 +1,7 @@
+/// <summary>
+/// Chest tab: one widget per chest slot.
+/// </summary>
+public class UIChestStoreTab : UISubcanvas
+{
+    public UIChestWidget[] chestWidgets;
+}
