@@ -211,7 +211,7 @@ public class ChestData
 	{
 		if ( remainDurationSeconds < 1 )
 		{
-			TimerController.UnsubscribeToTimer( "PlayerController", OnTimerEvent );
+			TimerController.UnsubscribeToTimer( "PickaxePowerController", OnTimerEvent );
 			if ( chestState == ChestState.Timer )
 			{
 				chestState = ChestState.Ready;

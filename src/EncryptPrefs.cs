@@ -646,7 +646,7 @@ public class EncryptPrefs
             case "3.4":
                 beforeHash += RecordsController.GenerateSerializedString(ref RecordIntList, ref RecordDoubleList,
                     ref RecordStringList);
-                beforeHash = string.Join(",", new List<SonoPickaxeScript.SonoAudioTracks>(this.SonosTracksListenedTo).Select(i => i.ToString()).ToArray());
+                beforeHash += string.Join(",", new List<SonoPickaxeScript.SonoAudioTracks>(this.SonosTracksListenedTo).Select(i => i.ToString()).ToArray());
                 goto case "3.1";
 
             case "3.1":

@@ -1,9 +1,9 @@
-using System;
 using UnityEngine;
 
 /// <summary>
 /// Base of the IMGUI popups that PopupViewController shows one at a time: each draws itself in
-/// DrawView and sets popUpComplete when it is done.
+/// DrawView and sets popUpComplete when it is done. The rects in animationRects fade and slide in
+/// by animationDistance as the popup opens.
 /// </summary>
 public abstract class PopupView
 {
@@ -12,22 +12,41 @@ public abstract class PopupView
     public LTRect[] animationRects;
     public float animationDistance;
 
+    private Rect[] m_outsideRects = new Rect[0];
+
     public virtual void DrawView()
     {
-        throw new NotImplementedException();
     }
 
     public virtual void Cleanup()
     {
     }
 
+    /// <summary>
+    /// Keeps the four parts of the screen around p_inside, where a tap closes the popup.
+    /// </summary>
     protected void CalcOutsideRects(Rect p_inside)
     {
-        throw new NotImplementedException();
+        float width = Screen.width;
+        float height = Screen.height;
+        m_outsideRects = new Rect[]
+        {
+            new Rect(0f, 0f, width, p_inside.yMin),
+            new Rect(0f, p_inside.yMax, width, height - p_inside.yMax),
+            new Rect(0f, p_inside.yMin, p_inside.xMin, p_inside.height),
+            new Rect(p_inside.xMax, p_inside.yMin, width - p_inside.xMax, p_inside.height)
+        };
     }
 
     protected bool ButtonOutsideRects()
     {
-        throw new NotImplementedException();
+        foreach (Rect rect in m_outsideRects)
+        {
+            if (GUI.Button(rect, GUIContent.none, GUIStyle.none))
+            {
+                return true;
+            }
+        }
+        return false;
     }
 }

@@ -1,9 +1,13 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Shows the game's uGUI screens by name from their templates, keeps the active screen and the
-/// queue of modals, and blocks clicks while any source asks it to.
+/// queue of modals, and blocks clicks while any source asks it to. A screen is made from its
+/// template the first time it is shown and kept (hidden) until it removes itself or is destroyed;
+/// a modal is shown over the active screen.
 /// </summary>
 public class UIScreenManager : MonoBehaviour
 {
@@ -13,39 +17,41 @@ public class UIScreenManager : MonoBehaviour
     /// </summary>
     public class UIScreen : MonoBehaviour
     {
+        public bool isModal;
+
         public virtual void Show()
         {
-            throw new NotImplementedException();
+            gameObject.SetActive(true);
         }
 
         public virtual void Hide()
         {
-            throw new NotImplementedException();
+            gameObject.SetActive(false);
         }
 
         public virtual void OnBack()
         {
-            throw new NotImplementedException();
         }
 
         public virtual void OnRegainActive()
         {
-            throw new NotImplementedException();
         }
 
         public virtual void HandleTouchSwipe(int p_direction = 0)
         {
-            throw new NotImplementedException();
         }
 
         public void RemoveSelf()
         {
-            throw new NotImplementedException();
+            if (null != _instance)
+            {
+                _instance.ScreenRemoved(this);
+            }
+            Destroy(gameObject);
         }
 
         protected virtual void OnDestroy()
         {
-            throw new NotImplementedException();
         }
     }
 
@@ -54,73 +60,256 @@ public class UIScreenManager : MonoBehaviour
 
     public event Action<string, bool> OnScreenChange;
 
+    public string rootScreenName = "Main";
+    public List<UIScreen> screenTemplates = new List<UIScreen>();
+    public Transform screenRoot;
+    public GameObject clickBlocker;
+
+    private readonly List<UIScreen> m_screens = new List<UIScreen>();
+    private readonly List<UIScreen> m_modals = new List<UIScreen>();
+    private readonly List<UIPopupQueueData> m_modalQueue = new List<UIPopupQueueData>();
+    private readonly HashSet<string> m_clickBlockSources = new HashSet<string>();
+    private UIScreen m_current;
+    private UIScreen m_queuedModal;
+
     void Awake()
     {
         _instance = this;
     }
 
+    void Start()
+    {
+        if (null == m_current)
+        {
+            Show(rootScreenName);
+        }
+    }
+
     public void Show(string p_screenName)
     {
-        throw new NotImplementedException();
+        UIScreen screen = GetOrCreate(p_screenName);
+        if (null == screen)
+        {
+            Debug.LogError("No screen named " + p_screenName);
+            return;
+        }
+        ShowScreen(screen, screen.isModal);
+    }
+
+    private void ShowScreen(UIScreen p_screen, bool p_modal)
+    {
+        if (p_modal)
+        {
+            m_modals.Remove(p_screen);
+            m_modals.Add(p_screen);
+        }
+        else if (p_screen != m_current)
+        {
+            UIScreen previous = m_current;
+            m_current = p_screen;
+            if (null != previous)
+            {
+                previous.Hide();
+            }
+        }
+        p_screen.transform.SetAsLastSibling();
+        p_screen.gameObject.SetActive(true);
+        p_screen.Show();
+        if (null != OnScreenChange)
+        {
+            OnScreenChange(p_screen.name, p_modal);
+        }
     }
 
     public void DelayShow(string p_screenName)
     {
-        throw new NotImplementedException();
+        StartCoroutine(ShowNextFrame(p_screenName));
+    }
+
+    private IEnumerator ShowNextFrame(string p_screenName)
+    {
+        yield return null;
+        Show(p_screenName);
     }
 
     public void BackToRoot()
     {
-        throw new NotImplementedException();
+        m_modalQueue.Clear();
+        for (int i = m_modals.Count - 1; i >= 0; i--)
+        {
+            if (i < m_modals.Count)
+            {
+                m_modals[i].RemoveSelf();
+            }
+        }
+        Show(rootScreenName);
     }
 
     public void DestroyScreen(string p_screenName)
     {
-        throw new NotImplementedException();
+        UIScreen screen = m_screens.Find(s => s.name == p_screenName);
+        if (null != screen)
+        {
+            screen.RemoveSelf();
+        }
     }
 
     public void DestroyAllScreens()
     {
-        throw new NotImplementedException();
+        m_modalQueue.Clear();
+        foreach (UIScreen screen in m_screens.ToArray())
+        {
+            Destroy(screen.gameObject);
+        }
+        m_screens.Clear();
+        m_modals.Clear();
+        m_current = null;
+        m_queuedModal = null;
     }
 
     public T GetScreenComponent<T>() where T : Component
     {
-        throw new NotImplementedException();
+        for (int i = m_screens.Count - 1; i >= 0; i--)
+        {
+            T component = m_screens[i].GetComponent<T>();
+            if (null != component)
+            {
+                return component;
+            }
+        }
+        return null;
     }
 
     public T GetActiveScreenComponent<T>() where T : Component
     {
-        throw new NotImplementedException();
+        UIScreen active = ActiveScreen();
+        return null != active ? active.GetComponent<T>() : null;
     }
 
     public string GetActiveScreenName()
     {
-        throw new NotImplementedException();
+        UIScreen active = ActiveScreen();
+        return null != active ? active.name : string.Empty;
     }
 
     public bool HasActiveNonRootScreen()
     {
-        throw new NotImplementedException();
+        return m_modals.Count > 0 || (null != m_current && m_current.name != rootScreenName);
     }
 
     public void QueueModal(UIPopupQueueData p_data, bool p_priority = true)
     {
-        throw new NotImplementedException();
+        if (p_priority)
+        {
+            m_modalQueue.Insert(0, p_data);
+        }
+        else
+        {
+            m_modalQueue.Add(p_data);
+        }
+        ShowNextQueuedModal();
+    }
+
+    private void ShowNextQueuedModal()
+    {
+        if (null != m_queuedModal || m_modalQueue.Count == 0)
+        {
+            return;
+        }
+        UIPopupQueueData data = m_modalQueue[0];
+        m_modalQueue.RemoveAt(0);
+        UIScreen screen = GetOrCreate(data.screenName);
+        if (null == screen)
+        {
+            Debug.LogError("No screen named " + data.screenName);
+            ShowNextQueuedModal();
+            return;
+        }
+        m_queuedModal = screen;
+        ShowScreen(screen, true);
+        if (null != data.onShow)
+        {
+            data.onShow();
+        }
     }
 
     public void RegisterClickBlockSource(string p_source)
     {
-        throw new NotImplementedException();
+        m_clickBlockSources.Add(p_source);
+        UpdateClickBlocker();
     }
 
     public void UnregisterClickBlockSource(string p_source)
     {
-        throw new NotImplementedException();
+        m_clickBlockSources.Remove(p_source);
+        UpdateClickBlocker();
     }
 
+    private void UpdateClickBlocker()
+    {
+        if (null != clickBlocker)
+        {
+            clickBlocker.SetActive(m_clickBlockSources.Count > 0);
+        }
+    }
+
+    /// <summary>
+    /// The screen that tells a returning player what is new in this version.
+    /// </summary>
     public void ShowLatestVersionPopup()
     {
-        throw new NotImplementedException();
+        if (!string.IsNullOrEmpty(GameData.lastetVersionScreenName))
+        {
+            QueueModal(new UIPopupQueueData(GameData.lastetVersionScreenName), false);
+        }
+    }
+
+    private UIScreen ActiveScreen()
+    {
+        return m_modals.Count > 0 ? m_modals[m_modals.Count - 1] : m_current;
+    }
+
+    private UIScreen GetOrCreate(string p_screenName)
+    {
+        UIScreen screen = m_screens.Find(s => s.name == p_screenName);
+        if (null != screen)
+        {
+            m_screens.Remove(screen);
+            m_screens.Add(screen);
+            return screen;
+        }
+        UIScreen template = screenTemplates.Find(s => null != s && s.name == p_screenName);
+        if (null == template)
+        {
+            return null;
+        }
+        screen = Instantiate(template, null != screenRoot ? screenRoot : transform);
+        screen.name = p_screenName;
+        m_screens.Add(screen);
+        return screen;
+    }
+
+    private void ScreenRemoved(UIScreen p_screen)
+    {
+        if (!m_screens.Remove(p_screen))
+        {
+            return;
+        }
+        bool wasModal = m_modals.Remove(p_screen);
+        if (p_screen == m_current)
+        {
+            m_current = null;
+            Show(rootScreenName);
+        }
+        if (p_screen == m_queuedModal)
+        {
+            m_queuedModal = null;
+            ShowNextQueuedModal();
+        }
+        UIScreen active = ActiveScreen();
+        if (wasModal && null != active && active != p_screen)
+        {
+            active.OnRegainActive();
+        }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -8,24 +7,41 @@ using UnityEngine;
 public class UISubcanvas : MonoBehaviour
 {
     protected bool isActivated;
+    private bool m_firstActivated;
 
     public void SetActiveState(bool p_active)
     {
-        throw new NotImplementedException();
+        if (p_active)
+        {
+            gameObject.SetActive(true);
+            if (!m_firstActivated)
+            {
+                m_firstActivated = true;
+                FirstActivate();
+            }
+            Activate();
+        }
+        else
+        {
+            if (isActivated)
+            {
+                Deactivate();
+            }
+            gameObject.SetActive(false);
+        }
     }
 
     protected virtual void FirstActivate()
     {
-        throw new NotImplementedException();
     }
 
     protected virtual void Activate()
     {
-        throw new NotImplementedException();
+        isActivated = true;
     }
 
     protected virtual void Deactivate()
     {
-        throw new NotImplementedException();
+        isActivated = false;
     }
 }

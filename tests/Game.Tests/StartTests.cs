@@ -4,12 +4,16 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void MainSceneRunsTwoMinutesAndQuitsWithoutErrors()
+    public void StartRunsTwoMinutesAndQuitsWithoutErrors()
     {
-        using (var run = new GameRun())
+        Start.Launch(typeof(StartTests), nameof(RunTwoMinutes), Start.NewDataPath());
+    }
+
+    private static void RunTwoMinutes(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
         {
-            Assert.NotNull(UIMainCanvas.instance);
-            PlayerLoop.Advance(120f, 0.1f);
+            run.Run(120f);
             PlayerLoop.Quit();
             Assert.Empty(run.Errors);
         }
