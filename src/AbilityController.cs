@@ -602,6 +602,8 @@ public static class AbilityController
         {AbilityType.BlockDiscovery, new BlockDiscoveryAbility(600)},
         {AbilityType.AllStatBoostPotion, new AllStatPotionAbility(600)},
         {AbilityType.Teleport, new TeleportAbility(600)},
+        {AbilityType.MobDiscovery, new MobDiscoveryAbility(600)},
+        {AbilityType.StatusEffectStrength, new StatusEffectStrengthAbility(120)},
     };
 
     #endregion

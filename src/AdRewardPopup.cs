@@ -1,21 +1,21 @@
 using System;
 
 /// <summary>
-/// Shows the picks awarded for watching an ad or for sharing.
+/// Shows the picks awarded for watching an ad or for sharing; they are earned when it closes.
 /// </summary>
-public class AdRewardPopup : PopupView
+public class AdRewardPopup : ChoicePopup
 {
-    private bool m_fromAd;
     private double m_amount;
 
     public AdRewardPopup(bool fromAd, double amount)
     {
-        m_fromAd = fromAd;
         m_amount = amount;
+        Setup(fromAd ? "UI_POPUP/AD_REWARD_TITLE" : "UI_POPUP/SHARE_REWARD_TITLE", "+" + GUIUtil.SuffixifyDoubleWithComma(amount),
+            new[] { "UI_POPUP/RESPONSE_COLLECT" }, new Action[] { OnDismiss });
     }
 
-    public override void DrawView()
+    protected override void OnDismiss()
     {
-        throw new NotImplementedException();
+        GameData.EarnPicks(m_amount);
     }
 }

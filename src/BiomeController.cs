@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// The biome being mined (CurrentBiome), switching biomes, and which blocks belong to each biome,
@@ -17,23 +18,68 @@ public class BiomeController
 
     public static event Action BiomeChange;
 
+    private readonly Dictionary<Biomes, List<BlockIndex>> m_affiliations = new Dictionary<Biomes, List<BlockIndex>>();
+    private bool m_biomeSet;
+
+    /// <summary>
+    /// Starts on Plain with no block yet: the load's SetBiome draws the first one.
+    /// </summary>
     public static void Init()
     {
-        throw new NotImplementedException();
+        _instance = new BiomeController();
+        CurrentBiome = new Biome { biomeLocation = Biomes.Plain };
+        List<BlockData> blocks = BlockLevelManager.BlockDataDict.Values.OrderBy(b => b.OrderRank).ThenBy(b => b.BlockType).ToList();
+        SpecialBlocks = blocks.Where(b => b.isSpecialBlock).Select(b => b.BlockType).ToList();
+        SeasonalBlocks = blocks.Where(b => b.IsSeasonal).Select(b => b.BlockType).ToList();
+        foreach (Biomes biome in Enum.GetValues(typeof(Biomes)))
+        {
+            _instance.m_affiliations[biome] = blocks.Where(b => b.BiomeAffinity == biome).Select(b => b.BlockType).ToList();
+        }
     }
 
+    /// <summary>
+    /// A locked biome is refused unless ignoreLock (teleports). The first biome of a start (the
+    /// load's) shows no transition, and is Plain when the save names a locked one (a teleport's).
+    /// </summary>
     public static void SetBiome(Biomes biome, bool playTransition = true, bool ignoreLock = false)
     {
-        throw new NotImplementedException();
+        bool firstBiome = !_instance.m_biomeSet;
+        if (!ignoreLock && !GameData.biomesUnlocked[(int)biome])
+        {
+            if (!firstBiome)
+            {
+                return;
+            }
+            biome = Biomes.Plain;
+        }
+
+        if (playTransition && !firstBiome)
+        {
+            BiomeEffectController.TransitionEffect(biome, () => ChangeBiome(biome));
+        }
+        else
+        {
+            ChangeBiome(biome);
+        }
+    }
+
+    private static void ChangeBiome(Biomes biome)
+    {
+        _instance.m_biomeSet = true;
+        BlockLevelManager.ClearBlockStack(false);
+        CurrentBiome = new Biome { biomeLocation = biome };
+        CurrentBiome.InitBlockData();
+        BlockLevelManager.ChangeCurrentBlock(CurrentBiome.getNextLevel());
+        BiomeChange?.Invoke();
     }
 
     public static bool IsBiomeSpecialNonCannon(Biomes biome)
     {
-        throw new NotImplementedException();
+        return biome == Biomes.Wasteland || biome == Biomes.Sky || biome == Biomes.HerobrineLair;
     }
 
     public List<BlockIndex> GetBlockAffiliationsForBiome(Biomes biome)
     {
-        throw new NotImplementedException();
+        return m_affiliations[biome];
     }
 }

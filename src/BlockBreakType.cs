@@ -3,4 +3,6 @@
 /// </summary>
 public enum BlockBreakType
 {
+    Crumble,
+    Shatter
 }

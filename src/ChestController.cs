@@ -418,9 +418,9 @@ public class ChestController : M8.SingletonBehaviour<ChestController>
         m_shuffledChestRolls = new List<ChestSize>(m_baseChestRolls);
 
         Random random = new Random(seed);
-        // The comparer returns a random result, so the order depends on the sort algorithm as well
-        // as the seed.
-        m_shuffledChestRolls.Sort((x, y) => random.Next(0, 2) > 0 ? 1 : -1);
+        // Each entry gets a random key from the seeded generator, so the same seed gives the same
+        // order. (A comparer answering at random makes .NET's sort throw.)
+        m_shuffledChestRolls = m_shuffledChestRolls.OrderBy(x => random.Next()).ToList();
  
         // Moves iron into the first two positions where possible, swapping each non-iron entry
         // with the next iron found after it. For example, gold, silver, iron, iron becomes iron,

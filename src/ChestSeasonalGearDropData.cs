@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// One weighted seasonal item or treasure entry of a chest's drop table, with its drop count bounds.
 /// </summary>
@@ -12,8 +10,13 @@ public class ChestSeasonalGearDropData
     public int minDrop;
     public int maxDrop;
 
+    /// <summary>
+    /// The count of the last roll, from minDrop to maxDrop inclusive.
+    /// </summary>
+    public int dropAmount;
+
     public void RollDropAmount()
     {
-        throw new NotImplementedException();
+        dropAmount = UnityEngine.Random.Range(minDrop, maxDrop + 1);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using UnityEngine;
 
 /// <summary>
 /// Small coroutines that run an action after a delay or after a frame.
@@ -8,11 +9,13 @@ public static class CoroutineUtility
 {
     public static IEnumerator SimpleTimer(float p_seconds, Action p_action)
     {
-        throw new NotImplementedException();
+        yield return new WaitForSeconds(p_seconds);
+        p_action();
     }
 
     public static IEnumerator SimpleWaitFrame(Action p_action)
     {
-        throw new NotImplementedException();
+        yield return null;
+        p_action();
     }
 }

@@ -7,38 +7,57 @@ public static class EnderPearls
 {
     public static event Action CurrencyUpdated;
 
+    private static int m_count;
+
     public static int UIinteger
     {
-        get { throw new NotImplementedException(); }
+        get { return m_count; }
     }
 
     public static string UIstring
     {
-        get { throw new NotImplementedException(); }
+        get { return m_count.ToString("n0"); }
     }
 
     public static void Setup(int count, string hash)
     {
-        throw new NotImplementedException();
+        SetCount(RunicDust.CheckedCount("ender", count, hash));
     }
 
     public static void Reset()
     {
-        throw new NotImplementedException();
+        SetCount(0);
     }
 
     public static void GetCountAndHash(out int count, out string hash)
     {
-        throw new NotImplementedException();
+        count = m_count;
+        hash = RunicDust.Hash("ender", m_count);
     }
 
     public static void Award(int amount)
     {
-        throw new NotImplementedException();
+        RecordsController.AddToRecord(Record.EnderPearlsEarned, amount);
+        SetCount(m_count + amount);
     }
 
     public static bool Spend(int amount, string itemName)
     {
-        throw new NotImplementedException();
+        if (amount > m_count)
+        {
+            return false;
+        }
+        SetCount(m_count - amount);
+        Analytics.LogEnderPearlsSpent(amount, itemName);
+        return true;
+    }
+
+    private static void SetCount(int p_count)
+    {
+        m_count = p_count;
+        if (CurrencyUpdated != null)
+        {
+            CurrencyUpdated();
+        }
     }
 }

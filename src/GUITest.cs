@@ -73,6 +73,18 @@ public class GUITest : MonoBehaviour
             StartCoroutine(takeScreenshot());
     }
 
+    void OnGUI()
+    {
+        if (!hidefps)
+            GUI.Label(FPSlocation, fpsScript.fps.ToString("F0"), FPStextStyle);
+        if (!hidebuttons)
+            ActiveUIMenu();
+        else if (Input.GetMouseButtonDown(1))
+            hidebuttons = false;
+        else
+            GUI.Label(tutRect, tutorialString, tutText);
+    }
+
     void Start()
     {
         var encryptscript = new EncryptPrefs();

@@ -1210,7 +1210,7 @@ public static class GameData
         {
             BlockAddedEvent(block, numOfBlocks);
         }
-        RecordsController.AddToRecord(Record.LifetimeBlocks, numOfBlocks);
+        RecordsController.AddToRecord(Record.LifetimeBlocks, (double)numOfBlocks);
 		if (broken)
 		{
 			RecordsController.IncrementRecord(Record.LifetimeBlocksBroken);
@@ -1320,7 +1320,7 @@ public static class GameData
         {
             activeBlockInventory[(int)newChest.generatedBlocks[i]] += (int)newChest.blockQuantity[i];
             totalBlockInventory[(int)newChest.generatedBlocks[i]] += (int)newChest.blockQuantity[i];
-            RecordsController.AddToRecord(Record.LifetimeBlocks, (int)newChest.blockQuantity[i]);
+            RecordsController.AddToRecord(Record.LifetimeBlocks, (double)newChest.blockQuantity[i]);
          }
 
         // A chest gives either a companion or a seasonal item, not both. The same holds for chest
@@ -1389,7 +1389,7 @@ public static class GameData
             }
             else
             {
-                seasonalTreasures[(int)newChest.genSeasonalTreasure] = true;
+                seasonalTreasures[(int)seasonalGear.treasureEnum] = true;
                 Achievements.EventSeason();
             }
 

@@ -66,6 +66,8 @@ public class GameLogic : MonoBehaviour
         SaveSystem.Init();
         Load();
 
+        AmplitudeLogger.Init();
+        KochavaLogger.Init();
         PluginController.FacebookInit();
 
         SocialEvent.clearLocalNotifications();

@@ -1,10 +1,10 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// One kind of mob: its health and waves, movement, sprites, colours and sounds, and the blocks it
-/// awards when beaten.
+/// awards when beaten; also where it spawns (no biome listed: anywhere), the records its wins raise
+/// and whether it is a boss. A creep comes in variants, each its own MobData.
 /// </summary>
 public class MobData : ScriptableObject
 {
@@ -34,8 +34,15 @@ public class MobData : ScriptableObject
     public bool ShouldAwardCurrency;
     public List<BlockIndexQuantityMap> BlockTypeAward;
 
+    public Biomes[] SpawnBiomes = new Biomes[0];
+    public Record[] WinRecords = new Record[0];
+    public bool IsBoss;
+
+    /// <summary>
+    /// The mob leaves the screen (beaten or failed).
+    /// </summary>
     public void CleanUpMob(GameObject mob)
     {
-        throw new NotImplementedException();
+        MobControllerNew.MobRemoved(mob);
     }
 }

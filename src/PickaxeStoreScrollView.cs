@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 /// <summary>
 /// The pickaxe store's list; PickaxeStoreRow is the data behind one row (a UIPickaxeStoreRow).
@@ -17,9 +16,14 @@ public class PickaxeStoreScrollView : MonoBehaviour
             pickaxe = pick;
         }
 
+        /// <summary>
+        /// Runic prices are paid from RunicDust, the others from the block inventory.
+        /// </summary>
         public bool IsAffordable()
         {
-            throw new NotImplementedException();
+            BlockIndex block = PickaxeController.GetPurchaseBlock(pickaxe);
+            int held = block == BlockIndex.Runic ? RunicDust.GetCount() : GameData.activeBlockInventory[(int)block];
+            return held >= PickaxeController.GetBlockCost(pickaxe);
         }
     }
 }

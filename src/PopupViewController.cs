@@ -67,14 +67,22 @@ public class PopupViewController : MonoBehaviour
         return null != m_current || m_overlays.Count > 0;
     }
 
+    /// <summary>
+    /// Tells the purchase popup (shown or waiting) how the purchase ended; with none open, the
+    /// outcome shows only through what the purchase itself does.
+    /// </summary>
     public void SignalPurchasePopup(PurchasePopup.PurchasePopupStates p_state)
     {
-        throw new NotImplementedException();
+        PurchasePopup popup = (m_current as PurchasePopup) ?? (m_overlays.Find(p => p is PurchasePopup) ?? m_queue.Find(p => p is PurchasePopup)) as PurchasePopup;
+        if (null != popup)
+        {
+            popup.SetState(p_state);
+        }
     }
 
     public void SignalPurchasePopup(PurchaseFailureReason p_reason)
     {
-        throw new NotImplementedException();
+        SignalPurchasePopup(PurchasePopup.PurchasePopupStates.Failed);
     }
 
     void OnGUI()

@@ -44,26 +44,28 @@ public class ResourceManager : MonoBehaviour
 
     public static System.Random rand = new System.Random();
 
-    public static Color qualityCommon;
-    public static Color qualityRare;
-    public static Color qualityEpic;
-    public static Color qualityLegendary;
-    public static Color darkred;
-    public static Color skillGreen;
-    public static Color skillOrange;
-    public static Color progressBarMidway;
-    public static Color progressBarFull;
+    public static Color qualityCommon = new Color(0.85f, 0.85f, 0.85f);
+    public static Color qualityRare = new Color(0.25f, 0.55f, 1f);
+    public static Color qualityEpic = new Color(0.64f, 0.3f, 0.93f);
+    public static Color qualityLegendary = new Color(1f, 0.6f, 0.1f);
+    public static Color darkred = new Color(0.6f, 0f, 0f);
+    public static Color skillGreen = new Color(0.33f, 0.8f, 0.3f);
+    public static Color skillOrange = new Color(1f, 0.55f, 0.1f);
+    public static Color progressBarMidway = new Color(1f, 0.8f, 0.2f);
+    public static Color progressBarFull = new Color(0.33f, 0.8f, 0.3f);
 
-    public static string chanceLow;
-    public static string chanceMid;
-    public static string chanceMid2;
-    public static string chanceHigh;
-    public static string chanceHighest;
+    // Rich-text colours of the chest odds, from the lowest chance to the highest.
+    public static string chanceLow = "#FF5A4D";
+    public static string chanceMid = "#FF9F3D";
+    public static string chanceMid2 = "#FFE04D";
+    public static string chanceHigh = "#A5E04D";
+    public static string chanceHighest = "#4DE07A";
 
     public static Texture2D black95Pixel;
     public static Texture2D smallButtonTexture;
     public static GUIStyle whiteBorder80;
 
+    // Scene parts, bound by the scene (ResourceScene).
     public static Light MainLight;
     public static ParticleSystem particleSnowFall;
     public static Renderer[] rainEffects;
@@ -76,13 +78,38 @@ public class ResourceManager : MonoBehaviour
     public static mainGUI mainGUI;
     public static PopupViewController PopupViewController;
 
+    void Awake()
+    {
+        audioClips = new Dictionary<AudioLabel, AudioClip>();
+        foreach (AudioLabel label in Enum.GetValues(typeof(AudioLabel)))
+        {
+            audioClips[label] = Resources.Load<AudioClip>("Audio/SFX/" + label);
+        }
+        black95Pixel = Resources.Load<Texture2D>("Textures/GUI/black95Pixel");
+        smallButtonTexture = Resources.Load<Texture2D>("Textures/GUI/smallButton");
+        whiteBorder80 = new GUIStyle();
+    }
+
+    /// <summary>
+    /// True with probability p_chance (0 to 1).
+    /// </summary>
     public static bool RollForChance(double p_chance)
     {
-        throw new NotImplementedException();
+        return rand.NextDouble() < p_chance;
     }
 
     public static Color GetColorForRarity(Rarity p_rarity)
     {
-        throw new NotImplementedException();
+        switch (p_rarity)
+        {
+            case Rarity.Rare:
+                return qualityRare;
+            case Rarity.Epic:
+                return qualityEpic;
+            case Rarity.Legendary:
+                return qualityLegendary;
+            default:
+                return qualityCommon;
+        }
     }
 }

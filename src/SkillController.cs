@@ -82,6 +82,10 @@ public class SkillController : MonoBehaviour
         }
 
         SaveSystem.LoadCompletedEvent += RefreshSkillPointCost;
+
+        // Subscribed once here: a new game never loads, so InitSkillControllerData would leave
+        // its skills without effect until the next launch.
+        SkillLevelChanged += RefreshSkillEffect;
     }
 
     /// <summary>
@@ -90,10 +94,6 @@ public class SkillController : MonoBehaviour
     public void InitSkillControllerData()
     {
         RefreshSkillPointCost();
-
-        // Subscribed on every call, so calling this more than once refreshes each skill effect
-        // multiple times per change.
-        SkillLevelChanged += RefreshSkillEffect;
 
         FullSkillRefresh();
     }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -8,6 +7,7 @@ using UnityEngine;
 public class SkillScriptableObject : ScriptableObject
 {
     public SkillType SkillType;
+    public SkillTree tree;
 
     public bool isChild;
     public SkillType[] parents;
@@ -20,21 +20,39 @@ public class SkillScriptableObject : ScriptableObject
 
     public bool isStatModifier;
     public Stat statType;
+    public float statPerLevel;
+
+    /// <summary>
+    /// Levels a point can buy before the tree transcends; each transcend of the tree adds as many
+    /// again.
+    /// </summary>
+    public int maxLevel = 1;
 
     public int BoostedLevels { get; set; }
     public int LegacyLevels { get; set; }
     public bool UIDirty { get; set; }
 
+    /// <summary>
+    /// Bought levels plus the levels artifacts and legacy relics add.
+    /// </summary>
     public int UnlockLevel
     {
         get
         {
-            throw new NotImplementedException();
+            return GameData.skillLevels[(int)SkillType] + BoostedLevels + LegacyLevels;
+        }
+    }
+
+    public int MaxLevel
+    {
+        get
+        {
+            return isLevelable ? maxLevel * (1 + GameData.skillTreePrestigeLevels[(int)tree]) : 1;
         }
     }
 
     public float StatValue()
     {
-        throw new NotImplementedException();
+        return statPerLevel * UnlockLevel;
     }
 }

@@ -6,7 +6,9 @@ using UnityEngine;
 /// </summary>
 public class SonoPickaxeScript : MonoBehaviour
 {
+    // The save's XML serializer needs a member to write the list of tracks heard.
     public enum SonoAudioTracks
     {
+        Track1
     }
 }

@@ -77,7 +77,8 @@ public static class Struts
             { PPSCompanion.Horse, 6 },
             { PPSCompanion.Squid, 8 },
             { PPSCompanion.Villager, 8 },
-            { PPSCompanion.Panda, 10 }
+            { PPSCompanion.Panda, 10 },
+            { PPSCompanion.Bone, 12 }
         };
 
         treasureStrengths = new Dictionary<ChestTreasure, double>()
@@ -90,7 +91,9 @@ public static class Struts
             { ChestTreasure.Cake, 0.1 },
             { ChestTreasure.Compass, 0.14 },
             { ChestTreasure.Cookie, 0.2 },
-            { ChestTreasure.TNT, 0.5 }
+            { ChestTreasure.TNT, 0.5 },
+            { ChestTreasure.Apron, 0.03 }, { ChestTreasure.PulaxAmulet, 0.06 }, { ChestTreasure.GearRings, 0.04 }, { ChestTreasure.Grappling, 0.05 },
+            { ChestTreasure.SatchelBelt, 0.03 }, { ChestTreasure.RangerGloves, 0.04 }, { ChestTreasure.SilverChalice, 0.07 }, { ChestTreasure.GoldenSkull, 0.12 }
         };
     }
 

@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// Text encoding helpers.
 /// </summary>
@@ -7,6 +5,6 @@ public static class TextController
 {
     public static string GetUTF8String(byte[] p_bytes)
     {
-        throw new NotImplementedException();
+        return System.Text.Encoding.UTF8.GetString(p_bytes);
     }
 }

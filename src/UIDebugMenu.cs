@@ -45,6 +45,16 @@ public class UIDebugMenu : MonoBehaviour
         }
     }
 
+    void OnEnable()
+    {
+        Application.logMessageReceived += handleUnityLog;
+    }
+
+    void OnDisable()
+    {
+        Application.logMessageReceived -= handleUnityLog;
+    }
+
     public void AddArtifact()
     {
         ArtifactController.instance._debugAddArtifact();

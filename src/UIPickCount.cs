@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// Formats a number of picks for display.
 /// </summary>
@@ -7,6 +5,6 @@ public static class UIPickCount
 {
     public static string CreatePicksString(double p_picks)
     {
-        throw new NotImplementedException();
+        return GUIUtil.SuffixifyDoubleWithComma(p_picks);
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,13 +5,15 @@ using UnityEngine;
 /// </summary>
 public class UISetActive : MonoBehaviour
 {
+    public GameObject target;
+
     public void SetTargetActive()
     {
-        throw new NotImplementedException();
+        target.SetActive(true);
     }
 
     public void SetTargetDisabled()
     {
-        throw new NotImplementedException();
+        target.SetActive(false);
     }
 }

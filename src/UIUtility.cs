@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +5,12 @@ using UnityEngine;
 /// </summary>
 public static class UIUtility
 {
+    /// <summary>
+    /// The anchored position, in p_to's parent, that puts p_to's pivot on p_from's pivot.
+    /// </summary>
     public static Vector2 SwitchToRectTransform(RectTransform p_from, RectTransform p_to)
     {
-        throw new NotImplementedException();
+        Vector3 local = p_to.InverseTransformPoint(p_from.position);
+        return p_to.anchoredPosition + new Vector2(local.x, local.y);
     }
 }

@@ -1,7 +1,5 @@
-using System;
-
 /// <summary>
-/// Welcome modal of the 2017 harvest event.
+/// Welcome modal of the 2017 harvest event; once shown it counts as seen.
 /// </summary>
 public class UIVersion35Harvest2017 : UIScreenManager.UIScreen
 {
@@ -9,6 +7,17 @@ public class UIVersion35Harvest2017 : UIScreenManager.UIScreen
 
     public static void CreateWithoutDelay()
     {
-        throw new NotImplementedException();
+        UIScreenManager.Instance.Show(PrefabScreenName);
+    }
+
+    public override void Show()
+    {
+        base.Show();
+        GameData.harvest2017seen = true;
+    }
+
+    public void OnCloseButton()
+    {
+        RemoveSelf();
     }
 }

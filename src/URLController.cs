@@ -1,12 +1,15 @@
-using System;
+using System.Collections.Generic;
 
 /// <summary>
-/// Opens web addresses outside the game.
+/// Opens web addresses outside the game. No browser is reached here: each address asked for is
+/// kept in Opened, in order.
 /// </summary>
 public static class URLController
 {
+    public static readonly List<string> Opened = new List<string>();
+
     public static void OpenURL(string url)
     {
-        throw new NotImplementedException();
+        Opened.Add(url);
     }
 }

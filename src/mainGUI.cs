@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,33 +12,51 @@ public class mainGUI : MonoBehaviour
         IdleReward
     }
 
-    public static Rect MainGUIArea;
+    public static Rect MainGUIArea = new Rect(0f, 0f, Screen.width, Screen.height);
+
+    private static readonly HashSet<GUIState> s_states = new HashSet<GUIState>();
 
     public bool ppsMultiplierEnabled;
     public float GlowAlphaLerp;
 
+    void Update()
+    {
+        GUIextensions.CheckScreenChange();
+        MainGUIArea = new Rect(0f, 0f, Screen.width, Screen.height);
+        // Glowing items pulse their alpha between 0 and 1 once a second.
+        GlowAlphaLerp = Mathf.PingPong(Time.time, 1f);
+    }
+
     public static void ClearGUIState()
     {
-        throw new NotImplementedException();
+        s_states.Clear();
     }
 
     public static void ToggleGUIState(GUIState p_state, bool p_isOn)
     {
-        throw new NotImplementedException();
+        if (p_isOn)
+        {
+            s_states.Add(p_state);
+        }
+        else
+        {
+            s_states.Remove(p_state);
+        }
     }
 
     public bool isDefaultGUI()
     {
-        throw new NotImplementedException();
+        return s_states.Count == 0;
     }
 
     public void returnToDefaultGUI()
     {
-        throw new NotImplementedException();
+        ClearGUIState();
     }
 
     public void signalResetScrollViews()
     {
-        throw new NotImplementedException();
+        // The menus' scroll views are uGUI screens now, made fresh from their templates when shown:
+        // this layer keeps no scroll position to reset.
     }
 }

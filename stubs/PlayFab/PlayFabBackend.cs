@@ -4,8 +4,12 @@
 // PlayFabClientAPI records each call in Requests and queues it here; the queue is answered on the
 // next player-loop frame (PlayerLoop.Updated). ExecuteCloudScript answers with what a test or run
 // registered for the function name (an exception thrown there becomes the result's Error), else an
-// empty result. Receipts and purchase orders are unpaid (error InvalidReceipt) unless marked paid
-// (a Google Play receipt also when the billing stand-in has its product paid: Billing.MarkPaid).
+// empty object. Each launch of the app has its own copy of the backend: a test carries the accounts
+// over to the next launch with ExportAccounts and ImportAccounts. Receipts and purchase orders are
+// unpaid (error InvalidReceipt) unless marked paid (a Google Play receipt also when the billing
+// stand-in has its product paid: Billing.MarkPaid); a receipt validates once (then
+// ReceiptAlreadyUsed). While the device is offline (Application.internetReachability) every call
+// fails with ServiceUnavailable.
 // Everything is cleared on PlayerLoop.Reset or Reset.
 using System;
 using System.Collections.Generic;
@@ -44,6 +48,7 @@ namespace PlayFab
         private static readonly Dictionary<string, Func<object, object>> s_CloudScripts = new Dictionary<string, Func<object, object>>();
         private static readonly Dictionary<string, string> s_TitleData = new Dictionary<string, string>();
         private static readonly HashSet<string> s_Paid = new HashSet<string>();
+        private static readonly HashSet<string> s_Redeemed = new HashSet<string>();
         private static readonly List<KeyValuePair<int, Action>> s_Pending = new List<KeyValuePair<int, Action>>();
         private static Account s_Session;
         private static PlayFabErrorCode? s_SessionError;
@@ -132,6 +137,20 @@ namespace PlayFab
             return CopyData(s_Accounts[playFabId].UserData, null);
         }
 
+        public static string ExportAccounts()
+        {
+            return JsonConvert.SerializeObject(s_Accounts);
+        }
+
+        public static void ImportAccounts(string json)
+        {
+            foreach (var account in JsonConvert.DeserializeObject<Dictionary<string, Account>>(json).Values)
+            {
+                s_Accounts[account.PlayFabId] = account;
+            }
+            s_NextAccount = s_Accounts.Count;
+        }
+
         // The current session stops working: the next call gets this error until a new login.
         public static void ExpireSession(PlayFabErrorCode code = PlayFabErrorCode.ExpiredAuthToken)
         {
@@ -151,6 +170,7 @@ namespace PlayFab
             s_CloudScripts.Clear();
             s_TitleData.Clear();
             s_Paid.Clear();
+            s_Redeemed.Clear();
             s_Pending.Clear();
             Requests.Clear();
             s_Session = null;
@@ -170,6 +190,10 @@ namespace PlayFab
                 TResult result;
                 try
                 {
+                    if (Application.internetReachability == NetworkReachability.NotReachable)
+                    {
+                        throw new Failure(PlayFabErrorCode.ServiceUnavailable, "The server could not be reached");
+                    }
                     if (needsSession)
                     {
                         CheckSession();
@@ -386,7 +410,7 @@ namespace PlayFab
 
         internal static ExecuteCloudScriptResult ExecuteCloudScript(ExecuteCloudScriptRequest request)
         {
-            var result = new ExecuteCloudScriptResult { Logs = new List<LogStatement>() };
+            var result = new ExecuteCloudScriptResult { Logs = new List<LogStatement>(), FunctionResult = new JsonObject() };
             Func<object, object> script;
             if (request.FunctionName != null && s_CloudScripts.TryGetValue(request.FunctionName, out script))
             {
@@ -473,6 +497,7 @@ namespace PlayFab
             {
                 throw Unpaid();
             }
+            Redeem(request.ReceiptJson);
             return new ValidateGooglePlayPurchaseResult();
         }
 
@@ -482,6 +507,7 @@ namespace PlayFab
             {
                 throw Unpaid();
             }
+            Redeem(request.ReceiptId);
             return new ValidateAmazonReceiptResult();
         }
 
@@ -491,6 +517,7 @@ namespace PlayFab
             {
                 throw Unpaid();
             }
+            Redeem(request.ReceiptData);
             return new ValidateIOSReceiptResult();
         }
 
@@ -518,6 +545,14 @@ namespace PlayFab
             catch (JsonReaderException)
             {
                 return "";
+            }
+        }
+
+        private static void Redeem(string receipt)
+        {
+            if (!s_Redeemed.Add(receipt))
+            {
+                throw new Failure(PlayFabErrorCode.ReceiptAlreadyUsed, "The receipt was already used");
             }
         }
 

@@ -1,7 +1,8 @@
 // The host's part of the billing stand-ins (Unity IAP, its receipt validator, Kongregate), used by
 // tests and runs. Billing answers unpaid: a purchase fails as declined and a receipt is invalid
 // unless a test marks that product paid here. It records what the game asked of the stores, and
-// runs the stores' answers on the next player-loop frame (dropped on PlayerLoop.Reset).
+// runs the stores' answers on the next player-loop frame (dropped on PlayerLoop.Reset). A test may
+// also give a product a local price (SetPrice) and have the store hand a purchase back (Redeliver).
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +15,7 @@ namespace UnityEngine.Purchasing
         private static readonly List<string> s_Confirmations = new List<string>();
         private static readonly List<string> s_KongregateRequests = new List<string>();
         private static readonly List<Action> s_Pending = new List<Action>();
+        private static readonly Dictionary<string, string[]> s_Prices = new Dictionary<string, string[]>();
         private static int s_LastTransaction;
 
         static Billing()
@@ -46,6 +48,20 @@ namespace UnityEngine.Purchasing
             s_Paid.Add(productId);
         }
 
+        // The store's local price for the product (e.g. "2,99 €", "EUR"), read as the store
+        // initializes.
+        public static void SetPrice(string productId, string localizedPrice, string isoCurrencyCode)
+        {
+            s_Prices[productId] = new[] { localizedPrice, isoCurrencyCode };
+        }
+
+        // The store hands the product's last purchase (same receipt) to ProcessPurchase again on the
+        // next frame, as a store does when a confirmation was lost.
+        public static void Redeliver(string productId)
+        {
+            StoreController.Current.Redeliver(productId);
+        }
+
         public static bool IsPaid(string productId)
         {
             return productId != null && s_Paid.Contains(productId);
@@ -55,11 +71,18 @@ namespace UnityEngine.Purchasing
         public static void Reset()
         {
             s_Paid.Clear();
+            s_Prices.Clear();
             s_Purchases.Clear();
             s_Confirmations.Clear();
             s_KongregateRequests.Clear();
             s_Pending.Clear();
             s_LastTransaction = 0;
+        }
+
+        internal static string[] PriceOf(string productId)
+        {
+            string[] price;
+            return s_Prices.TryGetValue(productId, out price) ? price : new[] { "", "USD" };
         }
 
         internal static void RecordPurchase(string productId)

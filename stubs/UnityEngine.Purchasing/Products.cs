@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP's products (UnityEngine.Purchasing): Product with its definition,
 // metadata and receipt, the controller's product collection, and the purchase event arguments.
-// Prices are the store's defaults in US dollars, so the game keeps its own price strings.
+// Prices are the store's defaults in US dollars (the game keeps its own price strings), unless a
+// test gives a product a local price (Billing.SetPrice) before the store initializes.
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
@@ -22,8 +23,15 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public string localizedPriceString { get; private set; } = "";
-        public string isoCurrencyCode { get; private set; } = "USD";
+        internal ProductMetadata(string id)
+        {
+            string[] price = Billing.PriceOf(id);
+            localizedPriceString = price[0];
+            isoCurrencyCode = price[1];
+        }
+
+        public string localizedPriceString { get; private set; }
+        public string isoCurrencyCode { get; private set; }
     }
 
     public class Product
@@ -31,7 +39,7 @@ namespace UnityEngine.Purchasing
         internal Product(string id)
         {
             definition = new ProductDefinition(id);
-            metadata = new ProductMetadata();
+            metadata = new ProductMetadata(id);
         }
 
         public ProductDefinition definition { get; private set; }

@@ -2,8 +2,10 @@
 // the listener and controller interfaces, and the store controller. Initialize answers
 // OnInitialized on the next frame. InitiatePurchase answers on the next frame: OnPurchaseFailed
 // with PaymentDeclined, unless a test marked the product paid (Billing.MarkPaid), then
-// ProcessPurchase with the product carrying a Google Play receipt. ConfirmPendingPurchase is
-// recorded (Billing.Confirmations).
+// ProcessPurchase with the product carrying a Google Play receipt. A purchase stays pending until
+// ConfirmPendingPurchase (recorded: Billing.Confirmations) reaches the store, which it does not
+// while the device is offline (Application.internetReachability): buying a product that is still
+// pending hands the same purchase (same receipt) to ProcessPurchase again instead of charging anew.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -77,6 +79,7 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var controller = new StoreController(listener, new ProductCollection(builder.m_ProductIds));
+            StoreController.Current = controller;
             Billing.Post(() => listener.OnInitialized(controller, new ExtensionProvider()));
         }
     }
@@ -88,6 +91,9 @@ namespace UnityEngine.Purchasing
     internal sealed class StoreController : IStoreController
     {
         private readonly IStoreListener m_Listener;
+        private readonly List<Product> m_Pending = new List<Product>();
+
+        internal static StoreController Current;
 
         internal StoreController(IStoreListener listener, ProductCollection products)
         {
@@ -101,6 +107,11 @@ namespace UnityEngine.Purchasing
         {
             Billing.RecordPurchase(productId);
             Product product = products.Find(productId);
+            if (product != null && m_Pending.Contains(product))
+            {
+                Redeliver(productId);
+                return;
+            }
             if (product == null || !Billing.IsPaid(productId))
             {
                 Product failed = product ?? new Product(productId);
@@ -108,12 +119,23 @@ namespace UnityEngine.Purchasing
                 return;
             }
             product.receipt = MakeReceipt(productId);
+            m_Pending.Add(product);
+            Billing.Post(() => m_Listener.ProcessPurchase(new PurchaseEventArgs(product)));
+        }
+
+        internal void Redeliver(string productId)
+        {
+            Product product = products.Find(productId);
             Billing.Post(() => m_Listener.ProcessPurchase(new PurchaseEventArgs(product)));
         }
 
         public void ConfirmPendingPurchase(Product product)
         {
             Billing.RecordConfirmation(product.definition.storeSpecificId);
+            if (Application.internetReachability != NetworkReachability.NotReachable)
+            {
+                m_Pending.Remove(product);
+            }
         }
 
         // A Google Play receipt: the Payload holds the purchase json and its signature. No key

@@ -1,7 +1,8 @@
 // Stand-ins for UnityEngine's Animation, Animator, AnimationCurve and Keyframe. No pose is animated:
 // an Animation "plays" a clip for the clip's length of game time (isPlaying is true until then); a
 // missing default clip, or a state name that no clip carries, is a blank clip (missing art is a
-// blank placeholder). An Animator only records the state last played. AnimationCurve really evaluates:
+// blank placeholder); a clip's events call their functions on the object's scripts as their time
+// comes. An Animator only records the state last played. AnimationCurve really evaluates:
 // cubic Hermite between keys with their tangents, clamped to the first and last key.
 using System;
 
@@ -9,8 +10,11 @@ namespace UnityEngine
 {
     public sealed class Animation : Behaviour
     {
+        private static readonly System.Collections.Generic.List<Animation> s_Playing = new System.Collections.Generic.List<Animation>();
         private AnimationClip m_Playing;
+        private float m_Start;
         private float m_End;
+        private int m_NextEvent;
 
         // The default clip (copied on Instantiate).
         public AnimationClip clip { get; set; }
@@ -53,7 +57,40 @@ namespace UnityEngine
         private void Begin(AnimationClip played)
         {
             m_Playing = played;
+            m_Start = Time.time;
             m_End = Time.time + played.length;
+            m_NextEvent = 0;
+            if (played.events.Length > 0 && !s_Playing.Contains(this))
+            {
+                if (s_Playing.Count == 0)
+                {
+                    PlayerLoop.Updated += FireEvents;
+                }
+                s_Playing.Add(this);
+            }
+        }
+
+        // Each frame, a playing clip's events whose time has come call their function on the
+        // animated object's scripts (SendMessage), in the clip's order.
+        private static void FireEvents()
+        {
+            foreach (var animation in s_Playing.ToArray())
+            {
+                AnimationClip clip = animation.m_Playing;
+                AnimationEvent[] events = clip != null && !animation.m_Destroyed ? clip.events : new AnimationEvent[0];
+                while (animation.m_NextEvent < events.Length && Time.time >= animation.m_Start + events[animation.m_NextEvent].time)
+                {
+                    animation.gameObject.SendMessage(events[animation.m_NextEvent++].functionName, SendMessageOptions.DontRequireReceiver);
+                }
+                if (animation.m_NextEvent >= events.Length || animation.m_Playing != clip)
+                {
+                    s_Playing.Remove(animation);
+                }
+            }
+            if (s_Playing.Count == 0)
+            {
+                PlayerLoop.Updated -= FireEvents;
+            }
         }
     }
 

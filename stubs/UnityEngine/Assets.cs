@@ -1,5 +1,6 @@
 // Stand-ins for UnityEngine's asset types. There is no art here: a Sprite, Texture2D, AudioClip,
-// Material or Mesh is a blank asset with a name (and a size where the type has one). TextAsset
+// Material or Mesh is a blank asset with a name (and a size where the type has one); an
+// AnimationClip keeps its length and events. TextAsset
 // holds a data file's text. ScriptableObject is a data asset that Resources.Load fills from JSON.
 using System;
 using System.Text;
@@ -105,7 +106,28 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Object
     {
+        private AnimationEvent[] m_Events = new AnimationEvent[0];
+
         public float length { get; set; } = 1f;
+
+        public AnimationEvent[] events
+        {
+            get { return (AnimationEvent[])m_Events.Clone(); }
+        }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            var list = new System.Collections.Generic.List<AnimationEvent>(m_Events);
+            list.Add(evt);
+            m_Events = list.ToArray();
+        }
+    }
+
+    // A call that a clip makes, by name, on the scripts of the animated object at a time of the clip.
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
     }
 
     public class TextAsset : Object

@@ -22,18 +22,20 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
         private static bool s_Pressed;
         private static bool s_PressedThisFrame;
+        private static int s_Button;
 
         public static Vector3 mousePosition { get; private set; }
         public static Vector3 acceleration { get; set; }
         public static Gyroscope gyro { get; } = new Gyroscope();
 
         // The host's part: moves the pointer to a screen point (origin bottom left) and presses or
-        // releases it.
-        public static void SetPointer(Vector2 screenPosition, bool pressed)
+        // releases it, with the mouse button given (0 left, 1 right; a touch is 0).
+        public static void SetPointer(Vector2 screenPosition, bool pressed, int button = 0)
         {
             mousePosition = screenPosition;
             s_PressedThisFrame = pressed && !s_Pressed;
             s_Pressed = pressed;
+            s_Button = button;
         }
 
         // The host's part: a key pressed for the next frame.
@@ -44,12 +46,12 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button)
         {
-            return button == 0 && s_Pressed;
+            return button == s_Button && s_Pressed;
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return button == 0 && s_PressedThisFrame;
+            return button == s_Button && s_PressedThisFrame;
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -67,6 +69,7 @@ namespace UnityEngine
         {
             EndFrame();
             s_Pressed = false;
+            s_Button = 0;
             mousePosition = Vector3.zero;
             acceleration = Vector3.zero;
         }

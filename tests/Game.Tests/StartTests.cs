@@ -1,8 +1,20 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// The start and the save: a new player, continuing, when the game saves, a wipe, resuming after a
+/// pause, and the screens.
+/// </summary>
 public class StartTests
 {
+    private static string SaveFile(string p_dataPath)
+    {
+        return Path.Combine(p_dataPath, "pcsave.xml");
+    }
+
     [Fact]
     public void StartRunsTwoMinutesAndQuitsWithoutErrors()
     {
@@ -15,6 +27,210 @@ public class StartTests
         {
             run.Run(120f);
             PlayerLoop.Quit();
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void NewPlayerGetsASavedGameAndTheFirstTutorialThenContinuesFromIt()
+    {
+        string dataPath = Start.NewDataPath();
+        Start.Launch(typeof(StartTests), nameof(NewPlayer), dataPath);
+        Start.Launch(typeof(StartTests), nameof(Continue), dataPath);
+    }
+
+    private static void NewPlayer(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            Assert.True(File.Exists(SaveFile(p_dataPath)));
+            Assert.True(GameData.loadSucceeded);
+            Assert.Equal(0, GameData.currentPicks);
+
+            run.Run(10f);
+            Assert.NotNull(UITutorialManager.Instance.currentTutorial);
+            Assert.NotNull(UITutorialManager.Instance.currentTutorial.GetComponent<FTETutorial_1>());
+
+            GameData.EarnPicks(4321);
+            GameData.AddBlockToInventory(BlockIndex.Dirt, 7);
+            GameData.biomesUnlocked[(int)Biomes.Desert] = true;
+            PlayerLoop.Quit();
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    private static void Continue(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            Assert.True(GameData.currentPicks >= 4321);
+            Assert.Equal(7, GameData.activeBlockInventory[(int)BlockIndex.Dirt]);
+            Assert.True(GameData.biomesUnlocked[(int)Biomes.Desert]);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void SavesOnTheTimerAndOnPause()
+    {
+        Start.Launch(typeof(StartTests), nameof(Saving), Start.NewDataPath());
+    }
+
+    private static void Saving(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            GameData.EarnPicks(111);
+            run.Run(25f);
+            Assert.Equal(0, EncryptPrefs.LoadSingleFileFromDisk(SaveFile(p_dataPath)).currentPicks, 0);
+            run.Run(10f);
+            Assert.True(EncryptPrefs.LoadSingleFileFromDisk(SaveFile(p_dataPath)).currentPicks >= 111);
+
+            GameData.EarnPicks(1000);
+            PlayerLoop.SendApplicationPause(true);
+            Assert.Equal(GameData.currentPicks, EncryptPrefs.LoadSingleFileFromDisk(SaveFile(p_dataPath)).currentPicks, 0);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void ASaveThatFailsItsHashIsNotLoaded()
+    {
+        string dataPath = Start.NewDataPath();
+        Start.Launch(typeof(StartTests), nameof(SaveWithPicks), dataPath);
+        foreach (string file in Directory.GetFiles(dataPath, "pc*"))
+        {
+            File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "<CurrentPicks>[^<]*</CurrentPicks>", "<CurrentPicks>9999999</CurrentPicks>"));
+        }
+        Start.Launch(typeof(StartTests), nameof(TamperedSaveIsRefused), dataPath);
+    }
+
+    private static void SaveWithPicks(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            GameData.EarnPicks(5000);
+            // Saved twice, so the backup holds the same picks and both files are tampered alike.
+            PlayerLoop.SendApplicationPause(true);
+            PlayerLoop.Quit();
+        }
+    }
+
+    private static void TamperedSaveIsRefused(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(2f);
+            Assert.True(GameData.loadExceptionOccured);
+            Assert.True(GameData.currentPicks < 9999999);
+            Assert.NotNull(UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>());
+            Assert.Equal("UI_POPUP/SAVE_ERROR_808229_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
+        }
+    }
+
+    [Fact]
+    public void ResetWipesToANewGameWithTheFirstTutorial()
+    {
+        Start.Launch(typeof(StartTests), nameof(Reset), Start.NewDataPath());
+    }
+
+    private static void Reset(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            GameData.EarnPicks(999);
+            GameData.AddBlockToInventory(BlockIndex.Dirt, 5);
+            GameData.tutorialsCompleted[0] = true;
+
+            SaveSystem.DestructiveGameReset();
+            run.Run(5f);
+            Assert.Equal(0, GameData.currentPicks, 0);
+            Assert.Equal(0, GameData.activeBlockInventory[(int)BlockIndex.Dirt]);
+            Assert.False(GameData.tutorialsCompleted[0]);
+            Assert.NotNull(UITutorialManager.Instance.currentTutorial.GetComponent<FTETutorial_1>());
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void ResumeAfterTimeTravelReloadsAndANormalResumeRunsTheTimers()
+    {
+        Start.Launch(typeof(StartTests), nameof(Resume), Start.NewDataPath());
+    }
+
+    private static void Resume(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            Assert.True(ChestController.instance.TryAddChest(ChestSize.iron));
+            ChestData chest = Array.Find(ChestController.instance.chests, c => c.chestSize == ChestSize.iron);
+            chest.StartChestTimer();
+            int remaining = chest.remainDurationSeconds;
+
+            PlayerLoop.SendApplicationPause(true);
+            UnbiasedTime.Instance.Advance(TimeSpan.FromMinutes(10));
+            PlayerLoop.SendApplicationPause(false);
+            run.Run(2f);
+            Assert.InRange(chest.remainDurationSeconds, remaining - 603, remaining - 598);
+            Assert.Equal(0, GameData.timeTravelCount);
+
+            PlayerLoop.SendApplicationPause(true);
+            double saved = GameData.currentPicks;
+            GameData.EarnPicks(12345);
+            UnbiasedTime.Instance.Advance(TimeSpan.FromDays(-2));
+            PlayerLoop.SendApplicationPause(false);
+            run.Run(2f);
+            Assert.Equal(1, GameData.timeTravelCount);
+            Assert.Equal(saved, GameData.currentPicks, 0);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void ScreensOpenByNameAndPopupsCloseOnTheirButtons()
+    {
+        Start.Launch(typeof(StartTests), nameof(Screens), Start.NewDataPath());
+    }
+
+    private static void Screens(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            UIScreenManager screens = UIScreenManager.Instance;
+            foreach (string name in new[] { "InventoryMenu", "StoreScreen", "PlayerEquipMenu", "ChestScreen", "BiomeScreen", "SocialScreen" })
+            {
+                screens.Show(name);
+                Assert.Equal(name, screens.GetActiveScreenName());
+            }
+            screens.BackToRoot();
+            Assert.Equal("Main", screens.GetActiveScreenName());
+            Assert.False(screens.HasActiveNonRootScreen());
+
+            bool pressed = false;
+            UISimplePopup.CreatePopup_TwoButton("TITLE", "BODY", false, () => pressed = true);
+            UISimplePopup.CreatePopup("SECOND", "BODY", false);
+            UISimplePopup popup = screens.GetActiveScreenComponent<UISimplePopup>();
+            Assert.Equal("TITLE", popup.titleText.text);
+            popup.goodButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(pressed);
+            run.Run(0.1f);
+            Assert.Equal("SECOND", screens.GetActiveScreenComponent<UISimplePopup>().titleText.text);
+            screens.GetActiveScreenComponent<UISimplePopup>().OnGoodButton();
+            run.Run(0.1f);
+            Assert.Equal("Main", screens.GetActiveScreenName());
+
+            ResourceManager.PopupViewController.ShowPopup(new FlybyPopup("FLY", "BY", 1f));
+            run.Run(0.1f);
+            Assert.True(ResourceManager.PopupViewController.PopupActive());
+            run.Run(3f);
+            Assert.False(ResourceManager.PopupViewController.PopupActive());
             Assert.Empty(run.Errors);
         }
     }

@@ -1,0 +1,441 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Abilities: unlocking and equipping, using each kind, cooldowns, upgrades and slots.
+/// </summary>
+public class AbilityTests
+{
+    private static Ability Get(AbilityType p_type)
+    {
+        return AbilityController.AbilityCollection[p_type];
+    }
+
+    /// <summary>
+    /// Unlocks the ability at p_level, equips it if it is not and uses it from its HUD button.
+    /// </summary>
+    private static Ability Use(AbilityType p_type, int p_level = 1)
+    {
+        Ability ability = Get(p_type);
+        AbilityController.UnlockAbility(p_type);
+        ability.SetLevel(p_level);
+        if (Array.IndexOf(AbilityController.AbilitiesEquipped, ability) < 0)
+        {
+            AbilityController.EquipAbility(p_type, AbilityType.None);
+        }
+        UIAbilityScreen.Instance.abilitybuttons[Array.IndexOf(AbilityController.AbilitiesEquipped, ability)].GetComponent<Button>().onClick.Invoke();
+        return ability;
+    }
+
+    private static int BlocksMined()
+    {
+        return GameData.totalBlockInventory.Sum();
+    }
+
+    private static UIAbilityTab OpenAbilityTab()
+    {
+        UIScreenManager.Instance.Show("PlayerEquipMenu");
+        UITabbedWindow window = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
+        window.ShowTabIndex(1);
+        return window.tabChildren[1].GetComponent<UIAbilityTab>();
+    }
+
+    [Fact]
+    public void AnUnlockedAbilityEquipsIntoASlotAndTheTabAndHudShowIt()
+    {
+        Start.Launch(typeof(AbilityTests), nameof(Equip), Start.NewDataPath());
+    }
+
+    private static void Equip(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            Ability tnt = Get(AbilityType.TNT);
+            Assert.False(tnt.IsUnlocked());
+            AbilityController.UnlockAbility(AbilityType.TNT);
+            AbilityController.EquipAbility(AbilityType.TNT, AbilityType.None);
+            Assert.True(tnt.IsUnlocked());
+            Assert.Same(tnt, AbilityController.AbilitiesEquipped[0]);
+            UIAbilityButton hud = UIAbilityScreen.Instance.abilitybuttons[0];
+            Assert.Same(tnt.AbilityIcon, hud.abilityIcon.sprite);
+
+            Ability drill = Get(AbilityType.Drill);
+            AbilityController.UnlockAbility(AbilityType.Drill);
+            UIAbilityTab tab = OpenAbilityTab();
+            Assert.Same(tnt, tab.slotButtons[0].targetAbility);
+            Assert.Same(tnt.AbilityIcon, tab.slotButtons[0].icon.sprite);
+
+            // The tab's way: an ability of the list, its info popup's equip button, then a slot.
+            UIAbilityButtonv3 entry = tab.GetComponentsInChildren<UIAbilityButtonv3>().Single(b => b.targetAbility == drill);
+            Assert.False(entry.lockRoot.activeSelf);
+            entry.GetComponent<Button>().onClick.Invoke();
+            UIAbilityInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIAbilityInfoPopup>();
+            Assert.True(info.equipButton.gameObject.activeSelf);
+            info.equipButton.onClick.Invoke();
+            Assert.Equal(UIAbilityTab.AbilityTabState.Replacing, tab.state);
+            tab.slotButtons[1].GetComponent<Button>().onClick.Invoke();
+            Assert.Same(drill, AbilityController.AbilitiesEquipped[1]);
+            Assert.Same(drill, tab.slotButtons[1].targetAbility);
+            Assert.False(entry.gameObject.activeSelf);
+            Assert.Same(drill.AbilityIcon, UIAbilityScreen.Instance.abilitybuttons[1].abilityIcon.sprite);
+            Assert.Equal(UIAbilityTab.AbilityTabState.Normal, tab.state);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Theory]
+    [InlineData(AbilityType.PotionOfStrength, Stat.ActiveDamage)]
+    [InlineData(AbilityType.CritChancePotion, Stat.CriticalChance)]
+    [InlineData(AbilityType.LuckPotion, Stat.Luck)]
+    [InlineData(AbilityType.PPSBoostPotion, Stat.OverallPPSPercent)]
+    [InlineData(AbilityType.AllStatBoostPotion, Stat.ActiveDamage)]
+    [InlineData(AbilityType.EnchantSpell, Stat.PassiveDamage)]
+    public void APotionRaisesItsStatForItsDurationThenCoolsDown(AbilityType p_type, Stat p_stat)
+    {
+        Start.Launch(typeof(AbilityTests), nameof(Potion), Start.NewDataPath(), p_type, p_stat);
+    }
+
+    private static void Potion(string p_dataPath, AbilityType p_type, Stat p_stat)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            float before = StatController.CalculatedStats[p_stat];
+            Ability potion = Use(p_type);
+            Assert.Equal(Ability.AbilityState.InUse, potion.CurrentAbilityState);
+            run.Run(3f);
+            float boosted = StatController.CalculatedStats[p_stat];
+            Assert.True(boosted > before);
+
+            // A second use while it runs or cools down is refused.
+            Use(p_type);
+            Assert.Equal(boosted, StatController.CalculatedStats[p_stat]);
+            Assert.Equal(1, potion.Usages);
+
+            run.Run(potion.BaseDuration + 1f);
+            Assert.Equal(before, StatController.CalculatedStats[p_stat]);
+            Assert.Equal(Ability.AbilityState.OnCoolDown, potion.CurrentAbilityState);
+            Assert.InRange(potion.CoolDown, potion.BaseCoolDown - 4, potion.BaseCoolDown);
+            Use(p_type);
+            Assert.Equal(Ability.AbilityState.OnCoolDown, potion.CurrentAbilityState);
+            Assert.Equal(1, potion.Usages);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Theory]
+    [InlineData(AbilityType.TNT)]
+    [InlineData(AbilityType.Potato)]
+    [InlineData(AbilityType.LightningStrike)]
+    [InlineData(AbilityType.Drill)]
+    public void ABlockBreakingAbilityMinesBlocks(AbilityType p_type)
+    {
+        Start.Launch(typeof(AbilityTests), nameof(Breaker), Start.NewDataPath(), p_type);
+    }
+
+    private static void Breaker(string p_dataPath, AbilityType p_type)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            int mined = BlocksMined();
+            Ability ability = Use(p_type, 3);
+            run.Run(4f);
+            // TNT throws 5 blocks at level 3, the explosion breaks 7, the anvil its stack of 1.
+            int expected = p_type == AbilityType.TNT ? 5 : (p_type == AbilityType.Potato ? 7 : 1);
+            Assert.True(BlocksMined() - mined >= expected);
+            if (p_type == AbilityType.Drill)
+            {
+                Assert.NotNull(UnityEngine.Object.FindObjectOfType<DrillObject>());
+                run.Run(ability.BaseDuration);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<DrillObject>());
+            }
+            run.Run(1f);
+            Assert.Equal(Ability.AbilityState.OnCoolDown, ability.CurrentAbilityState);
+            Assert.True(ability.CoolDown > 0);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheBucketScoopsTheBiomesLiquidAndPoursItIntoAnotherAsObsidian()
+    {
+        Start.Launch(typeof(AbilityTests), nameof(Bucket), Start.NewDataPath());
+    }
+
+    private static void Bucket(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            BucketAbility bucket = (BucketAbility)Get(AbilityType.Bucket);
+            Use(AbilityType.Bucket);
+            Assert.Equal(BucketAbility.BucketState.Empty, bucket.CurrentBucketState);
+            Assert.Equal(Ability.AbilityState.Ready, bucket.CurrentAbilityState);
+
+            BiomeController.SetBiome(Biomes.Ocean, false, true);
+            run.Run(1f);
+            Use(AbilityType.Bucket);
+            Assert.Equal(BucketAbility.BucketState.Water, bucket.CurrentBucketState);
+            Assert.Equal(Ability.AbilityState.Ready, bucket.CurrentAbilityState);
+
+            BiomeController.SetBiome(Biomes.Volcano, false, true);
+            run.Run(1f);
+            Use(AbilityType.Bucket);
+            Assert.Equal(BucketAbility.BucketState.Empty, bucket.CurrentBucketState);
+            Assert.Equal(BlockIndex.Obsidian, BiomeController.CurrentBiome.currentBlock.BlockType);
+            run.Run(2f);
+            Assert.Equal(Ability.AbilityState.OnCoolDown, bucket.CurrentAbilityState);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TeleportVisitsAnotherBiomeForItsDurationAndComesBack()
+    {
+        Start.Launch(typeof(AbilityTests), nameof(Teleport), Start.NewDataPath());
+    }
+
+    private static void Teleport(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            Ability teleport = Use(AbilityType.Teleport);
+            run.Run(3f);
+            Assert.NotEqual(Biomes.Plain, BiomeController.CurrentBiome.biomeLocation);
+            run.Run(teleport.BaseDuration + 3f);
+            Assert.Equal(Biomes.Plain, BiomeController.CurrentBiome.biomeLocation);
+            Assert.Equal(Ability.AbilityState.OnCoolDown, teleport.CurrentAbilityState);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void BuffRaisesTheNextAbilitysLevelAndReloadShortensTheLastOnesCooldown()
+    {
+        Start.Launch(typeof(AbilityTests), nameof(BuffAndReload), Start.NewDataPath());
+    }
+
+    private static void BuffAndReload(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            // Reload has nothing to reload yet.
+            Ability reload = Use(AbilityType.Reload);
+            Assert.Equal(Ability.AbilityState.Ready, reload.CurrentAbilityState);
+
+            Use(AbilityType.Buffer);
+            int buffed = AbilityController.NextAbilityBuffedLevel;
+            Assert.True(buffed > 0);
+            Ability tnt = Use(AbilityType.TNT);
+            Assert.Equal(buffed, tnt.BuffedLevel);
+            Assert.Equal(1 + buffed, tnt.CalculatedLevel);
+            Assert.Equal(0, AbilityController.NextAbilityBuffedLevel);
+
+            run.Run(3f);
+            Assert.Equal(0, tnt.BuffedLevel);
+            int cooldown = tnt.CoolDown;
+            Use(AbilityType.Reload);
+            Assert.True(tnt.CoolDown < cooldown);
+            Assert.Equal(Ability.AbilityState.InUse, reload.CurrentAbilityState);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void DiscoveryAndRandomizerAbilitiesChangeTheBlocksAndMobDiscoverySummons()
+    {
+        Start.Launch(typeof(AbilityTests), nameof(Discovery), Start.NewDataPath());
+    }
+
+    private static void Discovery(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            Use(AbilityType.BlockDiscovery);
+            run.Run(1.5f);
+            UIBlockDiscoveryWidget choice = UIScreenManager.Instance.GetScreenComponent<UIBlockDiscoveryPopup>().GetComponentsInChildren<UIBlockDiscoveryWidget>().First();
+            choice.OnSelectBlockDiscovery();
+            run.Run(1f);
+            Assert.Equal(choice.targetBlock, BiomeController.CurrentBiome.currentBlock.BlockType);
+
+            Ability randomizer = Use(AbilityType.BlockRandomizer);
+            Assert.Equal("UIBlockRoulette", UIScreenManager.Instance.GetActiveScreenName());
+            BlockIndex rolled = UIScreenManager.Instance.GetActiveScreenComponent<UIBlockRoullettePopup>().finalBlock;
+            run.Run(8f);
+            Assert.NotEqual("UIBlockRoulette", UIScreenManager.Instance.GetActiveScreenName());
+            Assert.Equal(rolled, BiomeController.CurrentBiome.currentBlock.BlockType);
+            Assert.Equal(Ability.AbilityState.OnCoolDown, randomizer.CurrentAbilityState);
+
+            Assert.False(MobControllerNew.IsMobActive());
+            Use(AbilityType.MobDiscovery);
+            run.Run(3f);
+            Assert.True(MobControllerNew.IsMobActive());
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheStatusEffectStacksItsStrengthUpToItsCap()
+    {
+        Start.Launch(typeof(AbilityTests), nameof(StatusEffectStrength), Start.NewDataPath());
+    }
+
+    private static void StatusEffectStrength(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            float[] strength = new float[5];
+            for (int i = 0; i < strength.Length; i++)
+            {
+                Use(AbilityType.StatusEffectStrength);
+                run.Run(1f);
+                strength[i] = StatController.CalculatedStats[Stat.ActiveDamage];
+                AbilityController.RefreshAllCooldowns();
+                run.Run(2f);
+            }
+            // Level 1 adds 1 a use, up to 3.
+            Assert.Equal(new float[] { 1f, 2f, 3f, 3f, 3f }, strength);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<StatusEffect>());
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void CooldownsRefreshAndAdvanceByTheTimeAway()
+    {
+        Start.Launch(typeof(AbilityTests), nameof(Cooldowns), Start.NewDataPath());
+    }
+
+    private static void Cooldowns(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            Ability tnt = Use(AbilityType.TNT);
+            run.Run(5f);
+            Assert.True(AbilityController.AnyAbilityOnCooldown());
+            AbilityController.RefreshAllCooldowns();
+            run.Run(2f);
+            Assert.Equal(Ability.AbilityState.Ready, tnt.CurrentAbilityState);
+
+            Use(AbilityType.TNT);
+            run.Run(5f);
+            int cooldown = tnt.CoolDown;
+            Assert.InRange(cooldown, tnt.BaseCoolDown - 6, tnt.BaseCoolDown - 3);
+            PlayerLoop.SendApplicationPause(true);
+            UnbiasedTime.Instance.Advance(TimeSpan.FromSeconds(100));
+            PlayerLoop.SendApplicationPause(false);
+            run.Run(2f);
+            Assert.InRange(tnt.CoolDown, cooldown - 103, cooldown - 100);
+
+            PlayerLoop.SendApplicationPause(true);
+            UnbiasedTime.Instance.Advance(TimeSpan.FromHours(1));
+            PlayerLoop.SendApplicationPause(false);
+            run.Run(2f);
+            Assert.Equal(Ability.AbilityState.Ready, tnt.CurrentAbilityState);
+            Assert.Equal(0, tnt.CoolDown);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void UpgradingSpendsDuplicatesForALevelUntilTheMaxLevel()
+    {
+        Start.Launch(typeof(AbilityTests), nameof(Upgrade), Start.NewDataPath());
+    }
+
+    private static void Upgrade(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            Ability tnt = Get(AbilityType.TNT);
+            AbilityController.UnlockAbility(AbilityType.TNT);
+            AbilityController.EquipAbility(AbilityType.TNT, AbilityType.None);
+            tnt.Quantity = tnt.NextLevelQuantityCost - 1;
+            Assert.False(AbilityController.AttemptAbilityUpgrade(tnt));
+            Assert.Equal(1, tnt.RawLevel);
+
+            // From the slot's info popup.
+            tnt.Quantity++;
+            OpenAbilityTab().slotButtons[0].GetComponent<Button>().onClick.Invoke();
+            UIAbilityInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIAbilityInfoPopup>();
+            Assert.Same(tnt, info.targetAbility);
+            Assert.False(info.equipButton.gameObject.activeSelf);
+            Assert.True(info.upgradeButton.gameObject.activeSelf);
+            // Line 0 is the cooldown, line 1 the throws with the next level's.
+            Assert.Equal("1 > 3", info.statLines[1].abilityStatValueText.text);
+            info.upgradeButton.onClick.Invoke();
+            Assert.Equal(2, tnt.RawLevel);
+            Assert.Equal(0, tnt.Quantity);
+            Assert.Equal(3f, tnt.GetAbilityStatTypeValue(AbilityStatType.TNTThrow));
+            Assert.False(info.upgradeButton.gameObject.activeSelf);
+            Assert.Equal("3", info.statLines[1].abilityStatValueText.text);
+
+            tnt.SetLevel(10);
+            tnt.Quantity = 100000;
+            Assert.False(AbilityController.AttemptAbilityUpgrade(tnt));
+            Assert.Equal(10, tnt.RawLevel);
+            Assert.Equal(100000, tnt.Quantity);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void ExtraSlotsHoldAbilitiesThatSurviveSaveAndLoad()
+    {
+        string dataPath = Start.NewDataPath();
+        Start.Launch(typeof(AbilityTests), nameof(FillSlots), dataPath);
+        Start.Launch(typeof(AbilityTests), nameof(SlotsLoaded), dataPath);
+    }
+
+    private static readonly AbilityType[] s_equipped = { AbilityType.TNT, AbilityType.Drill, AbilityType.LuckPotion, AbilityType.Teleport };
+
+    private static void FillSlots(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            Assert.Equal(AbilityController.DEFAULT_ABILITY_SLOTS, AbilityController.CurrentAbilitySlotsUnlocked);
+            AbilityController.AddAbilitySlot(AbilityController.OriginSlot.EnderShop);
+            Assert.True(AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop));
+            Assert.False(AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.SkillTree));
+            Assert.Equal(4, AbilityController.CurrentAbilitySlotsUnlocked);
+            foreach (AbilityType type in s_equipped)
+            {
+                AbilityController.UnlockAbility(type);
+                AbilityController.EquipAbility(type, AbilityType.None);
+            }
+            Assert.Same(Get(AbilityType.Teleport), AbilityController.AbilitiesEquipped[3]);
+            Use(AbilityType.TNT);
+            PlayerLoop.Quit();
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    private static void SlotsLoaded(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(2f);
+            Assert.Equal(4, AbilityController.CurrentAbilitySlotsUnlocked);
+            Assert.True(AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop));
+            Assert.Equal(s_equipped, AbilityController.AbilitiesEquipped.Take(4).Select(a => a.CurrentAbility));
+            Assert.Equal(Ability.AbilityState.OnCoolDown, Get(AbilityType.TNT).CurrentAbilityState);
+            Assert.Same(Get(AbilityType.Teleport).AbilityIcon, UIAbilityScreen.Instance.abilitybuttons[3].abilityIcon.sprite);
+
+            AbilityController.RemoveAbilitySlot(AbilityController.OriginSlot.EnderShop);
+            Assert.Null(AbilityController.AbilitiesEquipped[3]);
+            Assert.Empty(run.Errors);
+        }
+    }
+}

@@ -1,0 +1,267 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The furnace, the skill trees and prestige.
+/// </summary>
+public class FurnaceTests
+{
+    private static int Held(BlockIndex p_block)
+    {
+        return GameData.activeBlockInventory[(int)p_block];
+    }
+
+    private static void Away(GameRun p_run, int p_seconds)
+    {
+        PlayerLoop.SendApplicationPause(true);
+        UnbiasedTime.Instance.Advance(TimeSpan.FromSeconds(p_seconds));
+        PlayerLoop.SendApplicationPause(false);
+        p_run.Run(2f);
+        UIScreenManager.Instance.BackToRoot();
+    }
+
+    private static void Launch(string p_body)
+    {
+        Start.Launch(typeof(FurnaceTests), p_body, Start.NewDataPath());
+    }
+
+    [Fact]
+    public void SmeltingTakesTheInputsAndMakesTheOutputOnGameTimeAndAcrossAPause()
+    {
+        Launch(nameof(Smelt));
+    }
+
+    private static void Smelt(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            ChestTests.Begin(run);
+            GameData.biomesUnlocked[(int)Biomes.Desert] = true;
+            GameData.AddBlockToInventory(BlockIndex.Sand, 9);
+            UIFurnaceTab tab = ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
+
+            // Glass is picked in the block select screen's desert group.
+            UIScreenManager.Instance.Show("UIFurnaceBlockSelectScreen");
+            run.Run(0.5f);
+            UIFurnaceBlockSelectScreen select = UIScreenManager.Instance.GetScreenComponent<UIFurnaceBlockSelectScreen>();
+            UIBlockBiomeGroup desert = select.GetComponentsInChildren<UIBlockBiomeGroup>().First(g => g.targetBiome == Biomes.Desert && !g.showSpecialBlocks && !g.showSeasonalBlocks);
+            desert.ExpandView(false);
+            run.Run(0.5f);
+            UIBlockWidget glass = desert.GetComponentsInChildren<UIBlockWidget>().First(w => w.selectedBlock == BlockIndex.Glass);
+            ChestTests.Click(glass, "SelectButton");
+            Assert.Equal(BlockIndex.Glass, FurnaceController.SelectedBlock);
+            select.Hide();
+            run.Run(0.2f);
+            Assert.Equal(BlockIndex.Glass, tab.outputBlock);
+
+            // Too few inputs for three: refused.
+            tab.SetCraftSize(3);
+            Assert.True(tab.CraftButtonOverlay.activeSelf);
+            ChestTests.Click(tab, "CraftButton");
+            Assert.False(FurnaceController.FurnaceActive);
+            Assert.Equal(9, Held(BlockIndex.Sand));
+
+            tab.SetCraftSize(2);
+            Assert.False(tab.CraftButtonOverlay.activeSelf);
+            Assert.Equal("1m 00s", tab.craftTimeText.text);
+            ChestTests.Click(tab, "CraftButton");
+            Assert.True(FurnaceController.FurnaceActive);
+            Assert.Equal(1, Held(BlockIndex.Sand));
+            Assert.Equal("2", tab.progressRemainingCount.text);
+            run.Run(10.5f, 0.5f);
+            Assert.InRange(FurnaceController.CurrentOpFloatProgress(), 0.3f, 0.37f);
+            Assert.Equal("0:20", tab.progressText.text);
+            run.Run(20f, 0.5f);
+            Assert.Equal(1, Held(BlockIndex.Glass));
+            Assert.Equal("1", tab.progressRemainingCount.text);
+
+            Away(run, 30);
+            Assert.Equal(2, Held(BlockIndex.Glass));
+            Assert.False(FurnaceController.FurnaceActive);
+            PlayerLoop.Quit();
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void CancellingGivesBackTheInputsAndTheDupeSkillDoublesSomeOutputs()
+    {
+        Launch(nameof(CancelAndDupe));
+    }
+
+    private static void CancelAndDupe(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            ChestTests.Begin(run);
+            GameData.AddBlockToInventory(BlockIndex.Sand, 400);
+            FurnaceController.SelectedBlock = BlockIndex.Glass;
+            UIFurnaceTab tab = ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
+            tab.SetCraftSize(10);
+            ChestTests.Click(tab, "CraftButton");
+            run.Run(31f, 0.5f);
+            ChestTests.Click(tab, "CancelButton");
+            Assert.False(FurnaceController.FurnaceActive);
+            Assert.Equal(1, Held(BlockIndex.Glass));
+            Assert.Equal(396, Held(BlockIndex.Sand));
+
+            SkillController.Instance.ForceSkillUpgrade(SkillType.FurnaceDuping, 1);
+            SkillController.Instance.ForceSkillUpgrade(SkillType.FurnaceDupingChance, 9);
+            Assert.Equal(10f, StatController.CalculatedStats[Stat.FurnaceDupeChance]);
+            tab.SetCraftSize(99);
+            ChestTests.Click(tab, "CraftButton");
+            Away(run, 99 * 30);
+            int dupes = RecordsController.GetIntRecord(Record.FurnaceDupes);
+            Assert.InRange(dupes, 1, 40);
+            Assert.Equal(100 + dupes, Held(BlockIndex.Glass));
+            PlayerLoop.Quit();
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheBoostDoublesTheSmeltingSpeedWhileItLasts()
+    {
+        Launch(nameof(Boost));
+    }
+
+    private static void Boost(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            ChestTests.Begin(run);
+            GameData.AddBlockToInventory(BlockIndex.Sand, 16);
+            FurnaceController.SelectedBlock = BlockIndex.Glass;
+            UIFurnaceTab tab = ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
+
+            // No ad is ready, so the ad button gives no boost.
+            ChestTests.Click(tab, "BoostButton");
+            run.Run(1f);
+            Assert.False(FurnaceController.Instance.FurnaceAdBoosted);
+
+            FurnaceController.Instance.ActivateBoost(40);
+            tab.SetCraftSize(4);
+            Assert.Equal("1m 00s", tab.craftTimeText.text);
+            ChestTests.Click(tab, "CraftButton");
+            run.Run(30.5f, 0.5f);
+            Assert.Equal(2, Held(BlockIndex.Glass));
+            Assert.Equal(10, FurnaceController.Instance.AdBoostDurationSec);
+
+            // The boost runs out 10 s later, two thirds into the third block; its last third
+            // takes 10 s.
+            run.Run(10f, 0.5f);
+            Assert.False(FurnaceController.Instance.FurnaceAdBoosted);
+            run.Run(5f, 0.5f);
+            Assert.Equal(2, Held(BlockIndex.Glass));
+            run.Run(5f, 0.5f);
+            Assert.Equal(3, Held(BlockIndex.Glass));
+
+            FurnaceController.Instance.ActivateBoost(100);
+            Away(run, 60);
+            Assert.InRange(FurnaceController.Instance.AdBoostDurationSec, 37, 39);
+            PlayerLoop.Quit();
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void SkillPointsRaiseUnlockedSkillsAndTranscendRaisesTheCap()
+    {
+        Launch(nameof(Skills));
+    }
+
+    private static void Skills(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            ChestTests.Begin(run);
+            GameData.EarnPicks(100);
+            UISkillTab tab = ChestTests.ShowTab<UISkillTab>(run, "PlayerEquipMenu", 0);
+            tab.UnlockButton.onClick.Invoke();
+            Assert.Equal(1, GameData.skillPointsPending);
+            Assert.Equal(SkillController.Instance.NextSkillPointCostString, tab.SkillPointCost.text);
+
+            // CritChance waits for UnlockCrit.
+            UISkillTree player = tab.trees[(int)SkillTree.Player];
+            Assert.False(player.transform.Find("CritChance").GetComponent<Button>().interactable);
+            ChestTests.Click(player, "CritChance");
+            run.Run(0.2f);
+            UISkillInfoPopup popup = UIScreenManager.Instance.GetScreenComponent<UISkillInfoPopup>();
+            popup.upgradeButton.onClick.Invoke();
+            Assert.Equal(0, GameData.skillLevels[(int)SkillType.CritChance]);
+            Assert.Equal(1, GameData.skillPointsPending);
+
+            player.GetTopMiddleSkillButton().onClick.Invoke();
+            run.Run(0.2f);
+            popup = UIScreenManager.Instance.GetScreenComponent<UISkillInfoPopup>();
+            popup.upgradeButton.onClick.Invoke();
+            Assert.Equal(1, GameData.skillLevels[(int)SkillType.PickDamage]);
+            Assert.Equal(0, GameData.skillPointsPending);
+            Assert.Equal(10f, StatController.CalculatedStats[Stat.ActiveDamage]);
+            Assert.Equal("1/10", popup.levelText.text);
+
+            // No point left: refused.
+            popup.upgradeButton.onClick.Invoke();
+            Assert.Equal(1, GameData.skillLevels[(int)SkillType.PickDamage]);
+
+            // Transcending the tree costs pearls once the prestige level allows it, and raises the cap.
+            PrestigeController.SetupPrestige(1);
+            EnderPearls.Award(1);
+            UIEnderStore store = ChestTests.ShowTab<UIEnderStore>(run, "StoreScreen", 3);
+            ChestTests.Click(store, "PlayerTreeButton");
+            ChestTests.Popup(run, "UI_POPUP/SPEND_ENDER_TITLE").OnGoodButton();
+            Assert.Equal(1, GameData.skillTreePrestigeLevels[(int)SkillTree.Player]);
+            Assert.Equal(0, EnderPearls.UIinteger);
+            Assert.Equal(20, SkillController.GetSkillData(SkillType.PickDamage).MaxLevel);
+            Assert.False(SkillController.Instance.TreeIsTranscendable(SkillTree.Player));
+            PlayerLoop.Quit();
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void PrestigeIsRefusedBelowTheRequirementAndOtherwiseResetsAndAwardsPearls()
+    {
+        Launch(nameof(Prestige));
+    }
+
+    private static void Prestige(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            ChestTests.Begin(run);
+            UIPrestigeTab tab = ChestTests.ShowTab<UIPrestigeTab>(run, "PlayerEquipMenu", 3);
+            Assert.True(tab.LowerUnavail.activeSelf);
+            ChestTests.Click(tab, "PrestigeButton");
+            run.Run(0.2f);
+            Assert.Equal(typeof(FlybyPopup), ResourceManager.PopupViewController.CurrentPopupType());
+            Assert.Equal(0, PrestigeController.Level);
+
+            for (int i = 0; i <= (int)Biomes.TheEnd; i++)
+            {
+                GameData.biomesUnlocked[i] = true;
+            }
+            BiomeController.SetBiome(Biomes.TheEnd);
+            PickaxeController.UnlockPickaxe(Pickaxe.Endstone);
+            PickaxeGO_Controller.setActivePickaxe(Pickaxe.Endstone, false, false, true);
+            GameData.AddBlockToInventory(BlockIndex.Sand, 50);
+            run.Run(3f);
+            tab = ChestTests.ShowTab<UIPrestigeTab>(run, "PlayerEquipMenu", 3);
+            Assert.True(tab.LowerAvail.activeSelf);
+            ChestTests.Click(tab, "PrestigeButton");
+            ChestTests.Popup(run, "UI_POPUP/PRESTIGE_READY_TITLE").OnGoodButton();
+            run.Run(10f);
+            Assert.Equal(1, PrestigeController.Level);
+            Assert.Equal(PrestigeController.EnderPearlsPerPrestige, EnderPearls.UIinteger);
+            Assert.False(GameData.biomesUnlocked[(int)Biomes.Desert]);
+            Assert.Equal(Biomes.Plain, BiomeController.CurrentBiome.biomeLocation);
+            Assert.Equal(0, Held(BlockIndex.Sand));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<PrestigeEffectScript>());
+            PlayerLoop.Quit();
+            Assert.Empty(run.Errors);
+        }
+    }
+}

@@ -1,0 +1,204 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Pickaxes: buying one in the store tab, upgrading with blocks and with runic, equipping from the
+/// inventory tab, and the pickaxe power.
+/// </summary>
+public class PickaxeTests
+{
+    private static UITabbedWindow OpenTab(string p_screen, int p_index)
+    {
+        UIScreenManager.Instance.Show(p_screen);
+        UITabbedWindow window = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
+        window.ShowTabIndex(p_index);
+        return window;
+    }
+
+    /// <summary>
+    /// A press in the middle of the lower-left quarter of an IMGUI popup box that spans
+    /// p_top..p_bottom of the screen's height: the confirm button of SpendRunicPopup.
+    /// </summary>
+    private static void PressConfirm(GameRun p_run, float p_top, float p_bottom)
+    {
+        float guiY = Screen.height * p_bottom - Screen.height * (p_bottom - p_top) / 8f;
+        Input.SetPointer(new Vector2(Screen.width * 0.3f, Screen.height - guiY), true);
+        p_run.Run(0.1f);
+        Input.SetPointer(Vector2.zero, false);
+    }
+
+    [Fact]
+    public void BuyingAPickaxeInTheStoreSpendsItsBlocksUnlocksAndEquipsIt()
+    {
+        Start.Launch(typeof(PickaxeTests), nameof(Buy), Start.NewDataPath());
+    }
+
+    private static void Buy(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            double woodDamage = PickaxeController.GetMaxDamage();
+            int cost = PickaxeController.GetBlockCost(Pickaxe.Stone);
+            BlockIndex block = PickaxeController.GetPurchaseBlock(Pickaxe.Stone);
+            GameData.AddBlockToInventory(block, cost - 1);
+
+            UIPickaxeStoreRow row = OpenTab("StoreScreen", 1).tabChildren[1].GetComponentsInChildren<UIPickaxeStoreRow>(true).Single(r => r.targetItem != null && r.targetItem.pickaxe == Pickaxe.Stone);
+            Assert.True(row.gameObject.activeSelf);
+            Assert.False(row.targetItem.IsAffordable());
+            row.GetComponentInChildren<Button>().onClick.Invoke();
+            Assert.True(PickaxeController.IsLocked(Pickaxe.Stone));
+            Assert.Equal(cost - 1, GameData.activeBlockInventory[(int)block]);
+
+            GameData.AddBlockToInventory(block, 1);
+            row.GetComponentInChildren<Button>().onClick.Invoke();
+            run.Run(2f);
+            Assert.True(PickaxeController.IsUnlocked(Pickaxe.Stone));
+            Assert.Equal(0, GameData.activeBlockInventory[(int)block]);
+            Assert.Equal(Pickaxe.Stone, PickaxeController.ActivePickaxe);
+            Assert.True(PickaxeController.GetMaxDamage() > woodDamage);
+            Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
+
+            // A pickaxe of a biome not reached is not offered.
+            UIPickaxeStoreRow ruby = OpenTab("StoreScreen", 1).tabChildren[1].GetComponentsInChildren<UIPickaxeStoreRow>(true).Single(r => r.targetItem != null && r.targetItem.pickaxe == Pickaxe.Ruby);
+            Assert.False(ruby.gameObject.activeSelf);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void UpgradingRaisesLevelAndDamageWithinPrestigeAndMaxLevel()
+    {
+        Start.Launch(typeof(PickaxeTests), nameof(Upgrade), Start.NewDataPath());
+    }
+
+    private static void Upgrade(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            GameData.AddBlockToInventory(BlockIndex.Wood, 100);
+
+            // A pickaxe rises one level past the prestige level only.
+            Assert.False(GameData.upgradePickaxeWithBlock(Pickaxe.Wood));
+            Assert.Equal(1, PickaxeController.GetLevel(Pickaxe.Wood));
+
+            PrestigeController.SetupPrestige(20);
+            double damage = PickaxeController.GetMaxDamage();
+            int cost = PickaxeController.GetBlockCost(Pickaxe.Wood);
+            Assert.True(GameData.upgradePickaxeWithBlock(Pickaxe.Wood));
+            Assert.Equal(2, PickaxeController.GetLevel(Pickaxe.Wood));
+            Assert.Equal(100 - cost, GameData.activeBlockInventory[(int)BlockIndex.Wood]);
+            Assert.True(PickaxeController.GetMaxDamage() > damage);
+            Assert.True(PickaxeController.GetBlockCost(Pickaxe.Wood) > cost);
+
+            GameData.pickaxeLevels[(int)Pickaxe.Wood] = PickaxeController.MAX_LEVEL;
+            int wood = GameData.activeBlockInventory[(int)BlockIndex.Wood];
+            Assert.False(GameData.upgradePickaxeWithBlock(Pickaxe.Wood));
+            Assert.Equal(PickaxeController.MAX_LEVEL, PickaxeController.GetLevel(Pickaxe.Wood));
+            Assert.Equal(wood, GameData.activeBlockInventory[(int)BlockIndex.Wood]);
+
+            // A runic pickaxe upgrades from the inventory tab through the runic confirmation.
+            PickaxeController.UnlockPickaxe(Pickaxe.Glass);
+            PickaxeGO_Controller.setActivePickaxe(Pickaxe.Glass);
+            RunicDust.Award(50, RunicDust.RunicRewardOrigins.FreeChest);
+            int runicCost = PickaxeController.GetBlockCost(Pickaxe.Glass);
+            OpenTab("InventoryMenu", 1).tabChildren[1].GetComponent<UIPickaxeInventoryTab>().upgradeButton.onClick.Invoke();
+            Assert.Equal(typeof(SpendRunicPopup), ResourceManager.PopupViewController.CurrentPopupType());
+            Assert.Equal(1, PickaxeController.GetLevel(Pickaxe.Glass));
+            run.Run(0.5f);
+            PressConfirm(run, 0.3f, 0.7f);
+            run.Run(1f);
+            Assert.Equal(2, PickaxeController.GetLevel(Pickaxe.Glass));
+            Assert.Equal(50 - runicCost, RunicDust.GetCount());
+            Assert.False(ResourceManager.PopupViewController.PopupActive());
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheInventoryTabEquipsAnUnlockedPickaxeAndShowsALockedOne()
+    {
+        Start.Launch(typeof(PickaxeTests), nameof(Equip), Start.NewDataPath());
+    }
+
+    private static void Equip(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            PickaxeController.UnlockPickaxe(Pickaxe.Iron);
+            UIPickaxeInventoryItem[] items = OpenTab("InventoryMenu", 1).tabChildren[1].GetComponentsInChildren<UIPickaxeInventoryItem>();
+            Assert.Equal(Enum.GetValues(typeof(Pickaxe)).Length, items.Length);
+
+            UIPickaxeInventoryItem iron = items.Single(i => i.pickaxe == Pickaxe.Iron);
+            Assert.False(iron.lockRoot.activeSelf);
+            iron.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(Pickaxe.Iron, PickaxeController.ActivePickaxe);
+            Assert.True(iron.equippedRoot.activeSelf);
+            Assert.False(items.Single(i => i.pickaxe == Pickaxe.Wood).equippedRoot.activeSelf);
+
+            UIPickaxeInventoryItem diamond = items.Single(i => i.pickaxe == Pickaxe.Diamond);
+            Assert.True(diamond.lockRoot.activeSelf);
+            diamond.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(Pickaxe.Iron, PickaxeController.ActivePickaxe);
+            Assert.Equal(typeof(PickaxeLockedPopup), ResourceManager.PopupViewController.CurrentPopupType());
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void ThePowerChargesWithHitsBurnsForItsDurationThenCoolsDownAlsoWhileAway()
+    {
+        Start.Launch(typeof(PickaxeTests), nameof(Power), Start.NewDataPath());
+    }
+
+    private static void Power(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(1f);
+            Assert.Equal(PickaxePowerController.PowerState.CooldownComplete, PickaxePowerController.CurrentPowerState);
+            double damage = PickaxeController.GetMaxDamage();
+            for (int i = 0; i < 99; i++)
+            {
+                GameData.truePick();
+            }
+            Assert.False(PickaxePowerController.IsActive);
+            GameData.truePick();
+            Assert.True(PickaxePowerController.IsActive);
+            Assert.True(PickaxeController.GetMaxDamage() > damage);
+            // Nothing is bought while the pickaxe burns.
+            GameData.AddBlockToInventory(BlockIndex.Clay, 100);
+            Assert.False(GameData.purchasePickaxeWithBlock(Pickaxe.Stone, new ItemCost(BlockIndex.Clay, 25)));
+
+            run.Run(20f);
+            Assert.Equal(PickaxePowerController.PowerState.Cooldown, PickaxePowerController.CurrentPowerState);
+            Assert.Equal(damage, PickaxeController.GetMaxDamage());
+            float cooldown = PickaxePowerController.CurrentCooldown;
+            Assert.True(cooldown > 100f);
+            for (int i = 0; i < 100; i++)
+            {
+                GameData.truePick();
+            }
+            Assert.False(PickaxePowerController.IsActive);
+
+            PlayerLoop.SendApplicationPause(true);
+            UnbiasedTime.Instance.Advance(TimeSpan.FromSeconds(60));
+            PlayerLoop.SendApplicationPause(false);
+            run.Run(2f);
+            Assert.InRange(PickaxePowerController.CurrentCooldown, cooldown - 64f, cooldown - 60f);
+
+            PlayerLoop.SendApplicationPause(true);
+            UnbiasedTime.Instance.Advance(TimeSpan.FromHours(1));
+            PlayerLoop.SendApplicationPause(false);
+            run.Run(2f);
+            Assert.Equal(PickaxePowerController.PowerState.CooldownComplete, PickaxePowerController.CurrentPowerState);
+            Assert.Equal(1, RecordsController.GetIntRecord(Record.PickaxePowerUses));
+            Assert.Empty(run.Errors);
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using AmpBackend;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Redeem codes and the AMP backend's checks, against the loopback AMP stand-in server. The game's
+/// requests really go over HTTP, so frames are stepped with short real pauses while one is in flight.
+/// </summary>
+public class RedeemTests
+{
+    // Steps frames until p_done holds (the reply arrived and the game handled it).
+    private static void WaitFor(Func<bool> p_done)
+    {
+        for (int i = 0; i < 500 && !p_done(); i++)
+        {
+            PlayerLoop.Step(0.05f);
+            Thread.Sleep(10);
+        }
+        Assert.True(p_done());
+    }
+
+    // A few frames with real time between them, for a reply that changes nothing to be handled.
+    private static void Settle()
+    {
+        for (int i = 0; i < 30; i++)
+        {
+            PlayerLoop.Step(0.05f);
+            Thread.Sleep(10);
+        }
+    }
+
+    private static int HashFailures()
+    {
+        return FB.AppEvents.Count(e => e.Name == "hash_failure");
+    }
+
+    private static UIRedeemCodePopup Submit(string p_code)
+    {
+        UIScreenManager.Instance.BackToRoot();
+        UIScreenManager.Instance.Show("SocialScreen");
+        UISettingsScreen settings = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>().GetComponentInChildren<UISettingsScreen>(true);
+        settings.transform.Find("AmpCodesButton").GetComponent<Button>().onClick.Invoke();
+        UIRedeemCodePopup popup = UIScreenManager.Instance.GetActiveScreenComponent<UIRedeemCodePopup>();
+        popup.enterCodeButtonGraphic.GetComponent<Button>().onClick.Invoke();
+        popup.codeInput.text = p_code;
+        popup.OnInputStringChanged(p_code);
+        popup.submitButton.onClick.Invoke();
+        return popup;
+    }
+
+    [Fact]
+    public void AKnownCodeGrantsItsRewardsOnceAndOthersAreRefused()
+    {
+        Start.Launch(typeof(RedeemTests), nameof(Redeem), Start.NewDataPath());
+    }
+
+    private static void Redeem(string p_dataPath)
+    {
+        using (var server = new AmpServer())
+        using (var run = new GameRun(p_dataPath))
+        {
+            server.AddCode("DIG50", new { type = "runic", amount = 50 }, new { type = "block", id = "Dirt", amount = 20 });
+            run.Run(2f);
+            int runic = RunicDust.GetCount();
+            int dirt = GameData.activeBlockInventory[(int)BlockIndex.Dirt];
+
+            UIRedeemCodePopup popup = Submit("");
+            AudioClip error = ResourceManager.audioClips[ResourceManager.AudioLabel.InsufficientFunds];
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.clip == error && s.isPlaying);
+            Settle();
+            Assert.Empty(server.Requests);
+            Assert.Equal("Enter AMP Code", popup.titleText.text);
+
+            popup = Submit("dig50");
+            WaitFor(() => popup.dotsText.text == "Success!");
+            Assert.Equal(runic + 50, RunicDust.GetCount());
+            Assert.Equal(dirt + 20, GameData.activeBlockInventory[(int)BlockIndex.Dirt]);
+            run.Run(3f);
+            Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
+
+            foreach (string code in new[] { "DIG50", "NOPE" })
+            {
+                popup = Submit(code);
+                WaitFor(() => popup.dotsText.text == "X_X");
+            }
+            Assert.Equal(runic + 50, RunicDust.GetCount());
+            Assert.Equal(3, server.Requests.Count);
+
+            // With the server gone the popup closes.
+            server.Dispose();
+            popup = Submit("DIG51");
+            WaitFor(() => UIScreenManager.Instance.GetActiveScreenName() == "Main");
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void AmpVersionCheckAcceptsASignedReplyAndRejectsATamperedOne()
+    {
+        Start.Launch(typeof(RedeemTests), nameof(VersionCheck), Start.NewDataPath());
+    }
+
+    private static void VersionCheck(string p_dataPath)
+    {
+        using (var server = new AmpServer())
+        using (var run = new GameRun(p_dataPath))
+        {
+            server.SetLatestVersion("9.9", "Bigger blocks");
+            run.Run(2f);
+            int failures = HashFailures();
+            Fentetix.AMPVersionCheck.ExecuteCheck();
+            WaitFor(() => server.Requests.Count == 1);
+            Settle();
+            // Checked within the hour: no second request.
+            Fentetix.AMPVersionCheck.ExecuteCheck();
+            Settle();
+            Assert.Single(server.Requests);
+            Assert.Equal(failures, HashFailures());
+
+            server.TamperReplies = true;
+            UnbiasedTime.Instance.Advance(TimeSpan.FromHours(2));
+            Fentetix.AMPVersionCheck.ExecuteCheck();
+            WaitFor(() => HashFailures() == failures + 1);
+            Assert.Equal("AmpResponse-version", FB.AppEvents.Last(e => e.Name == "hash_failure").Parameters["fb_content_id"]);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
+    public void ReceiptCheckAnswersUnpaidUnlessTheProductIsMarkedPaid()
+    {
+        Start.Launch(typeof(RedeemTests), nameof(Receipts), Start.NewDataPath());
+    }
+
+    private static void Receipts(string p_dataPath)
+    {
+        using (var server = new AmpServer())
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(2f);
+            int runic = RunicDust.GetCount();
+            var receipt = new Dictionary<string, string> { { "token", "receipt-1" }, { "signature", "signed" } };
+            Fentetix.AMPPurchaseValidation.VerifyPurchase(Struts.IAP.RunicSmall, receipt);
+            WaitFor(() => server.Requests.Count == 2);
+            Settle();
+            Assert.Equal(runic, RunicDust.GetCount());
+            Assert.Equal(0, RecordsController.GetIntRecord(Record.IAPsPurchasedValid));
+
+            Billing.MarkPaid(Struts.ProductIDforIAP(Struts.IAP.RunicSmall));
+            Fentetix.AMPPurchaseValidation.VerifyPurchase(Struts.IAP.RunicSmall, receipt);
+            WaitFor(() => RunicDust.GetCount() > runic);
+            Assert.Equal(runic + Struts.RunicRewardForIAP(Struts.IAP.RunicSmall), RunicDust.GetCount());
+            Assert.Equal(1, RecordsController.GetIntRecord(Record.IAPsPurchasedValid));
+            Assert.Empty(run.Errors);
+        }
+    }
+}
