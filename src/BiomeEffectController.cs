@@ -18,6 +18,8 @@ public class BiomeEffectController : MonoBehaviour
 	void Start ()
 	{
 		BiomeController.BiomeChange += OnBiomeChange;
+		// The biome set before this Start (the load's) gets its effect too.
+		OnBiomeChange();
 	}
 
 	/// <summary>

@@ -10,6 +10,7 @@ using UnityEngine.UI;
 public static class ChestScene
 {
     private const int ARTIFACT_DISPLAY_COUNT = 12;
+    private const int CHEST_PARTICLE_COUNT = 3;
 
     private static readonly SkillType[][] s_trees =
     {
@@ -81,7 +82,16 @@ public static class ChestScene
         chests.chestDisplayData = Array.ConvertAll(sizes, s => new ChestDisplayData() { size = s, sprite = Resources.Load<Sprite>("Textures/Chests/" + s) });
         chests.chestOpenScenePrefab = BuildChestAnimation();
 
-        MainScene.Root("psChest").AddComponent<psChest>();
+        // The chest's particles, which take the looks of the blocks it drops.
+        psChest particles = MainScene.Root("psChest").AddComponent<psChest>();
+        particles.ChestParticleSystems = new ParticleSystem[CHEST_PARTICLE_COUNT];
+        particles.ChestParticleRenderers = new ParticleSystemRenderer[CHEST_PARTICLE_COUNT];
+        for (int i = 0; i < CHEST_PARTICLE_COUNT; i++)
+        {
+            GameObject system = MainScene.Child(particles.transform, "Particles" + i);
+            particles.ChestParticleSystems[i] = system.AddComponent<ParticleSystem>();
+            particles.ChestParticleRenderers[i] = system.AddComponent<ParticleSystemRenderer>();
+        }
         MainScene.Root("ChestDiscoverController").AddComponent<ChestDiscoverController>();
         MainScene.Root("ChestMemory").AddComponent<ChestMemory>();
 
@@ -98,7 +108,8 @@ public static class ChestScene
     }
 
     /// <summary>
-    /// The generic chest opening: a tap anywhere opens the chest one drop at a time.
+    /// The generic chest opening: a tap anywhere opens the chest one drop at a time; light rays turn
+    /// behind it.
     /// </summary>
     private static GameObject BuildChestAnimation()
     {
@@ -114,6 +125,9 @@ public static class ChestScene
         chest.layoutDummyPrefab = MainScene.Prefab("Chests/ChestItemDummy");
         chest.layout = MainScene.Child(animation.transform, "Layout").AddComponent<UIGridLayout>();
         MainScene.Button(animation.transform, "TapArea", chest.OpenChest);
+        GameObject rays = MainScene.Child(animation.transform, "Rays");
+        rays.AddComponent<SpriteRenderer>();
+        MainScene.Bind(rays.AddComponent<SpriteRotator>(), "rateOfRotation", 30f);
         MainScene.Prefab("Chests/Effects/Confetti_02");
         return animation;
     }
@@ -128,6 +142,9 @@ public static class ChestScene
             widget.isFreeChest = i >= ChestController.MAX_CHEST_SLOTS;
             widget.chestIndex = widget.isFreeChest ? i - ChestController.MAX_CHEST_SLOTS : i;
             widget.playIntroAnimComponent = widget.gameObject.AddComponent<UIPlayAnimation>();
+            widget.playIntroAnimComponent.targetAnimation = widget.gameObject.AddComponent<Animation>();
+            widget.playIntroAnimComponent.targetAnimation.clip = new AnimationClip { name = "ChestWidgetIntro", length = 0.5f };
+            widget.playIntroAnimComponent.specificAnimationName = "ChestWidgetIntro";
             MainScene.Button(widget.transform, "TapButton", widget.OnChestTap);
             tab.chestWidgets[i] = widget;
         }
@@ -188,6 +205,8 @@ public static class ChestScene
 
         UIFurnaceBlockSelectScreen select = MainScene.Screen<UIFurnaceBlockSelectScreen>("UIFurnaceBlockSelectScreen", true);
         select.tweenToTarget = select.gameObject.AddComponent<ScrollViewTween>();
+        select.tweenToTarget.scrollRect = MainScene.Child(select.transform, "ScrollView").AddComponent<ScrollRect>();
+        select.layout = select.tweenToTarget.scrollRect.content.gameObject.AddComponent<GridLayoutGroup>();
         select.biomePrototype = MainScene.Prefab("Furnace/BiomeGroup");
         UIBlockBiomeGroup group = select.biomePrototype.AddComponent<UIBlockBiomeGroup>();
         group.isFurnace = true;

@@ -61,8 +61,12 @@ public static class SocialScene
         window.arrowController = MainScene.Child(window.transform, "TabArrow").AddComponent<UITabArrowIndicator>();
 
         UISocialTab social = MainScene.Child(window.transform, "SocialTab").AddComponent<UISocialTab>();
-        MainScene.Button(social.transform, "AchievementsButton", social.AchievementAction);
-        MainScene.Button(social.transform, "LeaderboardsButton", social.LeaderboardAction);
+        // The achievement and leaderboard buttons take this platform's images when the tab starts.
+        social.achieveImages = new[] { MainScene.Button(social.transform, "AchievementsButton", social.AchievementAction).gameObject.AddComponent<Image>() };
+        social.leaderboardImages = new[] { MainScene.Button(social.transform, "LeaderboardsButton", social.LeaderboardAction).gameObject.AddComponent<Image>() };
+        OnEnableEventTrigger images = social.gameObject.AddComponent<OnEnableEventTrigger>();
+        images.triggerOnStart = true;
+        images.ResponseCallback = MainScene.Trigger(social.SetupPlatformSpecificSocialImages);
         MainScene.Button(social.transform, "ShareButton", social.ShareAction);
         MainScene.Button(social.transform, "InviteButton", social.InviteAction);
         MainScene.Button(social.transform, "AboutButton", social.AboutAction);
@@ -72,8 +76,8 @@ public static class SocialScene
 
         UISettingsScreen settings = MainScene.Child(window.transform, "SettingsTab").AddComponent<UISettingsScreen>();
         MainScene.Button(settings.transform, "AudioButton", settings.ToggleAudio);
-        MainScene.Button(settings.transform, "VibrateButton", settings.ToggleVibrate);
-        MainScene.Button(settings.transform, "CreepVibrateButton", settings.ToggleCreepVibrate);
+        MobileOnly(settings, MainScene.Button(settings.transform, "VibrateButton", settings.ToggleVibrate).gameObject);
+        MobileOnly(settings, MainScene.Button(settings.transform, "CreepVibrateButton", settings.ToggleCreepVibrate).gameObject);
         MainScene.Button(settings.transform, "ShadowsButton", settings.ToggleShadows);
         MainScene.Button(settings.transform, "BatterySaverButton", settings.ToggleBatterySaver);
         MainScene.Button(settings.transform, "BreakAnimationButton", settings.ToggleBreakAnimation);
@@ -99,12 +103,26 @@ public static class SocialScene
         window.arrowController.tabTargetData = targets;
     }
 
+    /// <summary>
+    /// A control that only phones have: hidden until its platform check shows it.
+    /// </summary>
+    private static void MobileOnly(Component p_page, GameObject p_target)
+    {
+        p_target.SetActive(false);
+        SetActiveForPlatform platform = p_page.gameObject.AddComponent<SetActiveForPlatform>();
+        platform.activeMobile = true;
+        platform.targetObject = p_target;
+    }
+
     private static void BuildAboutScreen()
     {
         UIFAQScreen about = MainScene.Screen<UIFAQScreen>("AboutScreen");
         about.textAsset = Resources.Load<TextAsset>("Text/About");
         MainScene.Button(about.transform, "FeedbackButton", about.FeedbackAction);
         MainScene.Button(about.transform, "ContactButton", about.ContantUsAction);
+        UIOpenURL rate = MainScene.Child(about.transform, "RateButton").AddComponent<UIOpenURL>();
+        rate.url = GameData.GoogleRateURL;
+        rate.gameObject.AddComponent<Button>().onClick.AddPersistentListener(rate.OpenURL);
     }
 
     private static void BuildAchievementPopup()

@@ -4,8 +4,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Part of the main scene (see MainScene): the gear, runic and ender store pages of "StoreScreen"
-/// (pages 0, 2, 3), the gear page of "InventoryMenu" (page 2), the gear info popup, the seasonal
-/// event modals, the festive egg popup, the in-app purchase objects and the runic purchase effect.
+/// (pages 0, 2, 3), the gear page of "InventoryMenu" (page 2), the artifact page of
+/// "PlayerEquipMenu" (page 2), the gear info popup, the seasonal event modals, the festive egg
+/// popup, the in-app purchase objects and the runic purchase effect.
 /// </summary>
 public static class StoreScene
 {
@@ -20,6 +21,8 @@ public static class StoreScene
         BuildRunicStore(ChestScene.Tab(store, 2, "RunicStoreTab"));
         BuildEnderStore(ChestScene.Tab(store, 3, "EnderStoreTab"));
         BuildGearInventory(ChestScene.Tab(ChestScene.TabbedScreen("InventoryMenu"), 2, "GearInventoryTab"));
+        GameObject artifacts = ChestScene.Tab(ChestScene.TabbedScreen("PlayerEquipMenu"), 2, "ArtifactTab");
+        MainScene.Child(artifacts.transform, "DustCount").AddComponent<UIArtifactDustCount>();
 
         UIGearInfoPopup info = MainScene.Screen<UIGearInfoPopup>("GearInfoPopup", true);
         MainScene.Button(info.transform, "CloseButton", info.OnCloseButton);
@@ -37,6 +40,15 @@ public static class StoreScene
     private static void BuildGearStore(GameObject p_tab)
     {
         UIGearStoreTab tab = p_tab.AddComponent<UIGearStoreTab>();
+        // The cases keep at least three to a row, shrinking when the page is narrower than that.
+        GridLayoutGroup grid = MainScene.Child(tab.transform, "Grid").AddComponent<GridLayoutGroup>();
+        ((RectTransform)grid.transform).sizeDelta = new Vector2(960f, 1600f);
+        grid.cellSize = new Vector2(320f, 320f);
+        grid.spacing = new Vector2(20f, 20f);
+        GridLayoutHelper helper = grid.gameObject.AddComponent<GridLayoutHelper>();
+        helper.target = grid;
+        grid.gameObject.AddComponent<OnEnableEventTrigger>().ResponseCallback = MainScene.Trigger(helper.CheckLayoutSize);
+        tab.layout = grid;
         GameObject template = MainScene.Child(tab.transform, "GearStoreItem");
         UIGearStoreItem item = template.AddComponent<UIGearStoreItem>();
         item.buyButton = MainScene.Button(template.transform, "BuyButton", item.OnBuyButton);
@@ -57,13 +69,26 @@ public static class StoreScene
             view.amountTexts[i] = MainScene.Child(row, "Amount").AddComponent<TextMeshProUGUI>();
             view.priceTexts[i] = MainScene.Child(row, "Price").AddComponent<TextMeshProUGUI>();
             view.buyButtons[i] = MainScene.Child(row, "BuyButton").AddComponent<Button>();
+            view.buyButtons[i].gameObject.AddComponent<ChangeSpriteForPlatform>().targetImage = view.buyButtons[i].gameObject.AddComponent<Image>();
         }
+
+        // The offerwall's button shows only while the player may use the offerwall.
+        GameObject offerwall = MainScene.Child(view.transform, "OfferwallButton");
+        offerwall.AddComponent<Button>().onClick.AddPersistentListener(offerwall.AddComponent<UIOfferwallHelper>().ShowOfferwall);
+        UISetActive show = view.gameObject.AddComponent<UISetActive>();
+        show.target = offerwall;
+        UIWindowsStoreGate gate = view.gameObject.AddComponent<UIWindowsStoreGate>();
+        gate.includeOfferWallAvailability = true;
+        gate.defaultTrigger = MainScene.Trigger(show.SetTargetActive);
+        gate.windowsStoreTrigger = MainScene.Trigger(show.SetTargetDisabled);
+        view.gameObject.AddComponent<OnEnableEventTrigger>().ResponseCallback = MainScene.Trigger(gate.ExecuteTrigger);
     }
 
     private static void BuildEnderStore(GameObject p_tab)
     {
         UIEnderStore store = p_tab.AddComponent<UIEnderStore>();
         Transform t = store.transform;
+        MainScene.Child(t, "PearlCount").AddComponent<UIEnderPearl>();
         MainScene.Button(t, "EnderChestButton", store.OnEnderChestButton);
         MainScene.Button(t, "AbilitySlotButton", store.OnAbilitySlotButton);
         MainScene.Button(t, "ArtifactSlotButton", store.OnArtifactSlotButton);
@@ -81,6 +106,7 @@ public static class StoreScene
         UIGearInventoryGroupView group = row.AddComponent<UIGearInventoryGroupView>();
         group.uiGrid = MainScene.Child(row.transform, "Grid").AddComponent<UIGridLayout>();
         group.layourRebuilder = row.AddComponent<UILayoutRebuilder>();
+        group.layourRebuilder.target = (RectTransform)row.transform;
         GameObject cell = MainScene.Child(row.transform, "GearItem");
         UIGearInventoryItem item = cell.AddComponent<UIGearInventoryItem>();
         MainScene.Button(cell.transform, "Button", item.OnItemClick);

@@ -9,7 +9,7 @@ using TMPro;
 /// (PickaxeScript), the bucket's liquid (WavySprite), the HUD ability buttons (UIAbilityScreen),
 /// the pickaxe tabs ("InventoryMenu" page 1, "StoreScreen" page 1), the ability tab
 /// ("PlayerEquipMenu" page 1), the "AbilityInfoPopup", "UIBlockRoulette" and "SpendRunicPopup"
-/// screens and the prefabs that abilities load.
+/// screens, the prefabs that abilities load and the floor that their thrown objects fall onto.
 /// </summary>
 public static class ToolScene
 {
@@ -116,22 +116,34 @@ public static class ToolScene
     }
 
     /// <summary>
-    /// The prefabs have no animations here: a potion starts drinking as it appears, the anvil
-    /// lands (its Callback) once its delay and clip have played, and the TNT block waits inactive
-    /// until TNTAbility throws it.
+    /// The prefabs have no animations here: a potion starts drinking as it appears and throws its
+    /// empty bottle to the floor, the anvil lands (its Callback) once its delay and clip have played,
+    /// and the TNT block waits inactive until TNTAbility throws it in an arc onto the block (a block
+    /// that reaches the floor is put away).
     /// </summary>
     private static void BuildAbilityPrefabs()
     {
         MainScene.Prefab("Abilities/Drill/Drill").AddComponent<DrillObject>();
 
+        GameObject floor = MainScene.Root("Quad_Floor");
+        floor.transform.position = new Vector3(0f, -4f, -5f);
+        floor.transform.localScale = new Vector3(20f, 0.1f, 20f);
+        floor.AddComponent<Collider>();
+        floor.AddComponent<QuadFloorScript>();
+
         GameObject tnt = MainScene.Prefab("Abilities/TNT/TNT");
+        tnt.tag = "ExplodeBlocks";
         tnt.AddComponent<Rigidbody>();
+        tnt.AddComponent<Collider>();
         tnt.AddComponent<Renderer>();
         MainScene.Child(tnt.transform, "Sparks").AddComponent<Renderer>();
         GameObject explode = MainScene.Child(tnt.transform, "ExplodeEffect");
         explode.AddComponent<ParticleSystem>();
         explode.AddComponent<ParticleSystemRenderer>();
-        tnt.AddComponent<TNTBlock>();
+        TNTBlock tntBlock = tnt.AddComponent<TNTBlock>();
+        tntBlock.xForce = -180f;
+        tntBlock.yForce = 500f;
+        tntBlock.zForce = 340f;
         tnt.SetActive(false);
 
         foreach (string potion in s_potions)
@@ -140,7 +152,18 @@ public static class ToolScene
             OnEnableEventTrigger intro = bottle.AddComponent<OnEnableEventTrigger>();
             intro.triggerOnStart = true;
             intro.ResponseCallback = new EventTrigger.TriggerEvent();
-            intro.ResponseCallback.AddPersistentListener(bottle.AddComponent<Potion>().IntroAnimationComplete);
+            Potion drink = bottle.AddComponent<Potion>();
+            intro.ResponseCallback.AddPersistentListener(drink.IntroAnimationComplete);
+            drink.FullBottle = MainScene.Child(bottle.transform, "FullBottle").transform;
+            drink.EmptyBottle = MainScene.Child(bottle.transform, "EmptyBottle").transform;
+            drink.EmptyBottle.gameObject.AddComponent<Rigidbody>();
+            drink.EmptyBottle.gameObject.AddComponent<Collider>().isTrigger = true;
+            PotionEmpty empty = drink.EmptyBottle.gameObject.AddComponent<PotionEmpty>();
+            empty.xForce = 75f;
+            empty.yForce = 150f;
+            empty.targetScale = 0.5f;
+            empty.shrinkSpeed = 1f;
+            drink.EmptyBottle.gameObject.SetActive(false);
         }
         foreach (string particles in s_particles)
         {
@@ -150,13 +173,25 @@ public static class ToolScene
         crit.AddComponent<ParticleSystem>();
         crit.AddComponent<CritParticleEffectScript>();
 
-        MainScene.Prefab("Prefabs/Abilities/TeleportEffect").AddComponent<TeleportEffect>();
+        // The teleport's sparkle spins and grows.
+        TeleportEffect teleport = MainScene.Prefab("Prefabs/Abilities/TeleportEffect").AddComponent<TeleportEffect>();
+        teleport.TeleportSparkleEffect = MainScene.Child(teleport.transform, "Sparkle");
+        teleport.TeleportSparkleEffect.AddComponent<ParticleSystem>();
+        teleport.TeleportSparkleEffect.AddComponent<RotateOverTime>().rotatePerSecond = new Vector3(0f, 0f, 180f);
+        ScaleOverTime grow = teleport.TeleportSparkleEffect.AddComponent<ScaleOverTime>();
+        grow.targetScale = new Vector3(3f, 3f, 3f);
+        grow.speed = 2f;
+        teleport.TeleportSparkleEffect.SetActive(false);
 
         GameObject anvil = MainScene.Prefab("Abilities/MagicAnvil/MagicAnvil");
         MagicalAnvilEffect anvilEffect = anvil.AddComponent<MagicalAnvilEffect>();
         anvilEffect.DelaySecondsAnimation = 0.5f;
+        // The clip shakes the camera as the anvil lands.
+        anvilEffect.AnvilAnimation = anvil.AddComponent<Animation>();
+        anvilEffect.AnvilAnimation.clip = new AnimationClip { name = "MagicAnvil", length = 1f };
+        anvilEffect.AnvilAnimation.clip.AddEvent(new AnimationEvent { functionName = "CameraShake", time = 1f });
         UIDelayTrigger landing = anvil.AddComponent<UIDelayTrigger>();
-        landing.delay = anvilEffect.DelaySecondsAnimation + 1f;
+        landing.delay = anvilEffect.DelaySecondsAnimation + anvilEffect.AnvilAnimation.clip.length;
         landing.trigger = new EventTrigger.TriggerEvent();
         landing.trigger.AddPersistentListener(anvilEffect.Callback);
         OnEnableEventTrigger drop = anvil.AddComponent<OnEnableEventTrigger>();

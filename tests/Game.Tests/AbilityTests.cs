@@ -107,7 +107,19 @@ public class AbilityTests
             float before = StatController.CalculatedStats[p_stat];
             Ability potion = Use(p_type);
             Assert.Equal(Ability.AbilityState.InUse, potion.CurrentAbilityState);
-            run.Run(3f);
+            // A potion's bottle is drunk, and its empty bottle is thrown and shrinks until it breaks
+            // on the floor; the spell has none.
+            Potion bottle = UnityEngine.Object.FindObjectOfType<Potion>();
+            Assert.Equal(p_type != AbilityType.EnchantSpell, bottle != null);
+            run.Run(2.5f);
+            if (bottle != null)
+            {
+                PotionEmpty empty = bottle.EmptyBottle.GetComponent<PotionEmpty>();
+                Assert.True(empty.gameObject.activeSelf && !bottle.FullBottle.gameObject.activeSelf);
+                Assert.InRange(empty.transform.localScale.x, 0.5f, 0.9f);
+                Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.clip == empty.GlassBreakSound && s.isPlaying);
+            }
+            run.Run(0.5f);
             float boosted = StatController.CalculatedStats[p_stat];
             Assert.True(boosted > before);
 
@@ -118,6 +130,7 @@ public class AbilityTests
 
             run.Run(potion.BaseDuration + 1f);
             Assert.Equal(before, StatController.CalculatedStats[p_stat]);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Potion>());
             Assert.Equal(Ability.AbilityState.OnCoolDown, potion.CurrentAbilityState);
             Assert.InRange(potion.CoolDown, potion.BaseCoolDown - 4, potion.BaseCoolDown);
             Use(p_type);
@@ -148,6 +161,8 @@ public class AbilityTests
             // TNT throws 5 blocks at level 3, the explosion breaks 7, the anvil its stack of 1.
             int expected = p_type == AbilityType.TNT ? 5 : (p_type == AbilityType.Potato ? 7 : 1);
             Assert.True(BlocksMined() - mined >= expected);
+            // The anvil shakes the camera as it lands.
+            Assert.Equal(p_type == AbilityType.LightningStrike ? 1 : 0, EZCameraShake.CameraShaker.Shakes.Count);
             if (p_type == AbilityType.Drill)
             {
                 Assert.NotNull(UnityEngine.Object.FindObjectOfType<DrillObject>());
@@ -208,6 +223,10 @@ public class AbilityTests
             Ability teleport = Use(AbilityType.Teleport);
             run.Run(3f);
             Assert.NotEqual(Biomes.Plain, BiomeController.CurrentBiome.biomeLocation);
+            // The flash's sparkle spins and grows towards its size.
+            Transform sparkle = UnityEngine.Object.FindObjectOfType<TeleportEffect>().TeleportSparkleEffect.transform;
+            Assert.InRange(sparkle.localScale.x, 2.9f, 3f);
+            Assert.NotEqual(0f, sparkle.eulerAngles.z);
             run.Run(teleport.BaseDuration + 3f);
             Assert.Equal(Biomes.Plain, BiomeController.CurrentBiome.biomeLocation);
             Assert.Equal(Ability.AbilityState.OnCoolDown, teleport.CurrentAbilityState);

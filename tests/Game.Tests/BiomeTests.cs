@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class BiomeTests
 {
-    private static void ClickMapButton(Biomes p_biome)
+    internal static void ClickMapButton(Biomes p_biome)
     {
         UIScreenManager.Instance.Show("BiomeScreen");
         UIScreenManager.UIScreen map = UIScreenManager.Instance.GetScreenComponent<UIScreenManager.UIScreen>();
@@ -128,7 +128,7 @@ public class BiomeTests
     /// <summary>
     /// Presses on the mob, as a finger would, until it is gone.
     /// </summary>
-    private static int TapMobUntilGone(GameRun p_run)
+    internal static int TapMobUntilGone(GameRun p_run)
     {
         int presses = 0;
         while (Mob != null && presses < 200)

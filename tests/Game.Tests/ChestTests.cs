@@ -183,6 +183,11 @@ public class ChestTests
             }
             Assert.Equal(opened + 1, RecordsController.GetIntRecord(Record.ChestsOpened));
             Assert.Equal(ChestData.ChestState.Empty, chest.chestState);
+            // The chest's particles take the looks of its blocks; rays turn behind the opening chest.
+            Assert.Same(BlockLevelManager.Instance.GetBlockResource(drops.generatedBlocks[0]).BlockBreakMaterial[0], psChest.Instance.ChestParticleRenderers[0].sharedMaterial);
+            Transform rays = UnityEngine.Object.FindObjectOfType<ChestAnimationNew>().transform.Find("Rays");
+            run.Run(1f);
+            Assert.InRange(rays.eulerAngles.z, 29f, 31f);
 
             int items = drops.numGenereatedItems;
             string firstBlock = Localizer.GetLocalString(drops.generatedBlocks[0]);

@@ -135,9 +135,16 @@ public class DailyTutorialTests
             run.Run(4f);
 
             // 3: earn picks, then a skill point and the hopper skill.
-            Current<FTETutorial_3>();
+            // The picks bar fills toward the goal, then shows full in the full colour.
+            UIBarFill bar = Current<FTETutorial_3>().ProgressBarFill;
+            GameData.EarnPicks(10);
+            run.Run(0.2f);
+            Assert.InRange(bar.barImage.fillAmount, 0.01f, 0.99f);
+            Assert.Equal(ResourceManager.progressBarMidway, bar.barImage.color);
             GameData.EarnPicks(1e6);
             run.Run(1.5f);
+            Assert.Equal(1f, bar.barImage.fillAmount);
+            Assert.Equal(ResourceManager.progressBarFull, bar.barImage.color);
             for (int i = 0; i < 5 && !GameData.tutorialsCompleted[(int)TutorialType.FTE3_skill]; i++)
             {
                 Tap(run);

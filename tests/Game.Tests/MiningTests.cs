@@ -67,6 +67,20 @@ public class MiningTests
             Assert.Equal(taps * damage, GameData.currentPicks, 6);
             Assert.Contains(CurrentBlock.BlockType, GameBalance.gameBalance.BiomeDef[Biomes.Plain].Keys);
             Assert.Equal(CurrentBlock.BlockBaseHealth, CurrentBlock.BlockCurrentHealth);
+
+            // A rare block sparkles when it comes up; a common one does not.
+            psSparkle sparkle = UnityEngine.Object.FindObjectOfType<psSparkle>();
+            Assert.Equal(BlockLevelManager.IsBlockRare(CurrentBlock.BlockType), sparkle.pEmitter.emit);
+            BlockLevelManager.AddBlocksToStack(BlockIndex.Pumpkin, 1);
+            while (RecordsController.GetDoubleRecord(Record.LifetimeBlocksBroken) < 2)
+            {
+                Thread.Sleep(TOUCH_GAP_MS);
+                tapSurface.onClick.Invoke();
+            }
+            Assert.Equal(BlockIndex.Pumpkin, CurrentBlock.BlockType);
+            Assert.True(sparkle.pEmitter.emit && sparkle.pRenderer.enabled);
+            BlockLevelManager.ChangeCurrentBlock(BlockIndex.Dirt);
+            Assert.False(sparkle.pEmitter.emit || sparkle.pRenderer.enabled);
             Assert.Empty(run.Errors);
         }
     }

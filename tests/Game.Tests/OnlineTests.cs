@@ -258,6 +258,15 @@ public class OnlineTests
             Assert.Equal(SpecialEvent.Lucky, GameData.ACTIVE_SEASON);
             Assert.True(PluginController.IsOfferwallEnabled());
             Assert.True(GameData.rateDisabled);
+            // The runic store now offers the offerwall, which the SDK cannot show yet.
+            UIScreenManager.Instance.BackToRoot();
+            UIScreenManager.Instance.Show("StoreScreen");
+            UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>().ShowTabIndex(2);
+            Transform offerwall = UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>().tabChildren[2].transform.Find("OfferwallButton");
+            Assert.True(offerwall.gameObject.activeSelf);
+            offerwall.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("UI_POPUP/OFFERWALL_UNAVAILABLE_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
+            UIScreenManager.Instance.BackToRoot();
             Assert.Null(ResourceManager.PopupViewController.CurrentPopupType());
 
             // A newer version, and this build is on the force list: the popup cannot be dismissed.

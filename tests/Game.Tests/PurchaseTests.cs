@@ -47,6 +47,11 @@ public class PurchaseTests
             Assert.Equal("92,99 €", store.priceTexts[(int)Struts.IAP.RunicXXLarge].text);
             Assert.Equal("$ 8.99", store.priceTexts[(int)Struts.IAP.RunicMed].text);
             Assert.Equal("300", store.amountTexts[(int)Struts.IAP.RunicSmall].text);
+            // This platform's button art, and no offerwall button for a player not eligible.
+            ChangeSpriteForPlatform art = store.buyButtons[(int)Struts.IAP.RunicSmall].GetComponent<ChangeSpriteForPlatform>();
+            Assert.NotNull(art.targetImage.sprite);
+            Assert.Same(art.normalSprite, art.targetImage.sprite);
+            Assert.False(store.transform.Find("OfferwallButton").gameObject.activeSelf);
             Assert.Empty(run.Errors);
         }
     }

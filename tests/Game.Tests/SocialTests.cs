@@ -28,6 +28,7 @@ public class SocialTests
             Assert.Equal(1f, AudioListener.volume);
             Assert.Equal(60, Application.targetFrameRate);
             Transform settings = Tab(1);
+            Assert.True(settings.Find("VibrateButton").gameObject.activeSelf);
             Press(settings, "AudioButton");
             Press(settings, "VibrateButton");
             Press(settings, "ShadowsButton");
@@ -50,6 +51,8 @@ public class SocialTests
             Assert.Equal(GameData.FeedbackURL(), URLController.Opened.Last());
             Press(about.transform, "ContactButton");
             Assert.Equal(GameData.SupportURL(), URLController.Opened.Last());
+            Press(about.transform, "RateButton");
+            Assert.Equal(GameData.GoogleRateURL, URLController.Opened.Last());
             PlayerLoop.Quit();
             Assert.Empty(run.Errors);
         }
@@ -202,12 +205,15 @@ public class SocialTests
             Resume(run);
             Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
 
-            // The achievements button signs in: refused, then granted.
+            // The achievements button, with this platform's image, signs in: refused, then granted.
             Press(Tab(0), "AchievementsButton");
             run.Run(0.2f);
             Assert.Equal(Achievements.AchievementState.NotLoaded, Achievements.AState);
             Assert.Equal("UI_POPUP/ACHIEVEMENT_LOGIN_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
             UIScreenManager.Instance.BackToRoot();
+            Transform social = Tab(0);
+            run.Run(0.1f);
+            Assert.Equal("Textures/GUI/achieve-gplay", social.Find("AchievementsButton").GetComponent<Image>().sprite.name);
             Social.LoginGranted = true;
             Press(Tab(0), "AchievementsButton");
             run.Run(0.2f);

@@ -209,9 +209,14 @@ public class StartTests
                 screens.Show(name);
                 Assert.Equal(name, screens.GetActiveScreenName());
             }
+            // The HUD lights the tab of the screen shown last, and none on the main screen.
+            HUDButtonHighlight settings = UIHUDController.Instance.settingsHighlight;
+            Assert.Same(settings.highlight, settings.buttonImage.sprite);
+            Assert.Same(UIHUDController.Instance.storeHighlight.normal, UIHUDController.Instance.storeHighlight.buttonImage.sprite);
             screens.BackToRoot();
             Assert.Equal("Main", screens.GetActiveScreenName());
             Assert.False(screens.HasActiveNonRootScreen());
+            Assert.Same(settings.normal, settings.buttonImage.sprite);
 
             bool pressed = false;
             UISimplePopup.CreatePopup_TwoButton("TITLE", "BODY", false, () => pressed = true);

@@ -54,6 +54,9 @@ public class StoreTests
             run.Run(2f);
             SetSeason("harvest", 20);
             UIGearStoreTab tab = ShowTab<UIGearStoreTab>("StoreScreen", 0);
+            // The cases shrink to fit three to a row.
+            UnityEngine.UI.GridLayoutGroup grid = Assert.IsType<UnityEngine.UI.GridLayoutGroup>(tab.layout);
+            Assert.InRange(3 * grid.cellSize.x + 2 * grid.spacing.x, 900f, ((RectTransform)grid.transform).rect.width);
 
             // Boots: 10 dirt for level 1, then 11 for level 2; 15 dirt buys one level only.
             GameData.AddBlockToInventory(BlockIndex.Dirt, 15);
@@ -132,8 +135,17 @@ public class StoreTests
         using (var run = new GameRun(p_dataPath))
         {
             run.Run(2f);
+            // The ender store's and the artifact page's labels follow their currencies.
+            TMPro.TextMeshProUGUI pearls = ShowTab<UIEnderStore>("StoreScreen", 3).GetComponentInChildren<UIEnderPearl>().displayText;
+            Assert.Equal("0", pearls.text);
             RunicDust.Award(50, RunicDust.RunicRewardOrigins.DailyReward);
             EnderPearls.Award(7);
+            Assert.Equal("7", pearls.text);
+            ArtifactDust.Award(1500);
+            TMPro.TextMeshProUGUI dust = ShowTab<Transform>("PlayerEquipMenu", 2).GetComponentInChildren<UIArtifactDustCount>().targetText;
+            Assert.Equal(1500.ToString("N0"), dust.text);
+            Assert.True(ArtifactDust.Spend(500));
+            Assert.Equal(1000.ToString("N0"), dust.text);
             Assert.True(RunicDust.Spend(20, "test"));
             Assert.False(RunicDust.Spend(31, "test"));
             Assert.False(EnderPearls.Spend(8, "test"));
