@@ -88,13 +88,20 @@ public static class Start
         }
     }
 
+    private static readonly List<string> s_dataPaths = new List<string>();
+
     /// <summary>
-    /// A data folder of the test's own.
+    /// A data folder of the test's own, removed when the test run ends.
     /// </summary>
     public static string NewDataPath()
     {
         string path = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(path);
+        if (s_dataPaths.Count == 0)
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => s_dataPaths.ForEach(p => Directory.Delete(p, true));
+        }
+        s_dataPaths.Add(path);
         return path;
     }
 }
