@@ -29,52 +29,6 @@ public static class ChestScene
         BuildPrestige();
     }
 
-    /// <summary>
-    /// The tabbed screen of that name, made by whichever part asks for it first; each part then
-    /// takes its own pages with Tab.
-    /// </summary>
-    public static UITabbedWindow TabbedScreen(string p_name)
-    {
-        UIScreenManager.UIScreen screen = MainScene.ScreenManager.screenTemplates.Find(s => s.name == p_name);
-        if (screen != null)
-        {
-            return (UITabbedWindow)screen;
-        }
-        UITabbedWindow window = MainScene.Screen<UITabbedWindow>(p_name);
-        window.arrowController = MainScene.Child(window.transform, "TabArrow").AddComponent<UITabArrowIndicator>();
-        window.arrowController.tabTargetData = new UITabArrowIndicator.TabTargetData[0];
-        window.tabChildren = new GameObject[0];
-        return window;
-    }
-
-    /// <summary>
-    /// The page of a tabbed screen at p_index, named p_name, with its arrow target; pages not yet
-    /// asked for are blank until their part takes them.
-    /// </summary>
-    public static GameObject Tab(UITabbedWindow p_window, int p_index, string p_name)
-    {
-        GameObject[] tabs = p_window.tabChildren;
-        UITabArrowIndicator.TabTargetData[] targets = p_window.arrowController.tabTargetData;
-        int count = Math.Max(tabs.Length, p_index + 1);
-        Array.Resize(ref tabs, count);
-        Array.Resize(ref targets, count);
-        for (int i = 0; i < count; i++)
-        {
-            if (tabs[i] == null)
-            {
-                tabs[i] = MainScene.Child(p_window.transform, "Tab" + i);
-            }
-            if (targets[i] == null)
-            {
-                targets[i] = new UITabArrowIndicator.TabTargetData() { moveTarget = (RectTransform)MainScene.Child(p_window.arrowController.transform, "Target" + i).transform };
-            }
-        }
-        p_window.tabChildren = tabs;
-        p_window.arrowController.tabTargetData = targets;
-        tabs[p_index].name = p_name;
-        return tabs[p_index];
-    }
-
     private static void BuildControllers()
     {
         ChestController chests = MainScene.Root("ChestController").AddComponent<ChestController>();
@@ -134,7 +88,7 @@ public static class ChestScene
 
     private static void BuildChestScreen()
     {
-        UIChestStoreTab tab = Tab(TabbedScreen("ChestScreen"), 0, "ChestStoreTab").AddComponent<UIChestStoreTab>();
+        UIChestStoreTab tab = MainScene.Tab(MainScene.TabbedScreen("ChestScreen"), 0, "ChestStoreTab").AddComponent<UIChestStoreTab>();
         tab.chestWidgets = new UIChestWidget[ChestController.MAX_CHEST_SLOTS + ChestController.FREE_CHEST_SLOTS];
         for (int i = 0; i < tab.chestWidgets.Length; i++)
         {
@@ -192,7 +146,7 @@ public static class ChestScene
 
     private static void BuildFurnace()
     {
-        UIFurnaceTab furnace = Tab(TabbedScreen("InventoryMenu"), 3, "FurnaceTab").AddComponent<UIFurnaceTab>();
+        UIFurnaceTab furnace = MainScene.Tab(MainScene.TabbedScreen("InventoryMenu"), 3, "FurnaceTab").AddComponent<UIFurnaceTab>();
         furnace.InputBlockImgs = new FurnaceIngredientWidget[3];
         for (int i = 0; i < furnace.InputBlockImgs.Length; i++)
         {
@@ -219,7 +173,7 @@ public static class ChestScene
 
     private static void BuildSkills()
     {
-        UISkillTab skills = Tab(TabbedScreen("PlayerEquipMenu"), 0, "SkillTab").AddComponent<UISkillTab>();
+        UISkillTab skills = MainScene.Tab(MainScene.TabbedScreen("PlayerEquipMenu"), 0, "SkillTab").AddComponent<UISkillTab>();
         skills.UnlockButton = MainScene.Button(skills.transform, "UnlockButton", skills.UnlockSkillPointClick);
         MainScene.Button(skills.transform, "ResetButton", skills.ResetButtonClicked);
         skills.SkillPointProgressBar = MainScene.Child(skills.transform, "SkillPointProgressBar").AddComponent<UIBarFill>();
@@ -241,7 +195,7 @@ public static class ChestScene
 
     private static void BuildPrestige()
     {
-        UIPrestigeTab prestige = Tab(TabbedScreen("PlayerEquipMenu"), 3, "PrestigeTab").AddComponent<UIPrestigeTab>();
+        UIPrestigeTab prestige = MainScene.Tab(MainScene.TabbedScreen("PlayerEquipMenu"), 3, "PrestigeTab").AddComponent<UIPrestigeTab>();
         prestige.mapButton = MainScene.Child(prestige.transform, "MapButton").AddComponent<UITriggerButton>();
         prestige.EndFrameCorners = new Image[4];
         prestige.EndFrameAnimtions = new Sprite[4];

@@ -57,10 +57,9 @@ public static class SocialScene
 
     private static void BuildSocialScreen()
     {
-        UITabbedWindow window = MainScene.Screen<UITabbedWindow>("SocialScreen");
-        window.arrowController = MainScene.Child(window.transform, "TabArrow").AddComponent<UITabArrowIndicator>();
+        UITabbedWindow window = MainScene.TabbedScreen("SocialScreen");
 
-        UISocialTab social = MainScene.Child(window.transform, "SocialTab").AddComponent<UISocialTab>();
+        UISocialTab social = MainScene.Tab(window, 0, "SocialTab").AddComponent<UISocialTab>();
         // The achievement and leaderboard buttons take this platform's images when the tab starts.
         social.achieveImages = new[] { MainScene.Button(social.transform, "AchievementsButton", social.AchievementAction).gameObject.AddComponent<Image>() };
         social.leaderboardImages = new[] { MainScene.Button(social.transform, "LeaderboardsButton", social.LeaderboardAction).gameObject.AddComponent<Image>() };
@@ -74,7 +73,7 @@ public static class SocialScene
         MainScene.Button(social.transform, "DailyButton", social.DailyAction);
         MainScene.Button(social.transform, "SeasonalButton", social.SeasonalAction);
 
-        UISettingsScreen settings = MainScene.Child(window.transform, "SettingsTab").AddComponent<UISettingsScreen>();
+        UISettingsScreen settings = MainScene.Tab(window, 1, "SettingsTab").AddComponent<UISettingsScreen>();
         MainScene.Button(settings.transform, "AudioButton", settings.ToggleAudio);
         MobileOnly(settings, MainScene.Button(settings.transform, "VibrateButton", settings.ToggleVibrate).gameObject);
         MobileOnly(settings, MainScene.Button(settings.transform, "CreepVibrateButton", settings.ToggleCreepVibrate).gameObject);
@@ -89,18 +88,10 @@ public static class SocialScene
         MainScene.Button(settings.transform, "AmpCodesButton", settings.AmpCodesAction);
         settings.deviceSyncButton = MainScene.Button(settings.transform, "DeviceSyncButton", settings.DeviceSync).gameObject;
 
-        UIStatisticsTab statistics = MainScene.Child(window.transform, "StatisticsTab").AddComponent<UIStatisticsTab>();
+        UIStatisticsTab statistics = MainScene.Tab(window, 2, "StatisticsTab").AddComponent<UIStatisticsTab>();
         statistics.statLineTemplate = MainScene.Child(statistics.transform, "StatLine");
         statistics.statLineTemplate.AddComponent<StatsLineView>();
         statistics.statLineTemplate.SetActive(false);
-
-        window.tabChildren = new[] { social.gameObject, settings.gameObject, statistics.gameObject };
-        UITabArrowIndicator.TabTargetData[] targets = new UITabArrowIndicator.TabTargetData[window.tabChildren.Length];
-        for (int i = 0; i < targets.Length; i++)
-        {
-            targets[i] = new UITabArrowIndicator.TabTargetData { moveTarget = MainScene.Child(window.transform, "Tab" + i).GetComponent<RectTransform>() };
-        }
-        window.arrowController.tabTargetData = targets;
     }
 
     /// <summary>

@@ -16,12 +16,12 @@ public static class StoreScene
         MainScene.Root("IAPController").AddComponent<IAPController>();
         MainScene.Prefab("Prefabs/RunicPurchased").AddComponent<RunicPurchasedParticleSystem>();
 
-        UITabbedWindow store = ChestScene.TabbedScreen("StoreScreen");
-        BuildGearStore(ChestScene.Tab(store, 0, "GearStoreTab"));
-        BuildRunicStore(ChestScene.Tab(store, 2, "RunicStoreTab"));
-        BuildEnderStore(ChestScene.Tab(store, 3, "EnderStoreTab"));
-        BuildGearInventory(ChestScene.Tab(ChestScene.TabbedScreen("InventoryMenu"), 2, "GearInventoryTab"));
-        GameObject artifacts = ChestScene.Tab(ChestScene.TabbedScreen("PlayerEquipMenu"), 2, "ArtifactTab");
+        UITabbedWindow store = MainScene.TabbedScreen("StoreScreen");
+        BuildGearStore(MainScene.Tab(store, 0, "GearStoreTab"));
+        BuildRunicStore(MainScene.Tab(store, 2, "RunicStoreTab"));
+        BuildEnderStore(MainScene.Tab(store, 3, "EnderStoreTab"));
+        BuildGearInventory(MainScene.Tab(MainScene.TabbedScreen("InventoryMenu"), 2, "GearInventoryTab"));
+        GameObject artifacts = MainScene.Tab(MainScene.TabbedScreen("PlayerEquipMenu"), 2, "ArtifactTab");
         MainScene.Child(artifacts.transform, "DustCount").AddComponent<UIArtifactDustCount>();
 
         UIGearInfoPopup info = MainScene.Screen<UIGearInfoPopup>("GearInfoPopup", true);

@@ -45,7 +45,7 @@ public static class ToolScene
 
     private static void BuildPickaxeTabs()
     {
-        UIPickaxeInventoryTab inventory = ChestScene.Tab(ChestScene.TabbedScreen("InventoryMenu"), 1, "PickaxeInventoryTab").AddComponent<UIPickaxeInventoryTab>();
+        UIPickaxeInventoryTab inventory = MainScene.Tab(MainScene.TabbedScreen("InventoryMenu"), 1, "PickaxeInventoryTab").AddComponent<UIPickaxeInventoryTab>();
         GameObject item = MainScene.Child(inventory.transform, "PickaxeItem");
         item.AddComponent<Button>().onClick.AddPersistentListener(item.AddComponent<UIPickaxeInventoryItem>().OnClick);
         item.SetActive(false);
@@ -56,7 +56,7 @@ public static class ToolScene
         rarity.AddComponent<TextMeshProUGUI>();
         inventory.upgradeButton = MainScene.Button(inventory.transform, "UpgradeButton", inventory.OnUpgradeButton);
 
-        UIPickaxeStoreTab store = ChestScene.Tab(ChestScene.TabbedScreen("StoreScreen"), 1, "PickaxeStoreTab").AddComponent<UIPickaxeStoreTab>();
+        UIPickaxeStoreTab store = MainScene.Tab(MainScene.TabbedScreen("StoreScreen"), 1, "PickaxeStoreTab").AddComponent<UIPickaxeStoreTab>();
         GameObject row = MainScene.Child(store.transform, "PickaxeStoreRow");
         MainScene.Button(row.transform, "BuyButton", row.AddComponent<UIPickaxeStoreRow>().OnBuyButton);
         row.SetActive(false);
@@ -65,7 +65,7 @@ public static class ToolScene
 
     private static void BuildAbilityTab()
     {
-        UIAbilityTab tab = ChestScene.Tab(ChestScene.TabbedScreen("PlayerEquipMenu"), 1, "AbilityTab").AddComponent<UIAbilityTab>();
+        UIAbilityTab tab = MainScene.Tab(MainScene.TabbedScreen("PlayerEquipMenu"), 1, "AbilityTab").AddComponent<UIAbilityTab>();
         tab.slotButtons = new UIAbilityButtonv3[AbilityController.MAX_ABILITY_SLOTS];
         for (int i = 0; i < tab.slotButtons.Length; i++)
         {

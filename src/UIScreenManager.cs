@@ -71,6 +71,13 @@ public class UIScreenManager : MonoBehaviour
     private readonly HashSet<string> m_clickBlockSources = new HashSet<string>();
     private UIScreen m_current;
     private UIScreen m_queuedModal;
+    private Vector3 m_pressStart;
+    private bool m_pressing;
+
+    /// <summary>
+    /// A press that travels sideways over this share of the screen's width is a swipe.
+    /// </summary>
+    private const float SWIPE_WIDTH = 0.2f;
 
     void Awake()
     {
@@ -82,6 +89,29 @@ public class UIScreenManager : MonoBehaviour
         if (null == m_current)
         {
             Show(rootScreenName);
+        }
+    }
+
+    /// <summary>
+    /// Hands a sideways swipe to the active screen: +1 for a swipe to the left (the next page),
+    /// -1 for one to the right.
+    /// </summary>
+    void Update()
+    {
+        if (Input.GetMouseButtonDown(0))
+        {
+            m_pressStart = Input.mousePosition;
+            m_pressing = true;
+        }
+        else if (m_pressing && !Input.GetMouseButton(0))
+        {
+            m_pressing = false;
+            Vector3 delta = Input.mousePosition - m_pressStart;
+            UIScreen active = ActiveScreen();
+            if (null != active && Mathf.Abs(delta.x) > Screen.width * SWIPE_WIDTH && Mathf.Abs(delta.x) > Mathf.Abs(delta.y))
+            {
+                active.HandleTouchSwipe(delta.x < 0 ? 1 : -1);
+            }
         }
     }
 

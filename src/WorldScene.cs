@@ -37,7 +37,7 @@ public static class WorldScene
     /// </summary>
     private static void BuildBlockInventory()
     {
-        UIBlockInventoryTab tab = ChestScene.Tab(ChestScene.TabbedScreen("InventoryMenu"), 0, "BlockInventoryTab").AddComponent<UIBlockInventoryTab>();
+        UIBlockInventoryTab tab = MainScene.Tab(MainScene.TabbedScreen("InventoryMenu"), 0, "BlockInventoryTab").AddComponent<UIBlockInventoryTab>();
         GameObject widget = MainScene.Child(tab.transform, "BlockWidget");
         widget.AddComponent<UIBlockWidget>().instantAlpha = true;
         widget.SetActive(false);

@@ -213,6 +213,13 @@ public class StartTests
             HUDButtonHighlight settings = UIHUDController.Instance.settingsHighlight;
             Assert.Same(settings.highlight, settings.buttonImage.sprite);
             Assert.Same(UIHUDController.Instance.storeHighlight.normal, UIHUDController.Instance.storeHighlight.buttonImage.sprite);
+            screens.Show("InventoryMenu");
+            Input.SetPointer(new Vector2(900f, 800f), true);
+            run.Run(0.1f);
+            Input.SetPointer(new Vector2(100f, 800f), false);
+            run.Run(0.1f);
+            Assert.Equal(1, screens.GetActiveScreenComponent<UITabbedWindow>().m_lastIndex);
+
             screens.BackToRoot();
             Assert.Equal("Main", screens.GetActiveScreenName());
             Assert.False(screens.HasActiveNonRootScreen());
