@@ -16,10 +16,7 @@ public class AbilityInfoPopup : PopupView
         m_title = ScriptLocalization.Get(ability.AbilityNameKey) + "  " + Localizer.GetLocalString(ability.Rarity) + "  " + ability.RawLevel;
         m_body = ScriptLocalization.Get(ability.AbilityDescriptionKey);
 
-        m_rect = new LTRect(Screen.width * 0.1f, Screen.height * 0.25f, Screen.width * 0.8f, Screen.height * 0.5f);
-        animationRects = new LTRect[] { m_rect };
-        animationDistance = Screen.height * 0.1f;
-        CalcOutsideRects(m_rect.rect);
+        m_rect = Panel(0.25f, 0.5f);
     }
 
     public override void DrawView()

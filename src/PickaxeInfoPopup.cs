@@ -20,10 +20,7 @@ public class PickaxeInfoPopup : PopupView
         m_stats = strength + "  " + critChance;
         m_power = ScriptLocalization.Get(Localizer.GetTermKey(pick) + "_POWER");
 
-        m_rect = new LTRect(Screen.width * 0.1f, Screen.height * 0.25f, Screen.width * 0.8f, Screen.height * 0.5f);
-        animationRects = new LTRect[] { m_rect };
-        animationDistance = Screen.height * 0.1f;
-        CalcOutsideRects(m_rect.rect);
+        m_rect = Panel(0.25f, 0.5f);
     }
 
     public override void DrawView()

@@ -19,10 +19,7 @@ public class PickaxeLockedPopup : PopupView
         string source = PickaxeController.IsPurchasable(pick) ? "STORE" : (PickaxeController.GetDropables().Contains(pick) ? "CHEST" : "SPECIAL");
         m_body = ScriptLocalization.Get("UI_POPUP/PICKAXE_LOCKED_" + source);
 
-        m_rect = new LTRect(Screen.width * 0.1f, Screen.height * 0.2f, Screen.width * 0.8f, Screen.height * 0.6f);
-        animationRects = new LTRect[] { m_rect };
-        animationDistance = Screen.height * 0.1f;
-        CalcOutsideRects(m_rect.rect);
+        m_rect = Panel(0.2f, 0.6f);
     }
 
     public override void DrawView()

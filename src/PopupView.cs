@@ -23,6 +23,19 @@ public abstract class PopupView
     }
 
     /// <summary>
+    /// A panel across the middle of the screen's width, from p_top down p_height (shares of the
+    /// screen's height): it slides in as the popup opens, and a tap beside it counts as outside.
+    /// </summary>
+    protected LTRect Panel(float p_top, float p_height)
+    {
+        LTRect panel = new LTRect(Screen.width * 0.1f, Screen.height * p_top, Screen.width * 0.8f, Screen.height * p_height);
+        animationRects = new LTRect[] { panel };
+        animationDistance = Screen.height * 0.1f;
+        CalcOutsideRects(panel.rect);
+        return panel;
+    }
+
+    /// <summary>
     /// Keeps the four parts of the screen around p_inside, where a tap closes the popup.
     /// </summary>
     protected void CalcOutsideRects(Rect p_inside)

@@ -19,10 +19,7 @@ public class SpendRunicPopup : PopupView
         m_onConfirm = onConfirm;
         m_backToRoot = backToRoot;
 
-        m_rect = new LTRect(Screen.width * 0.1f, Screen.height * 0.3f, Screen.width * 0.8f, Screen.height * 0.4f);
-        animationRects = new LTRect[] { m_rect };
-        animationDistance = Screen.height * 0.1f;
-        CalcOutsideRects(m_rect.rect);
+        m_rect = Panel(0.3f, 0.4f);
     }
 
     public override void DrawView()

@@ -350,16 +350,10 @@ public class AbilityTests
             run.Run(5f);
             int cooldown = tnt.CoolDown;
             Assert.InRange(cooldown, tnt.BaseCoolDown - 6, tnt.BaseCoolDown - 3);
-            PlayerLoop.SendApplicationPause(true);
-            UnbiasedTime.Instance.Advance(TimeSpan.FromSeconds(100));
-            PlayerLoop.SendApplicationPause(false);
-            run.Run(2f);
+            run.Away(TimeSpan.FromSeconds(100));
             Assert.InRange(tnt.CoolDown, cooldown - 103, cooldown - 100);
 
-            PlayerLoop.SendApplicationPause(true);
-            UnbiasedTime.Instance.Advance(TimeSpan.FromHours(1));
-            PlayerLoop.SendApplicationPause(false);
-            run.Run(2f);
+            run.Away(TimeSpan.FromHours(1));
             Assert.Equal(Ability.AbilityState.Ready, tnt.CurrentAbilityState);
             Assert.Equal(0, tnt.CoolDown);
             Assert.Empty(run.Errors);

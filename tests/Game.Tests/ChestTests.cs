@@ -163,10 +163,7 @@ public class ChestTests
             Assert.InRange(chest.remainDurationSeconds, 7139, 7141);
             Assert.Equal("01:59:0", Widget(run, 0).timerText.text.Substring(0, 7));
 
-            PlayerLoop.SendApplicationPause(true);
-            UnbiasedTime.Instance.Advance(TimeSpan.FromHours(2));
-            PlayerLoop.SendApplicationPause(false);
-            run.Run(3f);
+            run.Away(TimeSpan.FromHours(2), 3f);
             Assert.Equal(ChestData.ChestState.Ready, chest.chestState);
             UIScreenManager.Instance.BackToRoot();
 

@@ -16,10 +16,7 @@ public class FurnaceTests
 
     private static void Away(GameRun p_run, int p_seconds)
     {
-        PlayerLoop.SendApplicationPause(true);
-        UnbiasedTime.Instance.Advance(TimeSpan.FromSeconds(p_seconds));
-        PlayerLoop.SendApplicationPause(false);
-        p_run.Run(2f);
+        p_run.Away(TimeSpan.FromSeconds(p_seconds));
         UIScreenManager.Instance.BackToRoot();
     }
 

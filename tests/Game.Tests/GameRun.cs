@@ -40,6 +40,18 @@ public sealed class GameRun : IDisposable
         PlayerLoop.Advance(p_seconds, p_frame);
     }
 
+    /// <summary>
+    /// The phone is put away for p_time of clock time (the app paused, the clock moved) and taken
+    /// up again; then p_after seconds of game run.
+    /// </summary>
+    public void Away(TimeSpan p_time, float p_after = 2f)
+    {
+        PlayerLoop.SendApplicationPause(true);
+        UnbiasedTime.Instance.Advance(p_time);
+        PlayerLoop.SendApplicationPause(false);
+        Run(p_after);
+    }
+
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;

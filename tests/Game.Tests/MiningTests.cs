@@ -150,10 +150,7 @@ public class MiningTests
 
     private static void Away(GameRun p_run, double p_seconds)
     {
-        PlayerLoop.SendApplicationPause(true);
-        UnbiasedTime.Instance.Advance(TimeSpan.FromSeconds(p_seconds));
-        PlayerLoop.SendApplicationPause(false);
-        p_run.Run(1.5f);
+        p_run.Away(TimeSpan.FromSeconds(p_seconds), 1.5f);
     }
 
     private static void TimeAway(string p_dataPath)

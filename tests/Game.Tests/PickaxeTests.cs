@@ -186,16 +186,10 @@ public class PickaxeTests
             }
             Assert.False(PickaxePowerController.IsActive);
 
-            PlayerLoop.SendApplicationPause(true);
-            UnbiasedTime.Instance.Advance(TimeSpan.FromSeconds(60));
-            PlayerLoop.SendApplicationPause(false);
-            run.Run(2f);
+            run.Away(TimeSpan.FromSeconds(60));
             Assert.InRange(PickaxePowerController.CurrentCooldown, cooldown - 64f, cooldown - 60f);
 
-            PlayerLoop.SendApplicationPause(true);
-            UnbiasedTime.Instance.Advance(TimeSpan.FromHours(1));
-            PlayerLoop.SendApplicationPause(false);
-            run.Run(2f);
+            run.Away(TimeSpan.FromHours(1));
             Assert.Equal(PickaxePowerController.PowerState.CooldownComplete, PickaxePowerController.CurrentPowerState);
             Assert.Equal(1, RecordsController.GetIntRecord(Record.PickaxePowerUses));
             Assert.Empty(run.Errors);

@@ -173,10 +173,7 @@ public class StartTests
             chest.StartChestTimer();
             int remaining = chest.remainDurationSeconds;
 
-            PlayerLoop.SendApplicationPause(true);
-            UnbiasedTime.Instance.Advance(TimeSpan.FromMinutes(10));
-            PlayerLoop.SendApplicationPause(false);
-            run.Run(2f);
+            run.Away(TimeSpan.FromMinutes(10));
             Assert.InRange(chest.remainDurationSeconds, remaining - 603, remaining - 598);
             Assert.Equal(0, GameData.timeTravelCount);
 
