@@ -115,6 +115,7 @@ public static class ChestScene
         UIChestInfoPopup info = MainScene.Screen<UIChestInfoPopup>("ChestOpenPopup", true);
         info.runicOpenNowButton = MainScene.Button(info.transform, "RunicOpenNowButton", info.OnRunicOpenNowButton);
         info.startCountdownButton = MainScene.Button(info.transform, "StartCountdownButton", info.OnStartUnlockButton);
+        MainScene.Button(info.transform, "CloseButton", info.Hide);
         info.guaranteeDropsArea = MainScene.Child(info.transform, "GuaranteeDropsArea");
         info.maybeDropsArea = MainScene.Child(info.transform, "MaybeDropsArea");
         info.g_blockLine = DropLine(info, ChestDrops.DropType.Block, true);
@@ -156,13 +157,30 @@ public static class ChestScene
         furnace.setActiveCraftBtn = MainScene.Button(furnace.transform, "CraftButton", furnace.CraftClicked).gameObject.AddComponent<UISetActive>();
         furnace.setActiveCancelBtn = MainScene.Button(furnace.transform, "CancelButton", furnace.CancelClicked).gameObject.AddComponent<UISetActive>();
         MainScene.Button(furnace.transform, "BoostButton", furnace.AdBoostClicked);
+        furnace.BlockInvButton = MainScene.Button<string>(furnace.transform, "BlockInvButton", MainScene.ScreenManager.Show, "UIFurnaceBlockSelectScreen");
+        // The batch sizes: the lower set (50 and up, and Max) stays locked until the furnace is.
+        Transform upper = MainScene.Child(furnace.transform, "UpperMultiSet").transform;
+        foreach (int size in new[] { 1, 5, 10 })
+        {
+            MainScene.Button<int>(upper, "Size" + size, furnace.SetCraftSize, size);
+        }
+        Transform lower = MainScene.Child(furnace.transform, "LowerMultiSet").transform;
+        foreach (int size in new[] { 50, 100 })
+        {
+            MainScene.Button<int>(lower, "Size" + size, furnace.SetCraftSize, size);
+        }
+        MainScene.Button(lower, "SizeMax", furnace.SetCraftSizeMax);
+        furnace.lowerMultiSetCG = new[] { lower.gameObject.AddComponent<CanvasGroup>() };
+        furnace.lowerMultiSetOverlay = new[] { MainScene.Child(lower, "Overlay") };
 
         UIFurnaceBlockSelectScreen select = MainScene.Screen<UIFurnaceBlockSelectScreen>("UIFurnaceBlockSelectScreen", true);
         select.tweenToTarget = select.gameObject.AddComponent<ScrollViewTween>();
         select.tweenToTarget.scrollRect = MainScene.Child(select.transform, "ScrollView").AddComponent<ScrollRect>();
         select.layout = select.tweenToTarget.scrollRect.content.gameObject.AddComponent<GridLayoutGroup>();
+        MainScene.Button(select.transform, "CloseButton", select.Hide);
         select.biomePrototype = MainScene.Prefab("Furnace/BiomeGroup");
         UIBlockBiomeGroup group = select.biomePrototype.AddComponent<UIBlockBiomeGroup>();
+        group.mainButton = MainScene.Button(group.transform, "Header", group.OnButtonClick);
         group.isFurnace = true;
         group.showBlocksNoRecipe = false;
         group.layout = MainScene.Child(group.transform, "Layout").AddComponent<UIGridLayout>();
@@ -191,6 +209,7 @@ public static class ChestScene
 
         UISkillInfoPopup popup = MainScene.Screen<UISkillInfoPopup>(UISkillInfoPopup.PrefabScreenName, true);
         popup.upgradeButton = MainScene.Button(popup.transform, "UpgradeButton", popup.OnUpgradeClick);
+        MainScene.Button(popup.transform, "CloseButton", popup.Hide);
     }
 
     private static void BuildPrestige()

@@ -79,7 +79,7 @@ public class GUITest : MonoBehaviour
             GUI.Label(FPSlocation, fpsScript.fps.ToString("F0"), FPStextStyle);
         if (!hidebuttons)
             ActiveUIMenu();
-        else if (Input.GetMouseButtonDown(1))
+        else if (Input.GetMouseButtonDown(1) || Input.touchCount == 3)
             hidebuttons = false;
         else
             GUI.Label(tutRect, tutorialString, tutText);

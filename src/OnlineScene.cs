@@ -16,6 +16,7 @@ public static class OnlineScene
         popup.submitButtonGraphic = popup.submitButton.gameObject.AddComponent<Image>();
         popup.cancelButtonGraphic = MainScene.Button(t, "CancelButton", popup.CancelAction).gameObject.AddComponent<Image>();
         popup.codeInput = MainScene.Child(t, "CodeInput").AddComponent<InputField>();
+        popup.codeInput.onValueChanged.AddPersistentListener(popup.OnInputStringChanged);
         popup.inputFieldGraphic = popup.codeInput.gameObject.AddComponent<Image>();
     }
 }

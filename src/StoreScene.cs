@@ -105,6 +105,8 @@ public static class StoreScene
         GameObject row = MainScene.Child(tab.transform, "GearRow");
         UIGearInventoryGroupView group = row.AddComponent<UIGearInventoryGroupView>();
         group.uiGrid = MainScene.Child(row.transform, "Grid").AddComponent<UIGridLayout>();
+        group.layout = group.uiGrid.gameObject.AddComponent<GridLayoutGroup>();
+        group.rowRoot = row;
         group.layourRebuilder = row.AddComponent<UILayoutRebuilder>();
         group.layourRebuilder.target = (RectTransform)row.transform;
         GameObject cell = MainScene.Child(row.transform, "GearItem");

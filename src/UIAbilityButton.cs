@@ -115,6 +115,7 @@ public class UIAbilityButton : MonoBehaviour
 			// would throw here.
 			UpdateView(newAbility.CurrentAbilityState);
 			cooldownView.SetTargetAbility(newAbility);
+			ShowLockedOrEmpty();
 		}
 		// Slot emptied: detach the cooldown view so it stops listening to the old ability.
 		if (ability == null)

@@ -15,6 +15,7 @@ public class UIBiomeMapButton : MonoBehaviour
         {
             UIScreenManager.Instance.BackToRoot();
             biomeChange.changeBiome(biome);
+            GameLogic.Instance.StartCoroutine(GameLogic.Instance.BiomeSwitchPopupChecks());
         }
         else
         {

@@ -148,6 +148,7 @@ public class UIChestDropInfoLine : MonoBehaviour
             DisableView();
             return;
         }
+        gameObject.SetActive(true);
 
         string col = string.Empty;
         switch (chance)

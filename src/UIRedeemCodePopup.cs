@@ -99,6 +99,7 @@ public class UIRedeemCodePopup : UIScreenManager.UIScreen
 		// bottom offset.
 		LeanTween.scale(m_dict[backgroundGraphic], new Vector2(m_dict[backgroundGraphic].width, newHeight), aniSpeed).setEase(LeanTweenType.easeOutCubic);
 		
+		submitButtonGraphic.gameObject.SetActive(true);
 		LeanTween.alpha(m_dict[submitButtonGraphic], 1f, aniSpeed).setEase(LeanTweenType.easeOutCubic);
 		LeanTween.alpha(m_dict[inputFieldGraphic], 1f, aniSpeed).setEase(LeanTweenType.easeOutCubic);
 		// Submit stays disabled until the field has text; OnInputStringChanged keeps this in step

@@ -137,7 +137,8 @@ public class UIScreenManager : MonoBehaviour
         {
             UIScreen previous = m_current;
             m_current = p_screen;
-            if (null != previous)
+            // The root screen holds the tab bar, which stays under the other screens.
+            if (null != previous && previous.name != rootScreenName)
             {
                 previous.Hide();
             }
@@ -224,7 +225,7 @@ public class UIScreenManager : MonoBehaviour
 
     public bool HasActiveNonRootScreen()
     {
-        return m_modals.Count > 0 || (null != m_current && m_current.name != rootScreenName);
+        return m_modals.Exists(s => s.gameObject.activeSelf) || (null != m_current && m_current.name != rootScreenName);
     }
 
     public void QueueModal(UIPopupQueueData p_data, bool p_priority = true)
@@ -294,9 +295,13 @@ public class UIScreenManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The last modal still showing, else the current screen: a modal that hid itself is beneath.
+    /// </summary>
     private UIScreen ActiveScreen()
     {
-        return m_modals.Count > 0 ? m_modals[m_modals.Count - 1] : m_current;
+        UIScreen modal = m_modals.FindLast(s => s.gameObject.activeSelf);
+        return null != modal ? modal : m_current;
     }
 
     private UIScreen GetOrCreate(string p_screenName)

@@ -2,7 +2,8 @@
 // clicks and event triggers). Invoke calls the listeners: first the persistent ones (what a scene
 // or prefab would have serialized: a method on an engine object), then those added with
 // AddListener. Instantiate copies the persistent ones, pointed at the copies of objects inside the
-// cloned tree; listeners added with AddListener are not copied, as in Unity.
+// cloned tree; listeners added with AddListener are not copied, as in Unity. A persistent listener
+// may hold a fixed argument (an int, a string...) that it is called with, as a scene's may.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -21,16 +22,18 @@ namespace UnityEngine.Events
         {
             private Object target;
             private MethodInfo method;
+            private object argument;
 
             // For Instantiate, which makes the copy and then sets its fields.
             private PersistentCall()
             {
             }
 
-            public PersistentCall(Object target, MethodInfo method)
+            public PersistentCall(Object target, MethodInfo method, object argument)
             {
                 this.target = target;
                 this.method = method;
+                this.argument = argument;
             }
 
             public void Invoke(object arg)
@@ -39,7 +42,7 @@ namespace UnityEngine.Events
                 {
                     return;
                 }
-                object[] args = method.GetParameters().Length == 1 ? new[] { arg } : new object[0];
+                object[] args = method.GetParameters().Length == 1 ? new[] { argument ?? arg } : new object[0];
                 method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
         }
@@ -47,13 +50,13 @@ namespace UnityEngine.Events
         // Not named m_..., so Instantiate copies it (see Cloner).
         private List<PersistentCall> persistentCalls = new List<PersistentCall>();
 
-        protected void AddPersistent(Delegate call)
+        protected void AddPersistent(Delegate call, object argument = null)
         {
             if (!(call.Target is Object target))
             {
                 throw new ArgumentException("A persistent listener must be a method of a UnityEngine.Object.");
             }
-            persistentCalls.Add(new PersistentCall(target, call.Method));
+            persistentCalls.Add(new PersistentCall(target, call.Method, argument));
         }
 
         protected void InvokePersistent(object arg)
@@ -74,6 +77,11 @@ namespace UnityEngine.Events
         public void AddPersistentListener(UnityAction call)
         {
             AddPersistent(call);
+        }
+
+        public void AddPersistentListener<T>(UnityAction<T> call, T argument)
+        {
+            AddPersistent(call, argument);
         }
 
         public void AddListener(UnityAction call)

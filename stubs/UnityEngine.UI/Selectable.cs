@@ -1,7 +1,7 @@
 // Stand-ins for uGUI's controls (UnityEngine.UI.Selectable, Button, InputField). A click on a button
 // is its handler or onClick.Invoke(); interactable is only kept (as in Unity, code may still invoke
 // onClick of a button that is not interactable). An input field keeps the text that code or a test
-// puts in it.
+// puts in it, and tells onValueChanged when it changes.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -19,6 +19,27 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text { get; set; } = "";
+        [System.Serializable]
+        public class OnChangeEvent : UnityEvent<string>
+        {
+        }
+
+        [SerializeField] private string m_Text = "";
+
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+
+        // A change of the text, typed or set, tells onValueChanged.
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                if (m_Text != value)
+                {
+                    m_Text = value ?? "";
+                    onValueChanged.Invoke(m_Text);
+                }
+            }
+        }
     }
 }

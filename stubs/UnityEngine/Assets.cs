@@ -44,9 +44,59 @@ namespace UnityEngine
         {
         }
 
+        // A PNG of the texture's size: 8-bit RGBA rows, each with filter byte 0, all pixels blank.
         public byte[] EncodeToPNG()
         {
-            return new byte[0];
+            var rows = new byte[height * (width * 4 + 1)];
+            var png = new System.IO.MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+            var header = new byte[13];
+            BigEndian(header, 0, (uint)width);
+            BigEndian(header, 4, (uint)height);
+            header[8] = 8;
+            header[9] = 6;
+            WriteChunk(png, "IHDR", header);
+            var data = new System.IO.MemoryStream();
+            using (var zlib = new System.IO.Compression.ZLibStream(data, System.IO.Compression.CompressionLevel.Optimal, true))
+            {
+                zlib.Write(rows, 0, rows.Length);
+            }
+            WriteChunk(png, "IDAT", data.ToArray());
+            WriteChunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        private static void WriteChunk(System.IO.Stream stream, string type, byte[] data)
+        {
+            var chunk = new byte[data.Length + 12];
+            BigEndian(chunk, 0, (uint)data.Length);
+            Encoding.ASCII.GetBytes(type, 0, 4, chunk, 4);
+            Array.Copy(data, 0, chunk, 8, data.Length);
+            BigEndian(chunk, chunk.Length - 4, Crc32(chunk, 4, data.Length + 4));
+            stream.Write(chunk, 0, chunk.Length);
+        }
+
+        private static void BigEndian(byte[] buffer, int offset, uint value)
+        {
+            buffer[offset] = (byte)(value >> 24);
+            buffer[offset + 1] = (byte)(value >> 16);
+            buffer[offset + 2] = (byte)(value >> 8);
+            buffer[offset + 3] = (byte)value;
+        }
+
+        // The CRC-32 that PNG chunks end with (polynomial 0xEDB88320).
+        private static uint Crc32(byte[] buffer, int offset, int count)
+        {
+            uint crc = 0xFFFFFFFF;
+            for (int i = offset; i < offset + count; i++)
+            {
+                crc ^= buffer[i];
+                for (int bit = 0; bit < 8; bit++)
+                {
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+                }
+            }
+            return ~crc;
         }
     }
 

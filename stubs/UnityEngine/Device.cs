@@ -26,6 +26,8 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static Vector3 acceleration { get; set; }
+        // The fingers on the screen, as a test or run sets them.
+        public static int touchCount { get; set; }
         public static Gyroscope gyro { get; } = new Gyroscope();
 
         // The host's part: moves the pointer to a screen point (origin bottom left) and presses or
@@ -72,6 +74,7 @@ namespace UnityEngine
             s_Button = 0;
             mousePosition = Vector3.zero;
             acceleration = Vector3.zero;
+            touchCount = 0;
         }
     }
 

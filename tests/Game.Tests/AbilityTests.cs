@@ -37,10 +37,7 @@ public class AbilityTests
 
     private static UIAbilityTab OpenAbilityTab()
     {
-        UIScreenManager.Instance.Show("PlayerEquipMenu");
-        UITabbedWindow window = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
-        window.ShowTabIndex(1);
-        return window.tabChildren[1].GetComponent<UIAbilityTab>();
+        return GameRun.Page<UIAbilityTab>("PlayerEquipMenu", 1);
     }
 
     [Fact]
@@ -53,7 +50,7 @@ public class AbilityTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             Ability tnt = Get(AbilityType.TNT);
             Assert.False(tnt.IsUnlocked());
             AbilityController.UnlockAbility(AbilityType.TNT);
@@ -72,17 +69,21 @@ public class AbilityTests
             // The tab's way: an ability of the list, its info popup's equip button, then a slot.
             UIAbilityButtonv3 entry = tab.GetComponentsInChildren<UIAbilityButtonv3>().Single(b => b.targetAbility == drill);
             Assert.False(entry.lockRoot.activeSelf);
-            entry.GetComponent<Button>().onClick.Invoke();
+            GameRun.Press(entry.GetComponent<Button>());
             UIAbilityInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIAbilityInfoPopup>();
-            Assert.True(info.equipButton.gameObject.activeSelf);
-            info.equipButton.onClick.Invoke();
+            GameRun.Press(info.equipButton);
             Assert.Equal(UIAbilityTab.AbilityTabState.Replacing, tab.state);
-            tab.slotButtons[1].GetComponent<Button>().onClick.Invoke();
+            GameRun.Press(tab.slotButtons[1].GetComponent<Button>());
             Assert.Same(drill, AbilityController.AbilitiesEquipped[1]);
             Assert.Same(drill, tab.slotButtons[1].targetAbility);
             Assert.False(entry.gameObject.activeSelf);
-            Assert.Same(drill.AbilityIcon, UIAbilityScreen.Instance.abilitybuttons[1].abilityIcon.sprite);
             Assert.Equal(UIAbilityTab.AbilityTabState.Normal, tab.state);
+
+            // Back in the game, the HUD slot shows it.
+            GameRun.Home();
+            UIAbilityButton slot = UIAbilityScreen.Instance.abilitybuttons[1];
+            Assert.Same(drill.AbilityIcon, slot.abilityIcon.sprite);
+            Assert.False(slot.emptyRoot.activeSelf);
             Assert.Empty(run.Errors);
         }
     }
@@ -370,7 +371,7 @@ public class AbilityTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             Ability tnt = Get(AbilityType.TNT);
             AbilityController.UnlockAbility(AbilityType.TNT);
             AbilityController.EquipAbility(AbilityType.TNT, AbilityType.None);
@@ -380,7 +381,7 @@ public class AbilityTests
 
             // From the slot's info popup.
             tnt.Quantity++;
-            OpenAbilityTab().slotButtons[0].GetComponent<Button>().onClick.Invoke();
+            GameRun.Press(OpenAbilityTab().slotButtons[0].GetComponent<Button>());
             UIAbilityInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIAbilityInfoPopup>();
             Assert.Same(tnt, info.targetAbility);
             Assert.False(info.equipButton.gameObject.activeSelf);

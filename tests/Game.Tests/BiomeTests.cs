@@ -12,9 +12,8 @@ public class BiomeTests
 {
     internal static void ClickMapButton(Biomes p_biome)
     {
-        UIScreenManager.Instance.Show("BiomeScreen");
-        UIScreenManager.UIScreen map = UIScreenManager.Instance.GetScreenComponent<UIScreenManager.UIScreen>();
-        map.GetComponentsInChildren<UIBiomeMapButton>().Single(b => b.biome == p_biome).GetComponent<Button>().onClick.Invoke();
+        UIScreenManager.UIScreen map = GameRun.Tab("BiomeScreen");
+        GameRun.Press(map.GetComponentsInChildren<UIBiomeMapButton>().Single(b => b.biome == p_biome).GetComponent<Button>());
     }
 
     private static void Unlock(GameRun p_run)
@@ -33,7 +32,7 @@ public class BiomeTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             ItemCost desert = GameBalance.gameBalance.BiomeCost[Biomes.Desert];
             ItemCost snow = GameBalance.gameBalance.BiomeCost[Biomes.Snow];
             GameData.AddBlockToInventory(desert.currencyBlock, desert.cost - 1);
@@ -95,7 +94,7 @@ public class BiomeTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             if (p_firstLaunch)
             {
                 BiomeController.SetBiome(Biomes.Cave);

@@ -13,7 +13,7 @@ public class ChestTests
 {
     /// <summary>
     /// The first second of a start, with the first-time tutorials done so they leave the screens
-    /// alone.
+    /// and the tab bar alone.
     /// </summary>
     internal static void Begin(GameRun p_run)
     {
@@ -22,23 +22,22 @@ public class ChestTests
         {
             GameData.tutorialsCompleted[i] = true;
         }
+        UITutorialManager.Instance.DestroyTutorials();
     }
 
     internal static void Click(Component p_parent, string p_button)
     {
-        p_parent.transform.Find(p_button).GetComponent<Button>().onClick.Invoke();
+        GameRun.Press(p_parent, p_button);
     }
 
     /// <summary>
-    /// The page of a tabbed screen, shown as its tab tap shows it.
+    /// The page of a HUD tab's screen, shown by its tab and header.
     /// </summary>
     internal static T ShowTab<T>(GameRun p_run, string p_screen, int p_index) where T : Component
     {
-        UIScreenManager.Instance.Show(p_screen);
-        UITabbedWindow window = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
-        window.ShowTabIndex(p_index);
+        T page = GameRun.Page<T>(p_screen, p_index);
         p_run.Run(0.2f);
-        return window.tabChildren[p_index].GetComponent<T>();
+        return page;
     }
 
     private static UIChestWidget Widget(GameRun p_run, int p_slot)
@@ -165,7 +164,6 @@ public class ChestTests
 
             run.Away(TimeSpan.FromHours(2), 3f);
             Assert.Equal(ChestData.ChestState.Ready, chest.chestState);
-            UIScreenManager.Instance.BackToRoot();
 
             int blocks = GameData.totalBlockInventory.Sum();
             int opened = RecordsController.GetIntRecord(Record.ChestsOpened);
@@ -231,16 +229,15 @@ public class ChestTests
             PlayOpening(run);
 
             // The ender chest costs pearls.
-            UIScreenManager.Instance.Show("ChestOpenPopup");
+            Click(ShowTab<UIEnderStore>(run, "StoreScreen", 3), "EnderChestButton");
             info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
-            info.SetIAPChestSize(ChestSize.ender);
             Assert.Equal(GameBalance.gameBalance.enderChestCost.ToString(), info.runicCostText.text);
             info.runicOpenNowButton.onClick.Invoke();
             Popup(run, "UI_POPUP/NOT_ENOUGH_ENDER_TITLE").OnCancelButton();
+            Click(info, "CloseButton");
             EnderPearls.Award(GameBalance.gameBalance.enderChestCost);
-            UIScreenManager.Instance.Show("ChestOpenPopup");
+            Click(ShowTab<UIEnderStore>(run, "StoreScreen", 3), "EnderChestButton");
             info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
-            info.SetIAPChestSize(ChestSize.ender);
             info.runicOpenNowButton.onClick.Invoke();
             Assert.Equal(0, EnderPearls.UIinteger);
             Assert.Equal(1, RecordsController.GetIntRecord(Record.EnderChestsOpened));
@@ -277,7 +274,7 @@ public class ChestTests
             Assert.False(info.m_blockLine.gameObject.activeSelf);
             Assert.False(info.startCountdownButton.gameObject.activeSelf);
             Assert.Equal(1f, info.rootCanvas.alpha);
-            UIScreenManager.Instance.BackToRoot();
+            Click(info, "CloseButton");
 
             // The free chest: no guarantees, runic odds, its own chances.
             Click(Widget(run, ChestController.MAX_CHEST_SLOTS), "TapButton");
@@ -307,9 +304,8 @@ public class ChestTests
             Begin(run);
             // A bought gold chest always holds an artifact.
             RunicDust.Award(GameBalance.gameBalance.GoldPremiumChestCost, RunicDust.RunicRewardOrigins.IAP);
-            UIScreenManager.Instance.Show("ChestOpenPopup");
+            Click(ShowTab<UIChestStoreTab>(run, "ChestScreen", 0).transform.Find("IAP_" + ChestSize.gold_premium), "BuyButton");
             UIChestInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
-            info.SetIAPChestSize(ChestSize.gold_premium);
             info.runicOpenNowButton.onClick.Invoke();
             List<ArtifactData> artifacts = ArtifactController.instance.GetAllArtifacts();
             Assert.NotEmpty(artifacts);

@@ -27,7 +27,8 @@ public class DailyTutorialTests
         PlayFabBackend.RegisterCloudScript("UnixCheck", p => new { unixtime = s_serverTime });
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(5f);
+            ChestTests.Begin(run);
+            run.Run(4f);
 
             // Day 1: a chest.
             UIDailyRewards screen = AskDaily(run, day);
@@ -36,13 +37,12 @@ public class DailyTutorialTests
             Assert.Equal(new[] { "Day 1", "Day 2", "Day 3", "Day 4", "Day 5", "Day 6", "Day 7" }, items.Select(i => i.dayText.text));
             Assert.DoesNotContain(items, i => i.checkMark.enabled);
             int chests = RecordsController.GetIntRecord(Record.ChestsOpened);
-            screen.OnMainButtonPress();
+            GameRun.Press(screen, "MainButton");
             run.Run(1f);
             Assert.Equal(chests + 1, RecordsController.GetIntRecord(Record.ChestsOpened));
             Assert.Equal(1, GameData.daysRewardedStreak);
             Assert.Equal(day.DayOfYear, GameData.lastDailyDayRewarded);
             Assert.False(DailyRewardsGUI.DailyRewardActive);
-            UIScreenManager.Instance.BackToRoot();
 
             // The same day again: the server's check shows nothing, the button a screen to dismiss.
             DailyRewardsGUI.ShowDailyReward(Common.ToUnixTime(day.AddHours(6)));
@@ -50,7 +50,7 @@ public class DailyTutorialTests
             Assert.False(DailyRewardsGUI.DailyRewardActive);
             screen = AskDaily(run, day.AddHours(6));
             Assert.True(Items(screen)[0].checkMark.enabled);
-            screen.OnMainButtonPress();
+            GameRun.Press(screen, "MainButton");
             run.Run(1f);
             Assert.Equal(chests + 1, RecordsController.GetIntRecord(Record.ChestsOpened));
             Assert.Equal(1, GameData.daysRewardedStreak);
@@ -59,7 +59,7 @@ public class DailyTutorialTests
             int runic = RunicDust.GetCount();
             screen = AskDaily(run, day.AddDays(1));
             Assert.Equal("x5", Items(screen)[1].countText.text);
-            screen.OnMainButtonPress();
+            GameRun.Press(screen, "MainButton");
             run.Run(1f);
             Assert.Equal(runic + 5, RunicDust.GetCount());
             Assert.Equal(2, GameData.daysRewardedStreak);
@@ -68,7 +68,7 @@ public class DailyTutorialTests
             // A missed day starts again at day 1.
             screen = AskDaily(run, day.AddDays(3));
             Assert.DoesNotContain(Items(screen), i => i.checkMark.enabled);
-            screen.OnMainButtonPress();
+            GameRun.Press(screen, "MainButton");
             run.Run(1f);
             Assert.Equal(1, GameData.daysRewardedStreak);
             Assert.Equal(2, GameData.maxRewardStreak);
@@ -131,7 +131,7 @@ public class DailyTutorialTests
             Tap(run);
             Assert.True(GameData.tutorialsCompleted[(int)TutorialType.FTE2_buy]);
             Assert.Equal(1, GameData.ppsEquipmentLevels[(int)PPSEquipment.Boots]);
-            UIScreenManager.Instance.BackToRoot();
+            GameRun.Home();
             run.Run(4f);
 
             // 3: earn picks, then a skill point and the hopper skill.
@@ -152,7 +152,8 @@ public class DailyTutorialTests
             }
             Assert.True(GameData.tutorialsCompleted[(int)TutorialType.FTE3_skill]);
             Assert.True(GameData.hopperUnlocked);
-            UIScreenManager.Instance.BackToRoot();
+            GameRun.Press(UIScreenManager.Instance.GetActiveScreenComponent<UISkillInfoPopup>(), "CloseButton");
+            GameRun.Home();
             run.Run(4f);
 
             // 4: break walls until the tutorial chest is found, then start its unlock.
@@ -170,7 +171,7 @@ public class DailyTutorialTests
             }
             Assert.True(GameData.tutorialsCompleted[(int)TutorialType.FTE4_chest]);
             Assert.Contains(ChestController.instance.chests, c => c.chestSize == ChestSize.tutorial && c.chestState == ChestData.ChestState.Timer);
-            UIScreenManager.Instance.BackToRoot();
+            GameRun.Home();
             run.Run(3f);
 
             // 5: once the drill is unlocked, the ability tab.
@@ -272,8 +273,7 @@ public class DailyTutorialTests
     private static UIDailyRewards AskDaily(GameRun p_run, DateTime p_now)
     {
         s_serverTime = Common.ToUnixTime(p_now);
-        UIScreenManager.Instance.Show("SocialScreen");
-        Press(UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>().tabChildren[0].transform, "DailyButton");
+        Press(GameRun.Page<Transform>("SocialScreen", 0), "DailyButton");
         p_run.Run(1f);
         UIDailyRewards screen = UIScreenManager.Instance.GetActiveScreenComponent<UIDailyRewards>();
         Assert.NotNull(screen);
@@ -287,6 +287,6 @@ public class DailyTutorialTests
 
     private static void Press(Transform p_parent, string p_button)
     {
-        p_parent.Find(p_button).GetComponent<Button>().onClick.Invoke();
+        GameRun.Press(p_parent, p_button);
     }
 }

@@ -167,17 +167,14 @@ public class EffectTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             // A new game has shadows off; the setting turns them on, and the next launch keeps them.
             Assert.Equal(!p_firstLaunch, Light("ShadowLight").enabled);
             Assert.Equal(p_firstLaunch, Light("NonShadowLight").enabled);
             Assert.Same(Light(p_firstLaunch ? "NonShadowLight" : "ShadowLight"), ResourceManager.MainLight);
             if (p_firstLaunch)
             {
-                UIScreenManager.Instance.Show("SocialScreen");
-                UITabbedWindow window = UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>();
-                window.ShowTabIndex(1);
-                window.tabChildren[1].transform.Find("ShadowsButton").GetComponent<Button>().onClick.Invoke();
+                GameRun.Press(GameRun.Page<Transform>("SocialScreen", 1), "ShadowsButton");
                 Assert.True(Light("ShadowLight").enabled);
                 Assert.False(Light("NonShadowLight").enabled);
                 Assert.Same(Light("ShadowLight"), ResourceManager.MainLight);

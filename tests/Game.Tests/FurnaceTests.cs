@@ -17,7 +17,7 @@ public class FurnaceTests
     private static void Away(GameRun p_run, int p_seconds)
     {
         p_run.Away(TimeSpan.FromSeconds(p_seconds));
-        UIScreenManager.Instance.BackToRoot();
+        GameRun.Dismiss();
     }
 
     private static void Launch(string p_body)
@@ -37,46 +37,47 @@ public class FurnaceTests
         {
             ChestTests.Begin(run);
             GameData.biomesUnlocked[(int)Biomes.Desert] = true;
-            GameData.AddBlockToInventory(BlockIndex.Sand, 9);
+            GameData.AddBlockToInventory(BlockIndex.Sand, 23);
             UIFurnaceTab tab = ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
 
             // Glass is picked in the block select screen's desert group.
-            UIScreenManager.Instance.Show("UIFurnaceBlockSelectScreen");
+            ChestTests.Click(tab, "BlockInvButton");
             run.Run(0.5f);
-            UIFurnaceBlockSelectScreen select = UIScreenManager.Instance.GetScreenComponent<UIFurnaceBlockSelectScreen>();
-            UIBlockBiomeGroup desert = select.GetComponentsInChildren<UIBlockBiomeGroup>().First(g => g.targetBiome == Biomes.Desert && !g.showSpecialBlocks && !g.showSeasonalBlocks);
-            desert.ExpandView(false);
+            UIFurnaceBlockSelectScreen select = UIScreenManager.Instance.GetActiveScreenComponent<UIFurnaceBlockSelectScreen>();
+            UIBlockBiomeGroup desert = select.GetComponentsInChildren<UIBlockBiomeGroup>().First(g => g.targetBiome == Biomes.Desert);
+            ChestTests.Click(desert, "Header");
             run.Run(0.5f);
             UIBlockWidget glass = desert.GetComponentsInChildren<UIBlockWidget>().First(w => w.selectedBlock == BlockIndex.Glass);
             ChestTests.Click(glass, "SelectButton");
-            Assert.Equal(BlockIndex.Glass, FurnaceController.SelectedBlock);
-            select.Hide();
+            ChestTests.Click(select, "CloseButton");
             run.Run(0.2f);
             Assert.Equal(BlockIndex.Glass, tab.outputBlock);
 
-            // Too few inputs for three: refused.
-            tab.SetCraftSize(3);
+            // The sizes from 50 up wait for the furnace skill; too few inputs for ten: refused.
+            Assert.True(tab.lowerMultiSetOverlay[0].activeSelf);
+            Assert.False(tab.lowerMultiSetCG[0].blocksRaycasts);
+            ChestTests.Click(tab, "UpperMultiSet/Size10");
             Assert.True(tab.CraftButtonOverlay.activeSelf);
             ChestTests.Click(tab, "CraftButton");
             Assert.False(FurnaceController.FurnaceActive);
-            Assert.Equal(9, Held(BlockIndex.Sand));
+            Assert.Equal(23, Held(BlockIndex.Sand));
 
-            tab.SetCraftSize(2);
+            ChestTests.Click(tab, "UpperMultiSet/Size5");
             Assert.False(tab.CraftButtonOverlay.activeSelf);
-            Assert.Equal("1m 00s", tab.craftTimeText.text);
+            Assert.Equal("2m 30s", tab.craftTimeText.text);
             ChestTests.Click(tab, "CraftButton");
             Assert.True(FurnaceController.FurnaceActive);
-            Assert.Equal(1, Held(BlockIndex.Sand));
-            Assert.Equal("2", tab.progressRemainingCount.text);
+            Assert.Equal(3, Held(BlockIndex.Sand));
+            Assert.Equal("5", tab.progressRemainingCount.text);
             run.Run(10.5f, 0.5f);
             Assert.InRange(FurnaceController.CurrentOpFloatProgress(), 0.3f, 0.37f);
             Assert.Equal("0:20", tab.progressText.text);
             run.Run(20f, 0.5f);
             Assert.Equal(1, Held(BlockIndex.Glass));
-            Assert.Equal("1", tab.progressRemainingCount.text);
+            Assert.Equal("4", tab.progressRemainingCount.text);
 
-            Away(run, 30);
-            Assert.Equal(2, Held(BlockIndex.Glass));
+            Away(run, 120);
+            Assert.Equal(5, Held(BlockIndex.Glass));
             Assert.False(FurnaceController.FurnaceActive);
             PlayerLoop.Quit();
             Assert.Empty(run.Errors);
@@ -97,7 +98,7 @@ public class FurnaceTests
             GameData.AddBlockToInventory(BlockIndex.Sand, 400);
             FurnaceController.SelectedBlock = BlockIndex.Glass;
             UIFurnaceTab tab = ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
-            tab.SetCraftSize(10);
+            ChestTests.Click(tab, "UpperMultiSet/Size10");
             ChestTests.Click(tab, "CraftButton");
             run.Run(31f, 0.5f);
             ChestTests.Click(tab, "CancelButton");
@@ -108,7 +109,12 @@ public class FurnaceTests
             SkillController.Instance.ForceSkillUpgrade(SkillType.FurnaceDuping, 1);
             SkillController.Instance.ForceSkillUpgrade(SkillType.FurnaceDupingChance, 9);
             Assert.Equal(10f, StatController.CalculatedStats[Stat.FurnaceDupeChance]);
-            tab.SetCraftSize(99);
+            // With the furnace skill, Max smelts all the sand holds.
+            SkillController.Instance.ForceSkillUpgrade(SkillType.UnlockFurnace, 1);
+            ChestTests.ShowTab<Transform>(run, "InventoryMenu", 0);
+            ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
+            ChestTests.Click(tab, "LowerMultiSet/SizeMax");
+            Assert.Equal("99", tab.outputCount.text);
             ChestTests.Click(tab, "CraftButton");
             Away(run, 99 * 30);
             int dupes = RecordsController.GetIntRecord(Record.FurnaceDupes);
@@ -130,7 +136,7 @@ public class FurnaceTests
         using (var run = new GameRun(p_dataPath))
         {
             ChestTests.Begin(run);
-            GameData.AddBlockToInventory(BlockIndex.Sand, 16);
+            GameData.AddBlockToInventory(BlockIndex.Sand, 20);
             FurnaceController.SelectedBlock = BlockIndex.Glass;
             UIFurnaceTab tab = ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
 
@@ -140,8 +146,8 @@ public class FurnaceTests
             Assert.False(FurnaceController.Instance.FurnaceAdBoosted);
 
             FurnaceController.Instance.ActivateBoost(40);
-            tab.SetCraftSize(4);
-            Assert.Equal("1m 00s", tab.craftTimeText.text);
+            ChestTests.Click(tab, "UpperMultiSet/Size5");
+            Assert.Equal("1m 15s", tab.craftTimeText.text);
             ChestTests.Click(tab, "CraftButton");
             run.Run(30.5f, 0.5f);
             Assert.Equal(2, Held(BlockIndex.Glass));
@@ -177,32 +183,26 @@ public class FurnaceTests
             ChestTests.Begin(run);
             GameData.EarnPicks(100);
             UISkillTab tab = ChestTests.ShowTab<UISkillTab>(run, "PlayerEquipMenu", 0);
-            tab.UnlockButton.onClick.Invoke();
+            GameRun.Press(tab.UnlockButton);
             Assert.Equal(1, GameData.skillPointsPending);
             Assert.Equal(SkillController.Instance.NextSkillPointCostString, tab.SkillPointCost.text);
 
             // CritChance waits for UnlockCrit.
             UISkillTree player = tab.trees[(int)SkillTree.Player];
             Assert.False(player.transform.Find("CritChance").GetComponent<Button>().interactable);
-            ChestTests.Click(player, "CritChance");
+
+            GameRun.Press(player.GetTopMiddleSkillButton());
             run.Run(0.2f);
             UISkillInfoPopup popup = UIScreenManager.Instance.GetScreenComponent<UISkillInfoPopup>();
-            popup.upgradeButton.onClick.Invoke();
-            Assert.Equal(0, GameData.skillLevels[(int)SkillType.CritChance]);
-            Assert.Equal(1, GameData.skillPointsPending);
-
-            player.GetTopMiddleSkillButton().onClick.Invoke();
-            run.Run(0.2f);
-            popup = UIScreenManager.Instance.GetScreenComponent<UISkillInfoPopup>();
-            popup.upgradeButton.onClick.Invoke();
+            GameRun.Press(popup.upgradeButton);
             Assert.Equal(1, GameData.skillLevels[(int)SkillType.PickDamage]);
             Assert.Equal(0, GameData.skillPointsPending);
             Assert.Equal(10f, StatController.CalculatedStats[Stat.ActiveDamage]);
             Assert.Equal("1/10", popup.levelText.text);
 
-            // No point left: refused.
-            popup.upgradeButton.onClick.Invoke();
-            Assert.Equal(1, GameData.skillLevels[(int)SkillType.PickDamage]);
+            // No point left: the button is off.
+            Assert.False(popup.upgradeButton.interactable);
+            GameRun.Press(popup, "CloseButton");
 
             // Transcending the tree costs pearls once the prestige level allows it, and raises the cap.
             PrestigeController.SetupPrestige(1);

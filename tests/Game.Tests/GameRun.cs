@@ -4,6 +4,8 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
 using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -55,6 +57,80 @@ public sealed class GameRun : IDisposable
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;
+    }
+
+    private static readonly Dictionary<string, string> s_tabButtons = new Dictionary<string, string>()
+    {
+        { "InventoryMenu", "InventoryButton" }, { "StoreScreen", "StoreButton" }, { "PlayerEquipMenu", "PlayerButton" },
+        { "ChestScreen", "ChestButton" }, { "BiomeScreen", "BiomeButton" }, { "SocialScreen", "SettingsButton" },
+    };
+
+    /// <summary>
+    /// A press on a uGUI button as a player makes it: the button is on screen, interactable, under
+    /// no canvas group that takes presses away and no click blocker.
+    /// </summary>
+    public static void Press(Button p_button)
+    {
+        Assert.True(p_button.gameObject.activeInHierarchy, p_button.name + " is not on screen");
+        Assert.True(p_button.interactable, p_button.name + " is not interactable");
+        for (Transform t = p_button.transform; t != null; t = t.parent)
+        {
+            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            Assert.True(group == null || group.blocksRaycasts && group.interactable, t.name + " takes the press");
+        }
+        Assert.False(UIScreenManager.Instance.clickBlocker.activeSelf, "clicks are blocked");
+        p_button.onClick.Invoke();
+    }
+
+    public static void Press(Component p_parent, string p_button)
+    {
+        Press(p_parent.transform.Find(p_button).GetComponent<Button>());
+    }
+
+    /// <summary>
+    /// The screen of a tab of the HUD's bar (p_screen), opened with its button unless it is open.
+    /// </summary>
+    public static UIScreenManager.UIScreen Tab(string p_screen)
+    {
+        Dismiss();
+        if (UIScreenManager.Instance.GetActiveScreenName() != p_screen)
+        {
+            Press(UIHUDController.Instance, "ButtonBar/" + s_tabButtons[p_screen]);
+        }
+        Assert.Equal(p_screen, UIScreenManager.Instance.GetActiveScreenName());
+        return UIScreenManager.Instance.GetActiveScreenComponent<UIScreenManager.UIScreen>();
+    }
+
+    /// <summary>
+    /// The simple popups showing (a sign-in offer, a notice) closed with their cancel button, or
+    /// their only one.
+    /// </summary>
+    public static void Dismiss()
+    {
+        UISimplePopup popup;
+        for (int i = 0; i < 5 && (popup = UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>()) != null; i++)
+        {
+            Press((popup.cancelButton.activeSelf ? popup.cancelButton : popup.goodButton).GetComponent<Button>());
+        }
+    }
+
+    /// <summary>
+    /// Back to the game: the open tab's button pressed again.
+    /// </summary>
+    public static void Home()
+    {
+        Press(UIHUDController.Instance, "ButtonBar/" + s_tabButtons[UIScreenManager.Instance.GetActiveScreenName()]);
+        Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
+    }
+
+    /// <summary>
+    /// A page of a HUD tab's screen, shown with its header.
+    /// </summary>
+    public static T Page<T>(string p_screen, int p_index) where T : Component
+    {
+        UITabbedWindow window = (UITabbedWindow)Tab(p_screen);
+        Press(window, "Header" + p_index);
+        return window.tabChildren[p_index].GetComponent<T>();
     }
 }
 

@@ -207,13 +207,12 @@ public class MiningTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             GameData.AddBlockToInventory(BlockIndex.Dirt, 5);
             GameData.AddBlockToInventory(BlockIndex.Pumpkin, 2);
             GameData.AddBlockToInventory(BlockIndex.Gunpowder, 3);
-            UIScreenManager.Instance.Show("InventoryMenu");
+            UIBlockInventoryTab tab = GameRun.Page<UIBlockInventoryTab>("InventoryMenu", 0);
             run.Run(0.5f);
-            UIBlockInventoryTab tab = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>().tabChildren[0].GetComponent<UIBlockInventoryTab>();
             Assert.True(tab.gameObject.activeSelf);
             Assert.True(tab.biomeGroups[(int)Biomes.Plain].gameObject.activeSelf);
             Assert.False(tab.biomeGroups[(int)Biomes.Desert].gameObject.activeSelf);
@@ -244,11 +243,9 @@ public class MiningTests
 
     private static string StatisticsLine(GameRun p_run, Record p_record)
     {
-        UIScreenManager.Instance.Show("SocialScreen");
-        UITabbedWindow window = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
-        window.ShowTabIndex(2);
+        Transform page = GameRun.Page<Transform>("SocialScreen", 2);
         p_run.Run(0.5f);
-        StatsLineView line = window.tabChildren[2].GetComponentsInChildren<StatsLineView>().Single(l => l.statLine.record == p_record);
+        StatsLineView line = page.GetComponentsInChildren<StatsLineView>().Single(l => l.statLine.record == p_record);
         return line.titleText.text + " " + line.valueText.text;
     }
 
@@ -256,7 +253,7 @@ public class MiningTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             if (p_firstLaunch)
             {
                 Assert.Equal("RECORD/LIFETIMEBLOCKSBROKEN 0", StatisticsLine(run, Record.LifetimeBlocksBroken));

@@ -60,14 +60,13 @@ public class OnlineTests
 
     private static UISettingsScreen Settings()
     {
-        UIScreenManager.Instance.Show("SocialScreen");
-        return UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>().GetComponentInChildren<UISettingsScreen>(true);
+        return GameRun.Page<UISettingsScreen>("SocialScreen", 1);
     }
 
     // The settings' device sync panel, and its "Sync" button.
     private static void SyncDevice(GameRun p_run)
     {
-        Settings().deviceSyncButton.GetComponent<Button>().onClick.Invoke();
+        GameRun.Press(Settings().deviceSyncButton.GetComponent<Button>());
         p_run.Run(0.5f);
         Press(new DeviceSyncPopup().syncButton);
         p_run.Run(1f);
@@ -75,10 +74,7 @@ public class OnlineTests
 
     private static void EnterRedeemCode(GameRun p_run, string p_code)
     {
-        Settings().transform.Find("AmpCodesButton").GetComponent<Button>().onClick.Invoke();
-        UIRedeemCodePopup popup = UIScreenManager.Instance.GetActiveScreenComponent<UIRedeemCodePopup>();
-        popup.codeInput.text = p_code;
-        popup.SubmitCodeAction();
+        RedeemTests.Submit(p_code);
         p_run.Run(3f);
     }
 
@@ -94,7 +90,8 @@ public class OnlineTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             Assert.True(PlayFabClientAPI.IsClientLoggedIn());
             Assert.Equal(PlayFabBackend.LoggedInPlayFabId, GameData.playfabID);
             Assert.Equal(GameData.userID, PlayFabBackend.Requests.OfType<LoginWithAndroidDeviceIDRequest>().Single().AndroidDeviceId);
@@ -177,7 +174,8 @@ public class OnlineTests
         using (var run = new GameRun(p_dataPath))
         {
             RegisterCloudSaveScripts();
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             GameData.EarnPicks(5000);
             GameData.pickaxeLevels[0] += 3;
             SyncDevice(run);
@@ -195,7 +193,8 @@ public class OnlineTests
         {
             PlayFabBackend.ImportAccounts(p_server);
             RegisterCloudSaveScripts();
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             string ownAccount = PlayFabBackend.LoggedInPlayFabId;
             Assert.True(GameData.currentPicks < 5000);
 
@@ -218,7 +217,8 @@ public class OnlineTests
             JObject json = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(save)));
             json["currentPicks"] = 9999999;
             PlayFabBackend.SetUserData(account, SAVEKEY, Convert.ToBase64String(Encoding.UTF8.GetBytes(json.ToString())));
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
 
             EnterRedeemCode(run, p_code);
             Assert.Equal(account, PlayFabBackend.LoggedInPlayFabId);
@@ -254,19 +254,17 @@ public class OnlineTests
                 { "unixtime", Fentetix.Common.ToUnixTime(DateTime.UtcNow) }
             };
             PlayFabBackend.RegisterCloudScript("VersionCheck", p => reply);
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             Assert.Equal(SpecialEvent.Lucky, GameData.ACTIVE_SEASON);
             Assert.True(PluginController.IsOfferwallEnabled());
             Assert.True(GameData.rateDisabled);
             // The runic store now offers the offerwall, which the SDK cannot show yet.
-            UIScreenManager.Instance.BackToRoot();
-            UIScreenManager.Instance.Show("StoreScreen");
-            UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>().ShowTabIndex(2);
-            Transform offerwall = UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>().tabChildren[2].transform.Find("OfferwallButton");
-            Assert.True(offerwall.gameObject.activeSelf);
-            offerwall.GetComponent<Button>().onClick.Invoke();
+            GameRun.Press(UIScreenManager.Instance.GetActiveScreenComponent<UIDailyRewards>(), "MainButton");
+            run.Run(3f);
+            GameRun.Press(GameRun.Page<Transform>("StoreScreen", 2), "OfferwallButton");
             Assert.Equal("UI_POPUP/OFFERWALL_UNAVAILABLE_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
-            UIScreenManager.Instance.BackToRoot();
+            GameRun.Dismiss();
             Assert.Null(ResourceManager.PopupViewController.CurrentPopupType());
 
             // A newer version, and this build is on the force list: the popup cannot be dismissed.

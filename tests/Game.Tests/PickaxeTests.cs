@@ -12,10 +12,8 @@ public class PickaxeTests
 {
     private static UITabbedWindow OpenTab(string p_screen, int p_index)
     {
-        UIScreenManager.Instance.Show(p_screen);
-        UITabbedWindow window = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
-        window.ShowTabIndex(p_index);
-        return window;
+        GameRun.Page<Transform>(p_screen, p_index);
+        return UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>();
     }
 
     /// <summary>
@@ -40,7 +38,7 @@ public class PickaxeTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             double woodDamage = PickaxeController.GetMaxDamage();
             int cost = PickaxeController.GetBlockCost(Pickaxe.Stone);
             BlockIndex block = PickaxeController.GetPurchaseBlock(Pickaxe.Stone);
@@ -79,7 +77,7 @@ public class PickaxeTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             GameData.AddBlockToInventory(BlockIndex.Wood, 100);
 
             // A pickaxe rises one level past the prestige level only.
@@ -129,7 +127,7 @@ public class PickaxeTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             PickaxeController.UnlockPickaxe(Pickaxe.Iron);
             UIPickaxeInventoryItem[] items = OpenTab("InventoryMenu", 1).tabChildren[1].GetComponentsInChildren<UIPickaxeInventoryItem>();
             Assert.Equal(Enum.GetValues(typeof(Pickaxe)).Length, items.Length);

@@ -41,7 +41,8 @@ public class PurchaseTests
         Billing.SetPrice(UnityIAPs.RUNIC_XXLARGE_PRODUCT_ID, "92,99 €", "EUR");
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             RunicStoreView store = ShowRunicStore();
             Assert.Equal("2,79 €", store.priceTexts[(int)Struts.IAP.RunicSmall].text);
             Assert.Equal("92,99 €", store.priceTexts[(int)Struts.IAP.RunicXXLarge].text);
@@ -60,7 +61,8 @@ public class PurchaseTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall].onClick.Invoke();
             run.Run(1f);
             Assert.Equal(new[] { SMALL }, Billing.Purchases);
@@ -81,7 +83,8 @@ public class PurchaseTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             Billing.MarkPaid(SMALL);
             ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall].onClick.Invoke();
             run.Run(1f);
@@ -104,7 +107,8 @@ public class PurchaseTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             Billing.MarkPaid(SMALL);
             ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall].onClick.Invoke();
             Application.internetReachability = NetworkReachability.NotReachable;
@@ -124,10 +128,7 @@ public class PurchaseTests
 
     private static RunicStoreView ShowRunicStore()
     {
-        UIScreenManager.Instance.Show("StoreScreen");
-        UITabbedWindow window = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
-        window.ShowTabIndex(2);
-        return window.tabChildren[2].GetComponent<RunicStoreView>();
+        return GameRun.Page<RunicStoreView>("StoreScreen", 2);
     }
 
     private static PurchasePopup CurrentPurchasePopup()

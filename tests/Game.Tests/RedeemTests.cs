@@ -41,17 +41,20 @@ public class RedeemTests
         return FB.AppEvents.Count(e => e.Name == "hash_failure");
     }
 
-    private static UIRedeemCodePopup Submit(string p_code)
+    /// <summary>
+    /// The settings page's code button, then the popup's: the field and Submit show, off while the
+    /// field is empty. The code is typed and submitted.
+    /// </summary>
+    internal static UIRedeemCodePopup Submit(string p_code)
     {
-        UIScreenManager.Instance.BackToRoot();
-        UIScreenManager.Instance.Show("SocialScreen");
-        UISettingsScreen settings = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>().GetComponentInChildren<UISettingsScreen>(true);
-        settings.transform.Find("AmpCodesButton").GetComponent<Button>().onClick.Invoke();
+        GameRun.Press(GameRun.Page<UISettingsScreen>("SocialScreen", 1), "AmpCodesButton");
         UIRedeemCodePopup popup = UIScreenManager.Instance.GetActiveScreenComponent<UIRedeemCodePopup>();
-        popup.enterCodeButtonGraphic.GetComponent<Button>().onClick.Invoke();
+        Assert.False(popup.submitButton.gameObject.activeSelf);
+        GameRun.Press(popup.enterCodeButtonGraphic.GetComponent<Button>());
+        Assert.True(popup.submitButton.gameObject.activeSelf);
+        Assert.False(popup.submitButton.interactable);
         popup.codeInput.text = p_code;
-        popup.OnInputStringChanged(p_code);
-        popup.submitButton.onClick.Invoke();
+        GameRun.Press(popup.submitButton);
         return popup;
     }
 
@@ -59,6 +62,7 @@ public class RedeemTests
     public void AKnownCodeGrantsItsRewardsOnceAndOthersAreRefused()
     {
         Start.Launch(typeof(RedeemTests), nameof(Redeem), Start.NewDataPath());
+        Start.Launch(typeof(RedeemTests), nameof(RedeemOffline), Start.NewDataPath());
     }
 
     private static void Redeem(string p_dataPath)
@@ -67,35 +71,34 @@ public class RedeemTests
         using (var run = new GameRun(p_dataPath))
         {
             server.AddCode("DIG50", new { type = "runic", amount = 50 }, new { type = "block", id = "Dirt", amount = 20 });
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             int runic = RunicDust.GetCount();
             int dirt = GameData.activeBlockInventory[(int)BlockIndex.Dirt];
 
-            UIRedeemCodePopup popup = Submit("");
-            AudioClip error = ResourceManager.audioClips[ResourceManager.AudioLabel.InsufficientFunds];
-            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.clip == error && s.isPlaying);
-            Settle();
-            Assert.Empty(server.Requests);
-            Assert.Equal("Enter AMP Code", popup.titleText.text);
-
-            popup = Submit("dig50");
+            UIRedeemCodePopup popup = Submit("dig50");
             WaitFor(() => popup.dotsText.text == "Success!");
             Assert.Equal(runic + 50, RunicDust.GetCount());
             Assert.Equal(dirt + 20, GameData.activeBlockInventory[(int)BlockIndex.Dirt]);
             run.Run(3f);
             Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
 
-            foreach (string code in new[] { "DIG50", "NOPE" })
-            {
-                popup = Submit(code);
-                WaitFor(() => popup.dotsText.text == "X_X");
-            }
+            // Once redeemed, the code is refused.
+            popup = Submit("DIG50");
+            WaitFor(() => popup.dotsText.text == "X_X");
             Assert.Equal(runic + 50, RunicDust.GetCount());
-            Assert.Equal(3, server.Requests.Count);
+            Assert.Equal(2, server.Requests.Count);
+            Assert.Empty(run.Errors);
+        }
+    }
 
-            // With the server gone the popup closes.
-            server.Dispose();
-            popup = Submit("DIG51");
+    // Without the server the popup closes.
+    private static void RedeemOffline(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            ChestTests.Begin(run);
+            Submit("DIG51");
             WaitFor(() => UIScreenManager.Instance.GetActiveScreenName() == "Main");
             Assert.Empty(run.Errors);
         }

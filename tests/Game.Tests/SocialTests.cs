@@ -24,7 +24,7 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             Assert.Equal(1f, AudioListener.volume);
             Assert.Equal(60, Application.targetFrameRate);
             Transform settings = Tab(1);
@@ -84,7 +84,8 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(3f);
+            ChestTests.Begin(run);
+            run.Run(2f);
             // Facebook: the login for posting is refused, and nothing else happens.
             double picks = GameData.currentPicks;
             OpenShare(run);
@@ -99,11 +100,17 @@ public class SocialTests
             OpenShare(run);
             PopupButton(run, 2, 3);
             run.Run(0.5f);
-            Assert.Single(Directory.GetFiles(Application.temporaryCachePath, "*.png").Except(before));
+            // A PNG of the screen's size.
+            byte[] png = File.ReadAllBytes(Directory.GetFiles(Application.temporaryCachePath, "*.png").Except(before).Single());
+            Assert.Equal(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, png.Take(8));
+            Assert.Equal("IHDR", System.Text.Encoding.ASCII.GetString(png, 12, 4));
+            Assert.Equal(Screen.width, System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16)));
+            Assert.Equal(Screen.height, System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20)));
+            Assert.Equal("IEND", System.Text.Encoding.ASCII.GetString(png, png.Length - 8, 4));
             Assert.Contains(AndroidJNI.Calls, c => c.StartsWith("Call com.unity3d.player.NativeSharePlugin.share("));
             Assert.Equal(new[] { "Facebook", "Other" }, FbEvents("share_init").Select(p => p["fb_content_id"]));
             Assert.Equal("UI_POPUP/SHARE_THANKS", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().messageText.text);
-            UIScreenManager.Instance.BackToRoot();
+            GameRun.Dismiss();
 
             // After enough play (a biome) the third biome switch asks for a rating: yes, rate.
             GameData.biomesUnlocked[(int)Biomes.Desert] = true;
@@ -142,7 +149,7 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             Assert.True(ChestController.instance.TryAddChest(ChestSize.iron));
             ChestData chest = Array.Find(ChestController.instance.chests, c => c.chestSize == ChestSize.iron);
             chest.StartChestTimer();
@@ -186,7 +193,8 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             // Signed out: unlocking the desert marks it, tells the player, reports nothing.
             UnlockDesert(run);
             Assert.True(GameData.achievementsEarned[(int)Achievements.AcIds.DesertUnlock]);
@@ -210,7 +218,7 @@ public class SocialTests
             run.Run(0.2f);
             Assert.Equal(Achievements.AchievementState.NotLoaded, Achievements.AState);
             Assert.Equal("UI_POPUP/ACHIEVEMENT_LOGIN_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
-            UIScreenManager.Instance.BackToRoot();
+            GameRun.Dismiss();
             Transform social = Tab(0);
             run.Run(0.1f);
             Assert.Equal("Textures/GUI/achieve-gplay", social.Find("AchievementsButton").GetComponent<Image>().sprite.name);
@@ -250,30 +258,26 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
-            UIScreenManager.Instance.Show("InventoryMenu");
-            UITabbedWindow inventory = UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>();
-            int furnace = Array.FindIndex(inventory.tabChildren, t => t.GetComponent<UIFurnaceTab>() != null);
-            inventory.ShowTabIndex(furnace);
+            ChestTests.Begin(run);
+            UIFurnaceTab furnace = GameRun.Page<UIFurnaceTab>("InventoryMenu", 3);
             run.Run(0.5f);
-            Press(inventory.tabChildren[furnace].transform, "BoostButton");
+            Press(furnace.transform, "BoostButton");
             Assert.Equal("UI_POPUP/AD_UNAVAILABLE_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
             Assert.False(FurnaceController.Instance.FurnaceAdBoosted);
             Assert.False(UIScreenManager.Instance.clickBlocker.activeSelf);
-            UIScreenManager.Instance.BackToRoot();
+            GameRun.Dismiss();
 
             // The free chest's doubler: the chest stays ready, unopened.
             ChestController.instance.UpdateTimersFromResume(UnbiasedTime.Instance.UtcNow().AddDays(-1));
-            UIScreenManager.Instance.Show("ChestScreen");
+            UIChestWidget free = GameRun.Page<UIChestStoreTab>("ChestScreen", 0).chestWidgets.First(w => w.isFreeChest);
             run.Run(1.5f);
-            UIChestWidget free = UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>().tabChildren[0].GetComponent<UIChestStoreTab>().chestWidgets.First(w => w.isFreeChest);
             int opened = RecordsController.GetIntRecord(Record.ChestsOpened);
             Press(free.transform, "TapButton");
             UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().OnGoodButton();
             Assert.Equal("UI_POPUP/AD_UNAVAILABLE_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
             Assert.Equal(opened, RecordsController.GetIntRecord(Record.ChestsOpened));
             Assert.Equal(ChestData.ChestState.Ready, ChestController.instance.freeChests[0].chestState);
-            UIScreenManager.Instance.BackToRoot();
+            GameRun.Dismiss();
 
             PluginController.ShowOfferwall();
             Assert.Equal("UI_POPUP/OFFERWALL_UNAVAILABLE_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
@@ -331,12 +335,15 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
-            // Hidden until the right click.
+            ChestTests.Begin(run);
+            run.Run(1f);
+            // Hidden until a tap with three fingers.
             double picks = GameData.currentPicks;
             GuiButton(run, 2);
             Assert.Equal(picks, GameData.currentPicks, 3);
-            RightClick(run);
+            Input.touchCount = 3;
+            run.Run(0.1f);
+            Input.touchCount = 0;
             GuiButton(run, 2);
             GuiButton(run, 0);
             Assert.True(GameData.currentPicks >= picks + 10000);
@@ -371,10 +378,10 @@ public class SocialTests
             GuiButton(run, 2);
             Assert.True(MobControllerNew.IsMobActive());
 
-            // The uGUI debug menu.
+            // The uGUI debug menu, which its Awake keeps hidden: its button called as the editor would.
             Transform menu = GameObject.Find("UIDebugMenu").GetComponent<UIDebugMenu>().menuRoot.transform;
             int opened = RecordsController.GetIntRecord(Record.ChestsOpened);
-            Press(menu, "OpenPumpkinChest");
+            menu.Find("OpenPumpkinChest").GetComponent<Button>().onClick.Invoke();
             Assert.Equal(opened + 1, RecordsController.GetIntRecord(Record.ChestsOpened));
 
             // Reset, from the test menu.
@@ -410,10 +417,10 @@ public class SocialTests
 
     private static void RateChecks(GameRun p_run)
     {
-        for (int i = 0; i < 3; i++)
+        foreach (Biomes biome in new[] { Biomes.Desert, Biomes.Plain, Biomes.Desert })
         {
-            GameLogic.Instance.StartCoroutine(GameLogic.Instance.BiomeSwitchPopupChecks());
-            p_run.Run(1.5f);
+            BiomeTests.ClickMapButton(biome);
+            p_run.Run(2f);
         }
     }
 
@@ -422,15 +429,12 @@ public class SocialTests
     /// </summary>
     private static Transform Tab(int p_index)
     {
-        UIScreenManager.Instance.Show("SocialScreen");
-        UITabbedWindow window = UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>();
-        window.ShowTabIndex(p_index);
-        return window.tabChildren[p_index].transform;
+        return GameRun.Page<Transform>("SocialScreen", p_index);
     }
 
     private static void Press(Transform p_parent, string p_button)
     {
-        p_parent.Find(p_button).GetComponent<Button>().onClick.Invoke();
+        GameRun.Press(p_parent, p_button);
     }
 
     private static System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> FbEvents(string p_name)

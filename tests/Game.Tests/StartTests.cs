@@ -190,7 +190,7 @@ public class StartTests
     }
 
     [Fact]
-    public void ScreensOpenByNameAndPopupsCloseOnTheirButtons()
+    public void TheTabBarOpensEachScreenAndItsPagesAndPopupsCloseOnTheirButtons()
     {
         Start.Launch(typeof(StartTests), nameof(Screens), Start.NewDataPath());
     }
@@ -199,28 +199,40 @@ public class StartTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
+            ChestTests.Begin(run);
             UIScreenManager screens = UIScreenManager.Instance;
-            foreach (string name in new[] { "InventoryMenu", "StoreScreen", "PlayerEquipMenu", "ChestScreen", "BiomeScreen", "SocialScreen" })
-            {
-                screens.Show(name);
-                Assert.Equal(name, screens.GetActiveScreenName());
-            }
-            // The HUD lights the tab of the screen shown last, and none on the main screen.
-            HUDButtonHighlight settings = UIHUDController.Instance.settingsHighlight;
-            Assert.Same(settings.highlight, settings.buttonImage.sprite);
+            // The bar stays under a tab's screen: Store, Inventory, then Inventory again is the game.
+            GameRun.Tab("StoreScreen");
+            GameRun.Tab("InventoryMenu");
+            HUDButtonHighlight inventory = UIHUDController.Instance.inventoryHighlight;
+            Assert.Same(inventory.highlight, inventory.buttonImage.sprite);
             Assert.Same(UIHUDController.Instance.storeHighlight.normal, UIHUDController.Instance.storeHighlight.buttonImage.sprite);
-            screens.Show("InventoryMenu");
-            Input.SetPointer(new Vector2(900f, 800f), true);
-            run.Run(0.1f);
-            Input.SetPointer(new Vector2(100f, 800f), false);
-            run.Run(0.1f);
-            Assert.Equal(1, screens.GetActiveScreenComponent<UITabbedWindow>().m_lastIndex);
-
-            screens.BackToRoot();
-            Assert.Equal("Main", screens.GetActiveScreenName());
+            GameRun.Home();
             Assert.False(screens.HasActiveNonRootScreen());
-            Assert.Same(settings.normal, settings.buttonImage.sprite);
+            Assert.Same(inventory.normal, inventory.buttonImage.sprite);
+
+            // Every page of each tabbed screen by its header.
+            foreach (string name in new[] { "InventoryMenu", "StoreScreen", "PlayerEquipMenu", "ChestScreen", "SocialScreen" })
+            {
+                UITabbedWindow window = (UITabbedWindow)GameRun.Tab(name);
+                for (int i = window.tabChildren.Length - 1; i >= 0; i--)
+                {
+                    GameRun.Page<Transform>(name, i);
+                    Assert.Equal(i, window.m_lastIndex);
+                }
+            }
+
+            // A closed chest popup leaves the store beneath it: a swipe to the right turns its page.
+            GameRun.Press(GameRun.Page<UIEnderStore>("StoreScreen", 3), "EnderChestButton");
+            Assert.Equal("ChestOpenPopup", screens.GetActiveScreenName());
+            GameRun.Press(screens.GetActiveScreenComponent<UIChestInfoPopup>(), "CloseButton");
+            Assert.Equal("StoreScreen", screens.GetActiveScreenName());
+            Input.SetPointer(new Vector2(100f, 800f), true);
+            run.Run(0.1f);
+            Input.SetPointer(new Vector2(900f, 800f), false);
+            run.Run(0.1f);
+            Assert.Equal(2, screens.GetActiveScreenComponent<UITabbedWindow>().m_lastIndex);
+            GameRun.Home();
 
             bool pressed = false;
             UISimplePopup.CreatePopup_TwoButton("TITLE", "BODY", false, () => pressed = true);

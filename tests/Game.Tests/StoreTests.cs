@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -51,7 +52,8 @@ public class StoreTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             SetSeason("harvest", 20);
             UIGearStoreTab tab = ShowTab<UIGearStoreTab>("StoreScreen", 0);
             // The cases shrink to fit three to a row.
@@ -109,20 +111,30 @@ public class StoreTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             GameData.ppsEquipmentLevels[(int)PPSEquipment.Helmet] = 3;
+            // A biome item bought for the plain.
+            GameData.AddBlockToInventory(BlockIndex.Wood, 40);
+            GameRun.Press(Row(ShowTab<UIGearStoreTab>("StoreScreen", 0), Struts.ItemType.BiomeSpecific, (int)BiomeItem.Item0).buyButton);
             UIGearInventoryTab tab = ShowTab<UIGearInventoryTab>("InventoryMenu", 2);
             run.Run(0.2f);
 
             UIGearInventoryGroupView armor = Group(tab, GearInventoryScrollView.GearGroup.Armor);
             Assert.True(armor.rowRoot.activeSelf);
-            Assert.False(Group(tab, GearInventoryScrollView.GearGroup.Companions).rowRoot.activeSelf);
+            UIGearInventoryGroupView plain = Group(tab, GearInventoryScrollView.GearGroup.BiomePlain);
+            Assert.True(plain.rowRoot.activeSelf);
+            Assert.Contains(plain.GetComponentsInChildren<UIGearInventoryItem>(), i => i.gearItem.unlocked && !i.lockedRoot.activeSelf);
+            // A group with nothing yet is hidden with its items.
+            UIGearInventoryGroupView companions = Group(tab, GearInventoryScrollView.GearGroup.Companions);
+            Assert.False(companions.rowRoot.activeSelf);
+            Assert.DoesNotContain(companions.GetComponentsInChildren<UIGearInventoryItem>(true), i => i.gameObject.activeInHierarchy);
             UIGearInventoryItem helmet = armor.GetComponentsInChildren<UIGearInventoryItem>()[0];
             Assert.False(helmet.lockedRoot.activeSelf);
             Assert.True(armor.GetComponentsInChildren<UIGearInventoryItem>()[1].lockedRoot.activeSelf);
-            Assert.StartsWith("1 / ", tab.UnlockCountParam.GetParameterValue("UNLOCKS"));
+            Assert.StartsWith("2 / ", tab.UnlockCountParam.GetParameterValue("UNLOCKS"));
 
-            helmet.OnItemClick();
+            GameRun.Press(helmet.GetComponentInChildren<Button>());
             UIGearInfoPopup popup = UIScreenManager.Instance.GetActiveScreenComponent<UIGearInfoPopup>();
             Assert.Equal("ITEMS/HELMET", popup.nameLoc.Term);
             Assert.Contains(" 3\n+", popup.infoText.text);
@@ -134,7 +146,8 @@ public class StoreTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             // The ender store's and the artifact page's labels follow their currencies.
             TMPro.TextMeshProUGUI pearls = ShowTab<UIEnderStore>("StoreScreen", 3).GetComponentInChildren<UIEnderPearl>().displayText;
             Assert.Equal("0", pearls.text);
@@ -180,7 +193,8 @@ public class StoreTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             UIEnderStore store = ShowTab<UIEnderStore>("StoreScreen", 3);
             GameBalance balance = GameBalance.gameBalance;
 
@@ -231,7 +245,8 @@ public class StoreTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            ChestTests.Begin(run);
+            run.Run(1f);
             UIGearStoreTab tab = ShowTab<UIGearStoreTab>("StoreScreen", 0);
             Assert.DoesNotContain(tab.GetComponentsInChildren<UIGearStoreItem>(), r => r.targetItem.iType == Struts.ItemType.StorePowerup && r.targetItem.itemIndex == (int)Struts.StorePowerups.LeafFall);
 
@@ -247,7 +262,8 @@ public class StoreTests
             Assert.Equal(0, RunicDust.GetCount());
             Assert.True(MobControllerNew.IsMobActive());
 
-            // The leaf fall is sold during the harvest only.
+            // The leaf fall is sold during the harvest only; the creep's hint goes first.
+            run.Run(2f);
             SetSeason("harvest", 20);
             tab = ShowTab<UIGearStoreTab>("StoreScreen", 0);
             Assert.NotNull(Row(tab, Struts.ItemType.StorePowerup, (int)Struts.StorePowerups.LeafFall));
@@ -311,10 +327,7 @@ public class StoreTests
 
     private static T ShowTab<T>(string p_screen, int p_tab) where T : Component
     {
-        UIScreenManager.Instance.Show(p_screen);
-        UITabbedWindow window = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
-        window.ShowTabIndex(p_tab);
-        return window.tabChildren[p_tab].GetComponent<T>();
+        return GameRun.Page<T>(p_screen, p_tab);
     }
 
     private static UIGearStoreItem Row(UIGearStoreTab p_tab, Struts.ItemType p_type, int p_index)
@@ -324,7 +337,7 @@ public class StoreTests
 
     private static UIGearInventoryGroupView Group(UIGearInventoryTab p_tab, GearInventoryScrollView.GearGroup p_group)
     {
-        return p_tab.GetComponentsInChildren<UIGearInventoryGroupView>().Single(g => g.gearGroup == p_group);
+        return p_tab.layout.GetComponentsInChildren<UIGearInventoryGroupView>(true).Single(g => g.gearGroup == p_group);
     }
 
     /// <summary>

@@ -76,10 +76,9 @@ public class UiTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
-            UIScreenManager.Instance.Show("InventoryMenu");
+            ChestTests.Begin(run);
+            UIBlockBiomeGroup plain = GameRun.Page<UIBlockInventoryTab>("InventoryMenu", 0).biomeGroups[(int)Biomes.Plain];
             run.Run(0.5f);
-            UIBlockBiomeGroup plain = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>().tabChildren[0].GetComponent<UIBlockInventoryTab>().biomeGroups[(int)Biomes.Plain];
             Transform arrow = plain.mainButton.transform.Find("Arrow");
             Assert.Equal(0f, arrow.localEulerAngles.z, 2);
             plain.mainButton.onClick.Invoke();
@@ -102,10 +101,9 @@ public class UiTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(1f);
-            UIScreenManager.Instance.Show("ChestScreen");
+            ChestTests.Begin(run);
+            UIChestWidget slot = GameRun.Page<UIChestStoreTab>("ChestScreen", 0).chestWidgets[0];
             run.Run(0.5f);
-            UIChestWidget slot = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>().tabChildren[0].GetComponent<UIChestStoreTab>().chestWidgets[0];
             Animation intro = slot.playIntroAnimComponent.targetAnimation;
             Assert.False(intro.isPlaying);
             Assert.True(ChestController.instance.TryAddChest(ChestSize.iron));
