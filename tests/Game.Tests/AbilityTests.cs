@@ -26,7 +26,7 @@ public class AbilityTests
         {
             AbilityController.EquipAbility(p_type, AbilityType.None);
         }
-        UIAbilityScreen.Instance.abilitybuttons[Array.IndexOf(AbilityController.AbilitiesEquipped, ability)].GetComponent<Button>().onClick.Invoke();
+        GameRun.Press(UIAbilityScreen.Instance.abilitybuttons[Array.IndexOf(AbilityController.AbilitiesEquipped, ability)].GetComponent<Button>());
         return ability;
     }
 
@@ -388,7 +388,7 @@ public class AbilityTests
             Assert.True(info.upgradeButton.gameObject.activeSelf);
             // Line 0 is the cooldown, line 1 the throws with the next level's.
             Assert.Equal("1 > 3", info.statLines[1].abilityStatValueText.text);
-            info.upgradeButton.onClick.Invoke();
+            GameRun.Press(info.upgradeButton);
             Assert.Equal(2, tnt.RawLevel);
             Assert.Equal(0, tnt.Quantity);
             Assert.Equal(3f, tnt.GetAbilityStatTypeValue(AbilityStatType.TNTThrow));

@@ -150,7 +150,7 @@ public class ChestTests
             run.Run(0.2f);
             UIChestInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
             Assert.Equal("10", info.runicCostText.text);
-            info.startCountdownButton.onClick.Invoke();
+            GameRun.Press(info.startCountdownButton);
             Assert.Equal(ChestData.ChestState.Timer, chest.chestState);
             Assert.Equal(7200, chest.remainDurationSeconds);
 
@@ -214,7 +214,7 @@ public class ChestTests
             UIChestInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
             Assert.Equal("25", info.runicCostText.text);
             RunicDust.Award(24, RunicDust.RunicRewardOrigins.IAP);
-            info.runicOpenNowButton.onClick.Invoke();
+            GameRun.Press(info.runicOpenNowButton);
             Popup(run, "UI_POPUP/NOT_ENOUGH_RUNIC_TITLE").OnCancelButton();
             Assert.Equal(24, RunicDust.GetCount());
             Assert.Equal(opened, RecordsController.GetIntRecord(Record.ChestsOpened));
@@ -222,7 +222,7 @@ public class ChestTests
             RunicDust.Award(1, RunicDust.RunicRewardOrigins.IAP);
             Click(Widget(run, 0), "TapButton");
             run.Run(0.2f);
-            UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>().runicOpenNowButton.onClick.Invoke();
+            GameRun.Press(UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>().runicOpenNowButton);
             Assert.Equal(0, RunicDust.GetCount());
             Assert.Equal(opened + 1, RecordsController.GetIntRecord(Record.ChestsOpened));
             Assert.Equal(ChestData.ChestState.Empty, ChestController.instance.chests[0].chestState);
@@ -232,13 +232,13 @@ public class ChestTests
             Click(ShowTab<UIEnderStore>(run, "StoreScreen", 3), "EnderChestButton");
             info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
             Assert.Equal(GameBalance.gameBalance.enderChestCost.ToString(), info.runicCostText.text);
-            info.runicOpenNowButton.onClick.Invoke();
+            GameRun.Press(info.runicOpenNowButton);
             Popup(run, "UI_POPUP/NOT_ENOUGH_ENDER_TITLE").OnCancelButton();
             Click(info, "CloseButton");
             EnderPearls.Award(GameBalance.gameBalance.enderChestCost);
             Click(ShowTab<UIEnderStore>(run, "StoreScreen", 3), "EnderChestButton");
             info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
-            info.runicOpenNowButton.onClick.Invoke();
+            GameRun.Press(info.runicOpenNowButton);
             Assert.Equal(0, EnderPearls.UIinteger);
             Assert.Equal(1, RecordsController.GetIntRecord(Record.EnderChestsOpened));
             Assert.Equal(opened + 2, RecordsController.GetIntRecord(Record.ChestsOpened));
@@ -306,7 +306,7 @@ public class ChestTests
             RunicDust.Award(GameBalance.gameBalance.GoldPremiumChestCost, RunicDust.RunicRewardOrigins.IAP);
             Click(ShowTab<UIChestStoreTab>(run, "ChestScreen", 0).transform.Find("IAP_" + ChestSize.gold_premium), "BuyButton");
             UIChestInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
-            info.runicOpenNowButton.onClick.Invoke();
+            GameRun.Press(info.runicOpenNowButton);
             List<ArtifactData> artifacts = ArtifactController.instance.GetAllArtifacts();
             Assert.NotEmpty(artifacts);
             ArtifactData artifact = artifacts[0];

@@ -47,9 +47,9 @@ public class MiningTests
             for (int i = 0; i < 2; i++)
             {
                 Thread.Sleep(TOUCH_GAP_MS);
-                tapSurface.onClick.Invoke();
+                GameRun.Press(tapSurface);
             }
-            tapSurface.onClick.Invoke();
+            GameRun.Press(tapSurface);
             Assert.Equal(block.BlockBaseHealth - 2 * damage, block.BlockCurrentHealth, 6);
             Assert.Equal(2d, RecordsController.GetDoubleRecord(Record.LifetimeTouches));
             Assert.Equal(2 * damage, GameData.currentPicks, 6);
@@ -58,7 +58,7 @@ public class MiningTests
             while (RecordsController.GetDoubleRecord(Record.LifetimeBlocksBroken) < 1)
             {
                 Thread.Sleep(TOUCH_GAP_MS);
-                tapSurface.onClick.Invoke();
+                GameRun.Press(tapSurface);
                 taps++;
             }
             Assert.Equal((int)Math.Ceiling(block.BlockBaseHealth / damage), taps);
@@ -75,7 +75,7 @@ public class MiningTests
             while (RecordsController.GetDoubleRecord(Record.LifetimeBlocksBroken) < 2)
             {
                 Thread.Sleep(TOUCH_GAP_MS);
-                tapSurface.onClick.Invoke();
+                GameRun.Press(tapSurface);
             }
             Assert.Equal(BlockIndex.Pumpkin, CurrentBlock.BlockType);
             Assert.True(sparkle.pEmitter.emit && sparkle.pRenderer.enabled);
@@ -218,7 +218,7 @@ public class MiningTests
             Assert.False(tab.biomeGroups[(int)Biomes.Desert].gameObject.activeSelf);
 
             UIBlockBiomeGroup plain = tab.biomeGroups[(int)Biomes.Plain];
-            plain.mainButton.onClick.Invoke();
+            GameRun.Press(plain.mainButton);
             run.Run(0.5f);
             UIBlockWidget[] widgets = plain.GetComponentsInChildren<UIBlockWidget>();
             Assert.Equal(new[] { BlockIndex.Dirt, BlockIndex.Pumpkin }, widgets.Select(w => w.selectedBlock));
@@ -226,7 +226,7 @@ public class MiningTests
             Assert.True(UIBlockInventoryTab.biomeTabExpanded[(int)Biomes.Plain]);
 
             UIBlockBiomeGroup special = tab.biomeGroups[tab.biomeGroups.Length - 2];
-            special.mainButton.onClick.Invoke();
+            GameRun.Press(special.mainButton);
             run.Run(0.5f);
             Assert.Equal(new[] { BlockIndex.Gunpowder }, special.GetComponentsInChildren<UIBlockWidget>().Select(w => w.selectedBlock));
             Assert.Empty(run.Errors);

@@ -47,12 +47,12 @@ public class PickaxeTests
             UIPickaxeStoreRow row = OpenTab("StoreScreen", 1).tabChildren[1].GetComponentsInChildren<UIPickaxeStoreRow>(true).Single(r => r.targetItem != null && r.targetItem.pickaxe == Pickaxe.Stone);
             Assert.True(row.gameObject.activeSelf);
             Assert.False(row.targetItem.IsAffordable());
-            row.GetComponentInChildren<Button>().onClick.Invoke();
+            GameRun.Press(row.GetComponentInChildren<Button>());
             Assert.True(PickaxeController.IsLocked(Pickaxe.Stone));
             Assert.Equal(cost - 1, GameData.activeBlockInventory[(int)block]);
 
             GameData.AddBlockToInventory(block, 1);
-            row.GetComponentInChildren<Button>().onClick.Invoke();
+            GameRun.Press(row.GetComponentInChildren<Button>());
             run.Run(2f);
             Assert.True(PickaxeController.IsUnlocked(Pickaxe.Stone));
             Assert.Equal(0, GameData.activeBlockInventory[(int)block]);
@@ -104,7 +104,7 @@ public class PickaxeTests
             PickaxeGO_Controller.setActivePickaxe(Pickaxe.Glass);
             RunicDust.Award(50, RunicDust.RunicRewardOrigins.FreeChest);
             int runicCost = PickaxeController.GetBlockCost(Pickaxe.Glass);
-            OpenTab("InventoryMenu", 1).tabChildren[1].GetComponent<UIPickaxeInventoryTab>().upgradeButton.onClick.Invoke();
+            GameRun.Press(OpenTab("InventoryMenu", 1).tabChildren[1].GetComponent<UIPickaxeInventoryTab>().upgradeButton);
             Assert.Equal(typeof(SpendRunicPopup), ResourceManager.PopupViewController.CurrentPopupType());
             Assert.Equal(1, PickaxeController.GetLevel(Pickaxe.Glass));
             run.Run(0.5f);
@@ -134,14 +134,14 @@ public class PickaxeTests
 
             UIPickaxeInventoryItem iron = items.Single(i => i.pickaxe == Pickaxe.Iron);
             Assert.False(iron.lockRoot.activeSelf);
-            iron.GetComponent<Button>().onClick.Invoke();
+            GameRun.Press(iron.GetComponent<Button>());
             Assert.Equal(Pickaxe.Iron, PickaxeController.ActivePickaxe);
             Assert.True(iron.equippedRoot.activeSelf);
             Assert.False(items.Single(i => i.pickaxe == Pickaxe.Wood).equippedRoot.activeSelf);
 
             UIPickaxeInventoryItem diamond = items.Single(i => i.pickaxe == Pickaxe.Diamond);
             Assert.True(diamond.lockRoot.activeSelf);
-            diamond.GetComponent<Button>().onClick.Invoke();
+            GameRun.Press(diamond.GetComponent<Button>());
             Assert.Equal(Pickaxe.Iron, PickaxeController.ActivePickaxe);
             Assert.Equal(typeof(PickaxeLockedPopup), ResourceManager.PopupViewController.CurrentPopupType());
             Assert.Empty(run.Errors);

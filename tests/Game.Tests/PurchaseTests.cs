@@ -63,7 +63,7 @@ public class PurchaseTests
         {
             ChestTests.Begin(run);
             run.Run(1f);
-            ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall].onClick.Invoke();
+            GameRun.Press(ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall]);
             run.Run(1f);
             Assert.Equal(new[] { SMALL }, Billing.Purchases);
             Assert.Equal(PurchasePopup.PurchasePopupStates.Failed, CurrentPurchasePopup().state);
@@ -72,7 +72,7 @@ public class PurchaseTests
 
             // Offline, the store is not even asked.
             Application.internetReachability = NetworkReachability.NotReachable;
-            ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall].onClick.Invoke();
+            GameRun.Press(ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall]);
             run.Run(1f);
             Assert.Single(Billing.Purchases);
             Assert.Empty(run.Errors);
@@ -86,7 +86,7 @@ public class PurchaseTests
             ChestTests.Begin(run);
             run.Run(1f);
             Billing.MarkPaid(SMALL);
-            ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall].onClick.Invoke();
+            GameRun.Press(ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall]);
             run.Run(1f);
             Assert.Equal(PurchasePopup.PurchasePopupStates.Success, CurrentPurchasePopup().state);
             Assert.Equal(300, RunicDust.GetCount());
@@ -110,7 +110,7 @@ public class PurchaseTests
             ChestTests.Begin(run);
             run.Run(1f);
             Billing.MarkPaid(SMALL);
-            ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall].onClick.Invoke();
+            GameRun.Press(ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall]);
             Application.internetReachability = NetworkReachability.NotReachable;
             run.Run(1f);
             Assert.Equal(0, RunicDust.GetCount());

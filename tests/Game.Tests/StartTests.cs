@@ -239,7 +239,7 @@ public class StartTests
             UISimplePopup.CreatePopup("SECOND", "BODY", false);
             UISimplePopup popup = screens.GetActiveScreenComponent<UISimplePopup>();
             Assert.Equal("TITLE", popup.titleText.text);
-            popup.goodButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            GameRun.Press(popup.goodButton.GetComponent<UnityEngine.UI.Button>());
             Assert.True(pressed);
             run.Run(0.1f);
             Assert.Equal("SECOND", screens.GetActiveScreenComponent<UISimplePopup>().titleText.text);

@@ -64,29 +64,29 @@ public class StoreTests
             GameData.AddBlockToInventory(BlockIndex.Dirt, 15);
             double pps = GameData.picksPS;
             UIGearStoreItem boots = Row(tab, Struts.ItemType.Equipment, (int)PPSEquipment.Boots);
-            boots.buyButton.onClick.Invoke();
+            GameRun.Press(boots.buyButton);
             Assert.Equal(1, GameData.ppsEquipmentLevels[(int)PPSEquipment.Boots]);
             Assert.Equal(5, GameData.activeBlockInventory[(int)BlockIndex.Dirt]);
             Assert.True(GameData.picksPS > pps);
             Assert.Equal("11", boots.priceText.text);
-            boots.buyButton.onClick.Invoke();
+            GameRun.Press(boots.buyButton);
             Assert.Equal(1, GameData.ppsEquipmentLevels[(int)PPSEquipment.Boots]);
             Assert.Equal(5, GameData.activeBlockInventory[(int)BlockIndex.Dirt]);
 
             // A biome item of the plain (40 wood), then a harvest treasure (12 pumpkin pie slices).
             GameData.AddBlockToInventory(BlockIndex.Wood, 40);
             pps = GameData.picksPS;
-            Row(tab, Struts.ItemType.BiomeSpecific, (int)BiomeItem.Item0).buyButton.onClick.Invoke();
+            GameRun.Press(Row(tab, Struts.ItemType.BiomeSpecific, (int)BiomeItem.Item0).buyButton);
             Assert.Equal(1, GameData.biomeItems[(int)BiomeItem.Item0]);
             Assert.Equal(0, GameData.activeBlockInventory[(int)BlockIndex.Wood]);
             Assert.True(GameData.picksPS > pps);
-            Row(tab, Struts.ItemType.BiomeSpecific, (int)BiomeItem.Item0).buyButton.onClick.Invoke();
+            GameRun.Press(Row(tab, Struts.ItemType.BiomeSpecific, (int)BiomeItem.Item0).buyButton);
             Assert.Equal(1, GameData.biomeItems[(int)BiomeItem.Item0]);
 
             GameData.AddBlockToInventory(BlockIndex.PieSlicePumpkin, 12);
             pps = GameData.picksPS;
             UIGearStoreItem pie = Row(tab, Struts.ItemType.SeasonalTreasure, (int)SeasonalTreasure.PumpkinPie);
-            pie.buyButton.onClick.Invoke();
+            GameRun.Press(pie.buyButton);
             Assert.True(GameData.seasonalTreasures[(int)SeasonalTreasure.PumpkinPie]);
             Assert.True(GameData.picksPS > pps);
             Assert.False(pie.gameObject.activeSelf);
@@ -252,12 +252,12 @@ public class StoreTests
 
             // Too little runic: nothing is bought.
             RunicDust.Award(5, RunicDust.RunicRewardOrigins.FreeChest);
-            Row(tab, Struts.ItemType.StorePowerup, (int)Struts.StorePowerups.InstantMob).buyButton.onClick.Invoke();
+            GameRun.Press(Row(tab, Struts.ItemType.StorePowerup, (int)Struts.StorePowerups.InstantMob).buyButton);
             run.Run(0.5f);
             Assert.Equal(5, RunicDust.GetCount());
 
             RunicDust.Award(5, RunicDust.RunicRewardOrigins.FreeChest);
-            Row(tab, Struts.ItemType.StorePowerup, (int)Struts.StorePowerups.InstantMob).buyButton.onClick.Invoke();
+            GameRun.Press(Row(tab, Struts.ItemType.StorePowerup, (int)Struts.StorePowerups.InstantMob).buyButton);
             ConfirmRunic(run);
             Assert.Equal(0, RunicDust.GetCount());
             Assert.True(MobControllerNew.IsMobActive());

@@ -51,7 +51,7 @@ public class UiTests
             run.Run(1f);
             AbilityController.UnlockAbility(AbilityType.BlockDiscovery);
             AbilityController.EquipAbility(AbilityType.BlockDiscovery, AbilityType.None);
-            UIAbilityScreen.Instance.abilitybuttons[0].GetComponent<Button>().onClick.Invoke();
+            GameRun.Press(UIAbilityScreen.Instance.abilitybuttons[0].GetComponent<Button>());
             run.Run(0.5f);
             UIBlockDiscoveryWidget choice = UIScreenManager.Instance.GetScreenComponent<UIBlockDiscoveryPopup>().GetComponentsInChildren<UIBlockDiscoveryWidget>().First();
             Graphic view = choice.tweenColors[0].targetGraphic;
@@ -81,10 +81,10 @@ public class UiTests
             run.Run(0.5f);
             Transform arrow = plain.mainButton.transform.Find("Arrow");
             Assert.Equal(0f, arrow.localEulerAngles.z, 2);
-            plain.mainButton.onClick.Invoke();
+            GameRun.Press(plain.mainButton);
             run.Run(0.5f);
             Assert.Equal(270f, arrow.localEulerAngles.z, 2);
-            plain.mainButton.onClick.Invoke();
+            GameRun.Press(plain.mainButton);
             run.Run(0.5f);
             Assert.Equal(0f, arrow.localEulerAngles.z % 360f, 2);
             Assert.Empty(run.Errors);
