@@ -225,7 +225,8 @@ public class UIScreenManager : MonoBehaviour
 
     public bool HasActiveNonRootScreen()
     {
-        return m_modals.Exists(s => s.gameObject.activeSelf) || (null != m_current && m_current.name != rootScreenName);
+        UIScreen active = ActiveScreen();
+        return null != active && active.name != rootScreenName;
     }
 
     public void QueueModal(UIPopupQueueData p_data, bool p_priority = true)

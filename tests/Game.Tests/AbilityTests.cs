@@ -34,12 +34,6 @@ public class AbilityTests
     {
         return GameData.totalBlockInventory.Sum();
     }
-
-    private static UIAbilityTab OpenAbilityTab()
-    {
-        return GameRun.Page<UIAbilityTab>("PlayerEquipMenu", 1);
-    }
-
     [Fact]
     public void AnUnlockedAbilityEquipsIntoASlotAndTheTabAndHudShowIt()
     {
@@ -50,7 +44,7 @@ public class AbilityTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             Ability tnt = Get(AbilityType.TNT);
             Assert.False(tnt.IsUnlocked());
             AbilityController.UnlockAbility(AbilityType.TNT);
@@ -62,7 +56,7 @@ public class AbilityTests
 
             Ability drill = Get(AbilityType.Drill);
             AbilityController.UnlockAbility(AbilityType.Drill);
-            UIAbilityTab tab = OpenAbilityTab();
+            UIAbilityTab tab = GameRun.Page<UIAbilityTab>("PlayerEquipMenu", 1);
             Assert.Same(tnt, tab.slotButtons[0].targetAbility);
             Assert.Same(tnt.AbilityIcon, tab.slotButtons[0].icon.sprite);
 
@@ -371,7 +365,7 @@ public class AbilityTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             Ability tnt = Get(AbilityType.TNT);
             AbilityController.UnlockAbility(AbilityType.TNT);
             AbilityController.EquipAbility(AbilityType.TNT, AbilityType.None);
@@ -381,7 +375,7 @@ public class AbilityTests
 
             // From the slot's info popup.
             tnt.Quantity++;
-            GameRun.Press(OpenAbilityTab().slotButtons[0].GetComponent<Button>());
+            GameRun.Press(GameRun.Page<UIAbilityTab>("PlayerEquipMenu", 1).slotButtons[0].GetComponent<Button>());
             UIAbilityInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIAbilityInfoPopup>();
             Assert.Same(tnt, info.targetAbility);
             Assert.False(info.equipButton.gameObject.activeSelf);

@@ -32,7 +32,7 @@ public class BiomeTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             ItemCost desert = GameBalance.gameBalance.BiomeCost[Biomes.Desert];
             ItemCost snow = GameBalance.gameBalance.BiomeCost[Biomes.Snow];
             GameData.AddBlockToInventory(desert.currencyBlock, desert.cost - 1);
@@ -94,7 +94,7 @@ public class BiomeTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             if (p_firstLaunch)
             {
                 BiomeController.SetBiome(Biomes.Cave);

@@ -12,25 +12,6 @@ using Xunit;
 public class ChestTests
 {
     /// <summary>
-    /// The first second of a start, with the first-time tutorials done so they leave the screens
-    /// and the tab bar alone.
-    /// </summary>
-    internal static void Begin(GameRun p_run)
-    {
-        p_run.Run(1f);
-        for (int i = 0; i < GameData.tutorialsCompleted.Length; i++)
-        {
-            GameData.tutorialsCompleted[i] = true;
-        }
-        UITutorialManager.Instance.DestroyTutorials();
-    }
-
-    internal static void Click(Component p_parent, string p_button)
-    {
-        GameRun.Press(p_parent, p_button);
-    }
-
-    /// <summary>
     /// The page of a HUD tab's screen, shown by its tab and header.
     /// </summary>
     internal static T ShowTab<T>(GameRun p_run, string p_screen, int p_index) where T : Component
@@ -79,7 +60,7 @@ public class ChestTests
         HashSet<UIChestRewardItem> shown = new HashSet<UIChestRewardItem>();
         for (int tap = 0; tap < 40 && opening != null; tap++)
         {
-            Click(opening, "TapArea");
+            GameRun.Press(opening, "TapArea");
             p_run.Run(2f);
             if (opening != null)
             {
@@ -100,7 +81,7 @@ public class ChestTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            Begin(run);
+            run.Begin();
             ChestDiscoverController discover = ChestDiscoverController.instance;
             Assert.Equal(1000, discover.wallBrokenRequired);
             for (int slot = 1; slot <= ChestController.MAX_CHEST_SLOTS; slot++)
@@ -142,11 +123,11 @@ public class ChestTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            Begin(run);
+            run.Begin();
             ChestController.instance.TryAddChest(ChestSize.iron);
             ChestData chest = ChestController.instance.chests[0];
             UIChestWidget widget = Widget(run, 0);
-            Click(widget, "TapButton");
+            GameRun.Press(widget, "TapButton");
             run.Run(0.2f);
             UIChestInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
             Assert.Equal("10", info.runicCostText.text);
@@ -168,7 +149,7 @@ public class ChestTests
             int blocks = GameData.totalBlockInventory.Sum();
             int opened = RecordsController.GetIntRecord(Record.ChestsOpened);
             widget = Widget(run, 0);
-            Click(widget, "TapButton");
+            GameRun.Press(widget, "TapButton");
             ChestDrops drops = GameBalance.gameBalance.ChestDef;
             Assert.Equal(ChestSize.iron, drops.size);
             Assert.Equal(blocks + drops.blockQuantity.Sum(), GameData.totalBlockInventory.Sum());
@@ -204,12 +185,12 @@ public class ChestTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            Begin(run);
+            run.Begin();
             int opened = RecordsController.GetIntRecord(Record.ChestsOpened);
 
             // 5 hours left at one runic per 12 minutes: 25 runic.
             ChestController.instance.TryAddChest(ChestSize.silver);
-            Click(Widget(run, 0), "TapButton");
+            GameRun.Press(Widget(run, 0), "TapButton");
             run.Run(0.2f);
             UIChestInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
             Assert.Equal("25", info.runicCostText.text);
@@ -220,7 +201,7 @@ public class ChestTests
             Assert.Equal(opened, RecordsController.GetIntRecord(Record.ChestsOpened));
 
             RunicDust.Award(1, RunicDust.RunicRewardOrigins.IAP);
-            Click(Widget(run, 0), "TapButton");
+            GameRun.Press(Widget(run, 0), "TapButton");
             run.Run(0.2f);
             GameRun.Press(UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>().runicOpenNowButton);
             Assert.Equal(0, RunicDust.GetCount());
@@ -229,14 +210,14 @@ public class ChestTests
             PlayOpening(run);
 
             // The ender chest costs pearls.
-            Click(ShowTab<UIEnderStore>(run, "StoreScreen", 3), "EnderChestButton");
+            GameRun.Press(ShowTab<UIEnderStore>(run, "StoreScreen", 3), "EnderChestButton");
             info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
             Assert.Equal(GameBalance.gameBalance.enderChestCost.ToString(), info.runicCostText.text);
             GameRun.Press(info.runicOpenNowButton);
             Popup(run, "UI_POPUP/NOT_ENOUGH_ENDER_TITLE").OnCancelButton();
-            Click(info, "CloseButton");
+            GameRun.Press(info, "CloseButton");
             EnderPearls.Award(GameBalance.gameBalance.enderChestCost);
-            Click(ShowTab<UIEnderStore>(run, "StoreScreen", 3), "EnderChestButton");
+            GameRun.Press(ShowTab<UIEnderStore>(run, "StoreScreen", 3), "EnderChestButton");
             info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
             GameRun.Press(info.runicOpenNowButton);
             Assert.Equal(0, EnderPearls.UIinteger);
@@ -258,10 +239,10 @@ public class ChestTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            Begin(run);
+            run.Begin();
             // A premium chest from the chest screen: guaranteed drops, its runic price.
             UIChestStoreTab tab = ShowTab<UIChestStoreTab>(run, "ChestScreen", 0);
-            Click(tab.transform.Find("IAP_" + ChestSize.diamond_premium), "BuyButton");
+            GameRun.Press(tab.transform.Find("IAP_" + ChestSize.diamond_premium), "BuyButton");
             run.Run(0.5f);
             UIChestInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
             ChestDropData data = GameBalance.gameBalance.ChestDef.diamondPremium;
@@ -274,10 +255,10 @@ public class ChestTests
             Assert.False(info.m_blockLine.gameObject.activeSelf);
             Assert.False(info.startCountdownButton.gameObject.activeSelf);
             Assert.Equal(1f, info.rootCanvas.alpha);
-            Click(info, "CloseButton");
+            GameRun.Press(info, "CloseButton");
 
             // The free chest: no guarantees, runic odds, its own chances.
-            Click(Widget(run, ChestController.MAX_CHEST_SLOTS), "TapButton");
+            GameRun.Press(Widget(run, ChestController.MAX_CHEST_SLOTS), "TapButton");
             run.Run(0.5f);
             info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
             Assert.False(info.guaranteeDropsArea.activeSelf);
@@ -301,10 +282,10 @@ public class ChestTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            Begin(run);
+            run.Begin();
             // A bought gold chest always holds an artifact.
             RunicDust.Award(GameBalance.gameBalance.GoldPremiumChestCost, RunicDust.RunicRewardOrigins.IAP);
-            Click(ShowTab<UIChestStoreTab>(run, "ChestScreen", 0).transform.Find("IAP_" + ChestSize.gold_premium), "BuyButton");
+            GameRun.Press(ShowTab<UIChestStoreTab>(run, "ChestScreen", 0).transform.Find("IAP_" + ChestSize.gold_premium), "BuyButton");
             UIChestInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>();
             GameRun.Press(info.runicOpenNowButton);
             List<ArtifactData> artifacts = ArtifactController.instance.GetAllArtifacts();

@@ -27,7 +27,7 @@ public class DailyTutorialTests
         PlayFabBackend.RegisterCloudScript("UnixCheck", p => new { unixtime = s_serverTime });
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(4f);
 
             // Day 1: a chest.
@@ -249,7 +249,7 @@ public class DailyTutorialTests
     /// </summary>
     private static void Tap(GameRun p_run)
     {
-        Press(UITutorialManager.Instance.currentTutorial.transform, "ScreenButton");
+        GameRun.Press(UITutorialManager.Instance.currentTutorial.transform, "ScreenButton");
         p_run.Run(0.1f);
     }
 
@@ -273,7 +273,7 @@ public class DailyTutorialTests
     private static UIDailyRewards AskDaily(GameRun p_run, DateTime p_now)
     {
         s_serverTime = Common.ToUnixTime(p_now);
-        Press(GameRun.Page<Transform>("SocialScreen", 0), "DailyButton");
+        GameRun.Press(GameRun.Page<Transform>("SocialScreen", 0), "DailyButton");
         p_run.Run(1f);
         UIDailyRewards screen = UIScreenManager.Instance.GetActiveScreenComponent<UIDailyRewards>();
         Assert.NotNull(screen);
@@ -283,10 +283,5 @@ public class DailyTutorialTests
     private static UIDailyRewardsItem[] Items(UIDailyRewards p_screen)
     {
         return p_screen.gridLayout.GetComponentsInChildren<UIDailyRewardsItem>();
-    }
-
-    private static void Press(Transform p_parent, string p_button)
-    {
-        GameRun.Press(p_parent, p_button);
     }
 }

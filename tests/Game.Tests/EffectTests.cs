@@ -55,7 +55,7 @@ public class EffectTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             Array.Fill(GameData.biomesUnlocked, true);
             BiomeController.SetBiome(Biomes.Snow, false);
             GameData.specialEventList = "winter:" + DateTimeOffset.UtcNow.AddDays(30).ToUnixTimeSeconds();
@@ -167,7 +167,7 @@ public class EffectTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             // A new game has shadows off; the setting turns them on, and the next launch keeps them.
             Assert.Equal(!p_firstLaunch, Light("ShadowLight").enabled);
             Assert.Equal(p_firstLaunch, Light("NonShadowLight").enabled);
@@ -189,7 +189,7 @@ public class EffectTests
         SystemInfo.operatingSystem = "Android OS 4.4.4 / API-19";
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             // Only the shadow light, the lowest quality and the lighter particles.
             Assert.True(Light("ShadowLight").enabled);
             Assert.False(Light("NonShadowLight").enabled);

@@ -35,37 +35,37 @@ public class FurnaceTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             GameData.biomesUnlocked[(int)Biomes.Desert] = true;
             GameData.AddBlockToInventory(BlockIndex.Sand, 23);
             UIFurnaceTab tab = ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
 
             // Glass is picked in the block select screen's desert group.
-            ChestTests.Click(tab, "BlockInvButton");
+            GameRun.Press(tab, "BlockInvButton");
             run.Run(0.5f);
             UIFurnaceBlockSelectScreen select = UIScreenManager.Instance.GetActiveScreenComponent<UIFurnaceBlockSelectScreen>();
             UIBlockBiomeGroup desert = select.GetComponentsInChildren<UIBlockBiomeGroup>().First(g => g.targetBiome == Biomes.Desert);
-            ChestTests.Click(desert, "Header");
+            GameRun.Press(desert, "Header");
             run.Run(0.5f);
             UIBlockWidget glass = desert.GetComponentsInChildren<UIBlockWidget>().First(w => w.selectedBlock == BlockIndex.Glass);
-            ChestTests.Click(glass, "SelectButton");
-            ChestTests.Click(select, "CloseButton");
+            GameRun.Press(glass, "SelectButton");
+            GameRun.Press(select, "CloseButton");
             run.Run(0.2f);
             Assert.Equal(BlockIndex.Glass, tab.outputBlock);
 
             // The sizes from 50 up wait for the furnace skill; too few inputs for ten: refused.
             Assert.True(tab.lowerMultiSetOverlay[0].activeSelf);
             Assert.False(tab.lowerMultiSetCG[0].blocksRaycasts);
-            ChestTests.Click(tab, "UpperMultiSet/Size10");
+            GameRun.Press(tab, "UpperMultiSet/Size10");
             Assert.True(tab.CraftButtonOverlay.activeSelf);
-            ChestTests.Click(tab, "CraftButton");
+            GameRun.Press(tab, "CraftButton");
             Assert.False(FurnaceController.FurnaceActive);
             Assert.Equal(23, Held(BlockIndex.Sand));
 
-            ChestTests.Click(tab, "UpperMultiSet/Size5");
+            GameRun.Press(tab, "UpperMultiSet/Size5");
             Assert.False(tab.CraftButtonOverlay.activeSelf);
             Assert.Equal("2m 30s", tab.craftTimeText.text);
-            ChestTests.Click(tab, "CraftButton");
+            GameRun.Press(tab, "CraftButton");
             Assert.True(FurnaceController.FurnaceActive);
             Assert.Equal(3, Held(BlockIndex.Sand));
             Assert.Equal("5", tab.progressRemainingCount.text);
@@ -94,14 +94,14 @@ public class FurnaceTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             GameData.AddBlockToInventory(BlockIndex.Sand, 400);
             FurnaceController.SelectedBlock = BlockIndex.Glass;
             UIFurnaceTab tab = ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
-            ChestTests.Click(tab, "UpperMultiSet/Size10");
-            ChestTests.Click(tab, "CraftButton");
+            GameRun.Press(tab, "UpperMultiSet/Size10");
+            GameRun.Press(tab, "CraftButton");
             run.Run(31f, 0.5f);
-            ChestTests.Click(tab, "CancelButton");
+            GameRun.Press(tab, "CancelButton");
             Assert.False(FurnaceController.FurnaceActive);
             Assert.Equal(1, Held(BlockIndex.Glass));
             Assert.Equal(396, Held(BlockIndex.Sand));
@@ -113,9 +113,9 @@ public class FurnaceTests
             SkillController.Instance.ForceSkillUpgrade(SkillType.UnlockFurnace, 1);
             ChestTests.ShowTab<Transform>(run, "InventoryMenu", 0);
             ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
-            ChestTests.Click(tab, "LowerMultiSet/SizeMax");
+            GameRun.Press(tab, "LowerMultiSet/SizeMax");
             Assert.Equal("99", tab.outputCount.text);
-            ChestTests.Click(tab, "CraftButton");
+            GameRun.Press(tab, "CraftButton");
             Away(run, 99 * 30);
             int dupes = RecordsController.GetIntRecord(Record.FurnaceDupes);
             Assert.InRange(dupes, 1, 40);
@@ -135,20 +135,20 @@ public class FurnaceTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             GameData.AddBlockToInventory(BlockIndex.Sand, 20);
             FurnaceController.SelectedBlock = BlockIndex.Glass;
             UIFurnaceTab tab = ChestTests.ShowTab<UIFurnaceTab>(run, "InventoryMenu", 3);
 
             // No ad is ready, so the ad button gives no boost.
-            ChestTests.Click(tab, "BoostButton");
+            GameRun.Press(tab, "BoostButton");
             run.Run(1f);
             Assert.False(FurnaceController.Instance.FurnaceAdBoosted);
 
             FurnaceController.Instance.ActivateBoost(40);
-            ChestTests.Click(tab, "UpperMultiSet/Size5");
+            GameRun.Press(tab, "UpperMultiSet/Size5");
             Assert.Equal("1m 15s", tab.craftTimeText.text);
-            ChestTests.Click(tab, "CraftButton");
+            GameRun.Press(tab, "CraftButton");
             run.Run(30.5f, 0.5f);
             Assert.Equal(2, Held(BlockIndex.Glass));
             Assert.Equal(10, FurnaceController.Instance.AdBoostDurationSec);
@@ -180,7 +180,7 @@ public class FurnaceTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             GameData.EarnPicks(100);
             UISkillTab tab = ChestTests.ShowTab<UISkillTab>(run, "PlayerEquipMenu", 0);
             GameRun.Press(tab.UnlockButton);
@@ -208,7 +208,7 @@ public class FurnaceTests
             PrestigeController.SetupPrestige(1);
             EnderPearls.Award(1);
             UIEnderStore store = ChestTests.ShowTab<UIEnderStore>(run, "StoreScreen", 3);
-            ChestTests.Click(store, "PlayerTreeButton");
+            GameRun.Press(store, "PlayerTreeButton");
             ChestTests.Popup(run, "UI_POPUP/SPEND_ENDER_TITLE").OnGoodButton();
             Assert.Equal(1, GameData.skillTreePrestigeLevels[(int)SkillTree.Player]);
             Assert.Equal(0, EnderPearls.UIinteger);
@@ -229,10 +229,10 @@ public class FurnaceTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             UIPrestigeTab tab = ChestTests.ShowTab<UIPrestigeTab>(run, "PlayerEquipMenu", 3);
             Assert.True(tab.LowerUnavail.activeSelf);
-            ChestTests.Click(tab, "PrestigeButton");
+            GameRun.Press(tab, "PrestigeButton");
             run.Run(0.2f);
             Assert.Equal(typeof(FlybyPopup), ResourceManager.PopupViewController.CurrentPopupType());
             Assert.Equal(0, PrestigeController.Level);
@@ -248,7 +248,7 @@ public class FurnaceTests
             run.Run(3f);
             tab = ChestTests.ShowTab<UIPrestigeTab>(run, "PlayerEquipMenu", 3);
             Assert.True(tab.LowerAvail.activeSelf);
-            ChestTests.Click(tab, "PrestigeButton");
+            GameRun.Press(tab, "PrestigeButton");
             ChestTests.Popup(run, "UI_POPUP/PRESTIGE_READY_TITLE").OnGoodButton();
             run.Run(10f);
             Assert.Equal(1, PrestigeController.Level);

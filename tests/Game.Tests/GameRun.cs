@@ -35,6 +35,20 @@ public sealed class GameRun : IDisposable
     }
 
     /// <summary>
+    /// The first second of a start, with the first-time tutorials done so they leave the screens
+    /// and the tab bar alone.
+    /// </summary>
+    public void Begin()
+    {
+        Run(1f);
+        for (int i = 0; i < GameData.tutorialsCompleted.Length; i++)
+        {
+            GameData.tutorialsCompleted[i] = true;
+        }
+        UITutorialManager.Instance.DestroyTutorials();
+    }
+
+    /// <summary>
     /// Steps game time in frames of p_frame seconds.
     /// </summary>
     public void Run(float p_seconds, float p_frame = 0.1f)

@@ -207,7 +207,7 @@ public class MiningTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             GameData.AddBlockToInventory(BlockIndex.Dirt, 5);
             GameData.AddBlockToInventory(BlockIndex.Pumpkin, 2);
             GameData.AddBlockToInventory(BlockIndex.Gunpowder, 3);
@@ -253,7 +253,7 @@ public class MiningTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             if (p_firstLaunch)
             {
                 Assert.Equal("RECORD/LIFETIMEBLOCKSBROKEN 0", StatisticsLine(run, Record.LifetimeBlocksBroken));

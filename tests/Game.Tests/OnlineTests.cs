@@ -90,7 +90,7 @@ public class OnlineTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             Assert.True(PlayFabClientAPI.IsClientLoggedIn());
             Assert.Equal(PlayFabBackend.LoggedInPlayFabId, GameData.playfabID);
@@ -174,7 +174,7 @@ public class OnlineTests
         using (var run = new GameRun(p_dataPath))
         {
             RegisterCloudSaveScripts();
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             GameData.EarnPicks(5000);
             GameData.pickaxeLevels[0] += 3;
@@ -193,7 +193,7 @@ public class OnlineTests
         {
             PlayFabBackend.ImportAccounts(p_server);
             RegisterCloudSaveScripts();
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             string ownAccount = PlayFabBackend.LoggedInPlayFabId;
             Assert.True(GameData.currentPicks < 5000);
@@ -217,7 +217,7 @@ public class OnlineTests
             JObject json = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(save)));
             json["currentPicks"] = 9999999;
             PlayFabBackend.SetUserData(account, SAVEKEY, Convert.ToBase64String(Encoding.UTF8.GetBytes(json.ToString())));
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
 
             EnterRedeemCode(run, p_code);
@@ -254,7 +254,7 @@ public class OnlineTests
                 { "unixtime", Fentetix.Common.ToUnixTime(DateTime.UtcNow) }
             };
             PlayFabBackend.RegisterCloudScript("VersionCheck", p => reply);
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             Assert.Equal(SpecialEvent.Lucky, GameData.ACTIVE_SEASON);
             Assert.True(PluginController.IsOfferwallEnabled());

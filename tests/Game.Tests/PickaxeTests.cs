@@ -10,12 +10,6 @@ using Xunit;
 /// </summary>
 public class PickaxeTests
 {
-    private static UITabbedWindow OpenTab(string p_screen, int p_index)
-    {
-        GameRun.Page<Transform>(p_screen, p_index);
-        return UIScreenManager.Instance.GetActiveScreenComponent<UITabbedWindow>();
-    }
-
     /// <summary>
     /// A press in the middle of the lower-left quarter of an IMGUI popup box that spans
     /// p_top..p_bottom of the screen's height: the confirm button of SpendRunicPopup.
@@ -38,13 +32,13 @@ public class PickaxeTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             double woodDamage = PickaxeController.GetMaxDamage();
             int cost = PickaxeController.GetBlockCost(Pickaxe.Stone);
             BlockIndex block = PickaxeController.GetPurchaseBlock(Pickaxe.Stone);
             GameData.AddBlockToInventory(block, cost - 1);
 
-            UIPickaxeStoreRow row = OpenTab("StoreScreen", 1).tabChildren[1].GetComponentsInChildren<UIPickaxeStoreRow>(true).Single(r => r.targetItem != null && r.targetItem.pickaxe == Pickaxe.Stone);
+            UIPickaxeStoreRow row = GameRun.Page<Transform>("StoreScreen", 1).GetComponentsInChildren<UIPickaxeStoreRow>(true).Single(r => r.targetItem != null && r.targetItem.pickaxe == Pickaxe.Stone);
             Assert.True(row.gameObject.activeSelf);
             Assert.False(row.targetItem.IsAffordable());
             GameRun.Press(row.GetComponentInChildren<Button>());
@@ -61,7 +55,7 @@ public class PickaxeTests
             Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
 
             // A pickaxe of a biome not reached is not offered.
-            UIPickaxeStoreRow ruby = OpenTab("StoreScreen", 1).tabChildren[1].GetComponentsInChildren<UIPickaxeStoreRow>(true).Single(r => r.targetItem != null && r.targetItem.pickaxe == Pickaxe.Ruby);
+            UIPickaxeStoreRow ruby = GameRun.Page<Transform>("StoreScreen", 1).GetComponentsInChildren<UIPickaxeStoreRow>(true).Single(r => r.targetItem != null && r.targetItem.pickaxe == Pickaxe.Ruby);
             Assert.False(ruby.gameObject.activeSelf);
             Assert.Empty(run.Errors);
         }
@@ -77,7 +71,7 @@ public class PickaxeTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             GameData.AddBlockToInventory(BlockIndex.Wood, 100);
 
             // A pickaxe rises one level past the prestige level only.
@@ -104,7 +98,7 @@ public class PickaxeTests
             PickaxeGO_Controller.setActivePickaxe(Pickaxe.Glass);
             RunicDust.Award(50, RunicDust.RunicRewardOrigins.FreeChest);
             int runicCost = PickaxeController.GetBlockCost(Pickaxe.Glass);
-            GameRun.Press(OpenTab("InventoryMenu", 1).tabChildren[1].GetComponent<UIPickaxeInventoryTab>().upgradeButton);
+            GameRun.Press(GameRun.Page<Transform>("InventoryMenu", 1).GetComponent<UIPickaxeInventoryTab>().upgradeButton);
             Assert.Equal(typeof(SpendRunicPopup), ResourceManager.PopupViewController.CurrentPopupType());
             Assert.Equal(1, PickaxeController.GetLevel(Pickaxe.Glass));
             run.Run(0.5f);
@@ -127,9 +121,9 @@ public class PickaxeTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             PickaxeController.UnlockPickaxe(Pickaxe.Iron);
-            UIPickaxeInventoryItem[] items = OpenTab("InventoryMenu", 1).tabChildren[1].GetComponentsInChildren<UIPickaxeInventoryItem>();
+            UIPickaxeInventoryItem[] items = GameRun.Page<Transform>("InventoryMenu", 1).GetComponentsInChildren<UIPickaxeInventoryItem>();
             Assert.Equal(Enum.GetValues(typeof(Pickaxe)).Length, items.Length);
 
             UIPickaxeInventoryItem iron = items.Single(i => i.pickaxe == Pickaxe.Iron);

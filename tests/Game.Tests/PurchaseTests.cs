@@ -41,7 +41,7 @@ public class PurchaseTests
         Billing.SetPrice(UnityIAPs.RUNIC_XXLARGE_PRODUCT_ID, "92,99 €", "EUR");
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             RunicStoreView store = ShowRunicStore();
             Assert.Equal("2,79 €", store.priceTexts[(int)Struts.IAP.RunicSmall].text);
@@ -61,7 +61,7 @@ public class PurchaseTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             GameRun.Press(ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall]);
             run.Run(1f);
@@ -83,7 +83,7 @@ public class PurchaseTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             Billing.MarkPaid(SMALL);
             GameRun.Press(ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall]);
@@ -107,7 +107,7 @@ public class PurchaseTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             Billing.MarkPaid(SMALL);
             GameRun.Press(ShowRunicStore().buyButtons[(int)Struts.IAP.RunicSmall]);

@@ -71,7 +71,7 @@ public class RedeemTests
         using (var run = new GameRun(p_dataPath))
         {
             server.AddCode("DIG50", new { type = "runic", amount = 50 }, new { type = "block", id = "Dirt", amount = 20 });
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             int runic = RunicDust.GetCount();
             int dirt = GameData.activeBlockInventory[(int)BlockIndex.Dirt];
@@ -97,7 +97,7 @@ public class RedeemTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             Submit("DIG51");
             WaitFor(() => UIScreenManager.Instance.GetActiveScreenName() == "Main");
             Assert.Empty(run.Errors);

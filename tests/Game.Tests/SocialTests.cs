@@ -24,34 +24,34 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             Assert.Equal(1f, AudioListener.volume);
             Assert.Equal(60, Application.targetFrameRate);
             Transform settings = Tab(1);
             Assert.True(settings.Find("VibrateButton").gameObject.activeSelf);
-            Press(settings, "AudioButton");
-            Press(settings, "VibrateButton");
-            Press(settings, "ShadowsButton");
-            Press(settings, "BatterySaverButton");
-            Press(settings, "GraphicsMedButton");
+            GameRun.Press(settings, "AudioButton");
+            GameRun.Press(settings, "VibrateButton");
+            GameRun.Press(settings, "ShadowsButton");
+            GameRun.Press(settings, "BatterySaverButton");
+            GameRun.Press(settings, "GraphicsMedButton");
             Assert.Equal(0f, AudioListener.volume);
             Assert.Equal(30, Application.targetFrameRate);
             Assert.Equal(1, QualitySettings.Level);
             Assert.True(GameData.vibrateEnabled && GameData.shadowsEnabled);
 
             // FAQ (after asking), about screen and its links.
-            Press(Tab(0), "FAQButton");
+            GameRun.Press(Tab(0), "FAQButton");
             UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().OnGoodButton();
             Assert.Equal("https://helpdesk.example/support/home", URLController.Opened.Last());
-            Press(Tab(0), "AboutButton");
+            GameRun.Press(Tab(0), "AboutButton");
             run.Run(0.5f);
             UIFAQScreen about = UIScreenManager.Instance.GetActiveScreenComponent<UIFAQScreen>();
             Assert.Contains("pickaxe", about.mainText.text);
-            Press(about.transform, "FeedbackButton");
+            GameRun.Press(about.transform, "FeedbackButton");
             Assert.Equal(GameData.FeedbackURL(), URLController.Opened.Last());
-            Press(about.transform, "ContactButton");
+            GameRun.Press(about.transform, "ContactButton");
             Assert.Equal(GameData.SupportURL(), URLController.Opened.Last());
-            Press(about.transform, "RateButton");
+            GameRun.Press(about.transform, "RateButton");
             Assert.Equal(GameData.GoogleRateURL, URLController.Opened.Last());
             PlayerLoop.Quit();
             Assert.Empty(run.Errors);
@@ -84,7 +84,7 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(2f);
             // Facebook: the login for posting is refused, and nothing else happens.
             double picks = GameData.currentPicks;
@@ -149,7 +149,7 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             Assert.True(ChestController.instance.TryAddChest(ChestSize.iron));
             ChestData chest = Array.Find(ChestController.instance.chests, c => c.chestSize == ChestSize.iron);
             chest.StartChestTimer();
@@ -166,8 +166,8 @@ public class SocialTests
             PlayerLoop.SendApplicationPause(false);
             run.Run(2f);
 
-            Press(Tab(1), "IdleProductionNotifButton");
-            Press(Tab(1), "AbilityNotifButton");
+            GameRun.Press(Tab(1), "IdleProductionNotifButton");
+            GameRun.Press(Tab(1), "AbilityNotifButton");
             Assert.True(GameData.chestNotifEnabled && GameData.abilityNotifEnabled && GameData.pushNotifPermRequested);
             PlayerLoop.SendApplicationPause(true);
             Notification chestReady = AndroidNotifications.Scheduled.Single(n => n.Body.EndsWith("is ready to open!"));
@@ -193,7 +193,7 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             // Signed out: unlocking the desert marks it, tells the player, reports nothing.
             UnlockDesert(run);
@@ -214,7 +214,7 @@ public class SocialTests
             Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
 
             // The achievements button, with this platform's image, signs in: refused, then granted.
-            Press(Tab(0), "AchievementsButton");
+            GameRun.Press(Tab(0), "AchievementsButton");
             run.Run(0.2f);
             Assert.Equal(Achievements.AchievementState.NotLoaded, Achievements.AState);
             Assert.Equal("UI_POPUP/ACHIEVEMENT_LOGIN_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
@@ -223,7 +223,7 @@ public class SocialTests
             run.Run(0.1f);
             Assert.Equal("Textures/GUI/achieve-gplay", social.Find("AchievementsButton").GetComponent<Image>().sprite.name);
             Social.LoginGranted = true;
-            Press(Tab(0), "AchievementsButton");
+            GameRun.Press(Tab(0), "AchievementsButton");
             run.Run(0.2f);
             Assert.Equal(1, Social.AchievementsUIShown);
             Assert.True(GameData.UserAchievementAuth);
@@ -258,10 +258,10 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             UIFurnaceTab furnace = GameRun.Page<UIFurnaceTab>("InventoryMenu", 3);
             run.Run(0.5f);
-            Press(furnace.transform, "BoostButton");
+            GameRun.Press(furnace.transform, "BoostButton");
             Assert.Equal("UI_POPUP/AD_UNAVAILABLE_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
             Assert.False(FurnaceController.Instance.FurnaceAdBoosted);
             Assert.False(UIScreenManager.Instance.clickBlocker.activeSelf);
@@ -272,7 +272,7 @@ public class SocialTests
             UIChestWidget free = GameRun.Page<UIChestStoreTab>("ChestScreen", 0).chestWidgets.First(w => w.isFreeChest);
             run.Run(1.5f);
             int opened = RecordsController.GetIntRecord(Record.ChestsOpened);
-            Press(free.transform, "TapButton");
+            GameRun.Press(free.transform, "TapButton");
             UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().OnGoodButton();
             Assert.Equal("UI_POPUP/AD_UNAVAILABLE_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
             Assert.Equal(opened, RecordsController.GetIntRecord(Record.ChestsOpened));
@@ -335,7 +335,7 @@ public class SocialTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             // Hidden until a tap with three fingers.
             double picks = GameData.currentPicks;
@@ -410,7 +410,7 @@ public class SocialTests
 
     private static void OpenShare(GameRun p_run)
     {
-        Press(Tab(0), "ShareButton");
+        GameRun.Press(Tab(0), "ShareButton");
         p_run.Run(0.5f);
         Assert.Equal(typeof(SharePopup), ResourceManager.PopupViewController.CurrentPopupType());
     }
@@ -431,12 +431,6 @@ public class SocialTests
     {
         return GameRun.Page<Transform>("SocialScreen", p_index);
     }
-
-    private static void Press(Transform p_parent, string p_button)
-    {
-        GameRun.Press(p_parent, p_button);
-    }
-
     private static System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> FbEvents(string p_name)
     {
         return FB.AppEvents.Where(e => e.Name == p_name).Select(e => e.Parameters).ToList();

@@ -199,7 +199,7 @@ public class StartTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             UIScreenManager screens = UIScreenManager.Instance;
             // The bar stays under a tab's screen: Store, Inventory, then Inventory again is the game.
             GameRun.Tab("StoreScreen");

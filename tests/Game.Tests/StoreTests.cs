@@ -52,10 +52,10 @@ public class StoreTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             SetSeason("harvest", 20);
-            UIGearStoreTab tab = ShowTab<UIGearStoreTab>("StoreScreen", 0);
+            UIGearStoreTab tab = GameRun.Page<UIGearStoreTab>("StoreScreen", 0);
             // The cases shrink to fit three to a row.
             UnityEngine.UI.GridLayoutGroup grid = Assert.IsType<UnityEngine.UI.GridLayoutGroup>(tab.layout);
             Assert.InRange(3 * grid.cellSize.x + 2 * grid.spacing.x, 900f, ((RectTransform)grid.transform).rect.width);
@@ -99,7 +99,7 @@ public class StoreTests
             {
                 GameData.ppsEquipmentLevels[i] = PPSGear.FinalLevelForItem((PPSEquipment)i);
             }
-            tab = ShowTab<UIGearStoreTab>("StoreScreen", 0);
+            tab = GameRun.Page<UIGearStoreTab>("StoreScreen", 0);
             Assert.False(boots.gameObject.activeSelf);
             Assert.True(tab.prestigeUpSellRoot.activeSelf);
             Assert.Equal("ITEM_TIERS/IRON", tab.prestigeUpSellLocParam.GetParameterValue("TIER"));
@@ -111,13 +111,13 @@ public class StoreTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             GameData.ppsEquipmentLevels[(int)PPSEquipment.Helmet] = 3;
             // A biome item bought for the plain.
             GameData.AddBlockToInventory(BlockIndex.Wood, 40);
-            GameRun.Press(Row(ShowTab<UIGearStoreTab>("StoreScreen", 0), Struts.ItemType.BiomeSpecific, (int)BiomeItem.Item0).buyButton);
-            UIGearInventoryTab tab = ShowTab<UIGearInventoryTab>("InventoryMenu", 2);
+            GameRun.Press(Row(GameRun.Page<UIGearStoreTab>("StoreScreen", 0), Struts.ItemType.BiomeSpecific, (int)BiomeItem.Item0).buyButton);
+            UIGearInventoryTab tab = GameRun.Page<UIGearInventoryTab>("InventoryMenu", 2);
             run.Run(0.2f);
 
             UIGearInventoryGroupView armor = Group(tab, GearInventoryScrollView.GearGroup.Armor);
@@ -146,16 +146,16 @@ public class StoreTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
             // The ender store's and the artifact page's labels follow their currencies.
-            TMPro.TextMeshProUGUI pearls = ShowTab<UIEnderStore>("StoreScreen", 3).GetComponentInChildren<UIEnderPearl>().displayText;
+            TMPro.TextMeshProUGUI pearls = GameRun.Page<UIEnderStore>("StoreScreen", 3).GetComponentInChildren<UIEnderPearl>().displayText;
             Assert.Equal("0", pearls.text);
             RunicDust.Award(50, RunicDust.RunicRewardOrigins.DailyReward);
             EnderPearls.Award(7);
             Assert.Equal("7", pearls.text);
             ArtifactDust.Award(1500);
-            TMPro.TextMeshProUGUI dust = ShowTab<Transform>("PlayerEquipMenu", 2).GetComponentInChildren<UIArtifactDustCount>().targetText;
+            TMPro.TextMeshProUGUI dust = GameRun.Page<Transform>("PlayerEquipMenu", 2).GetComponentInChildren<UIArtifactDustCount>().targetText;
             Assert.Equal(1500.ToString("N0"), dust.text);
             Assert.True(ArtifactDust.Spend(500));
             Assert.Equal(1000.ToString("N0"), dust.text);
@@ -193,9 +193,9 @@ public class StoreTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
-            UIEnderStore store = ShowTab<UIEnderStore>("StoreScreen", 3);
+            UIEnderStore store = GameRun.Page<UIEnderStore>("StoreScreen", 3);
             GameBalance balance = GameBalance.gameBalance;
 
             // Short of pearls: the ability slot, artifact slot and pickaxe are refused.
@@ -213,19 +213,19 @@ public class StoreTests
             EnderPearls.Award(pearls + 1 - EnderPearls.UIinteger);
             Confirm(run, store.OnAbilitySlotButton);
             Assert.True(AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop));
-            store = ShowTab<UIEnderStore>("StoreScreen", 3);
+            store = GameRun.Page<UIEnderStore>("StoreScreen", 3);
             Confirm(run, store.OnArtifactSlotButton);
             Assert.True(ArtifactController.instance.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop));
-            store = ShowTab<UIEnderStore>("StoreScreen", 3);
+            store = GameRun.Page<UIEnderStore>("StoreScreen", 3);
             Confirm(run, store.OnEyeOfEnderPickaxeButton);
             Assert.True(PickaxeController.IsUnlocked(Pickaxe.Glitch));
-            store = ShowTab<UIEnderStore>("StoreScreen", 3);
+            store = GameRun.Page<UIEnderStore>("StoreScreen", 3);
             store.OnEnderChestButton();
             UIScreenManager.Instance.GetScreenComponent<UIChestInfoPopup>().OnRunicOpenNowButton();
             Assert.Equal(1, EnderPearls.UIinteger);
 
             // A transcend needs a prestige; with one, it costs the tree's price.
-            store = ShowTab<UIEnderStore>("StoreScreen", 3);
+            store = GameRun.Page<UIEnderStore>("StoreScreen", 3);
             Confirm(run, store.OnPlayerSkillTreeTranscendButton);
             Assert.Equal(0, GameData.skillTreePrestigeLevels[(int)SkillTree.Player]);
             PrestigeController.SetupPrestige(1);
@@ -233,7 +233,7 @@ public class StoreTests
             Confirm(run, store.OnPlayerSkillTreeTranscendButton);
             Assert.Equal(0, GameData.skillTreePrestigeLevels[(int)SkillTree.Player]);
             EnderPearls.Award(SkillController.Instance.TranscendCostForTree(SkillTree.Player));
-            store = ShowTab<UIEnderStore>("StoreScreen", 3);
+            store = GameRun.Page<UIEnderStore>("StoreScreen", 3);
             Confirm(run, store.OnPlayerSkillTreeTranscendButton);
             Assert.Equal(1, GameData.skillTreePrestigeLevels[(int)SkillTree.Player]);
             Assert.Equal(0, EnderPearls.UIinteger);
@@ -245,9 +245,9 @@ public class StoreTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             run.Run(1f);
-            UIGearStoreTab tab = ShowTab<UIGearStoreTab>("StoreScreen", 0);
+            UIGearStoreTab tab = GameRun.Page<UIGearStoreTab>("StoreScreen", 0);
             Assert.DoesNotContain(tab.GetComponentsInChildren<UIGearStoreItem>(), r => r.targetItem.iType == Struts.ItemType.StorePowerup && r.targetItem.itemIndex == (int)Struts.StorePowerups.LeafFall);
 
             // Too little runic: nothing is bought.
@@ -265,7 +265,7 @@ public class StoreTests
             // The leaf fall is sold during the harvest only; the creep's hint goes first.
             run.Run(2f);
             SetSeason("harvest", 20);
-            tab = ShowTab<UIGearStoreTab>("StoreScreen", 0);
+            tab = GameRun.Page<UIGearStoreTab>("StoreScreen", 0);
             Assert.NotNull(Row(tab, Struts.ItemType.StorePowerup, (int)Struts.StorePowerups.LeafFall));
             Assert.Empty(run.Errors);
         }
@@ -324,12 +324,6 @@ public class StoreTests
         GameData.specialEventList = p_event + ":" + DateTimeOffset.UtcNow.AddDays(p_daysLeft).AddMinutes(1).ToUnixTimeSeconds();
         GameData.ProcessEvents();
     }
-
-    private static T ShowTab<T>(string p_screen, int p_tab) where T : Component
-    {
-        return GameRun.Page<T>(p_screen, p_tab);
-    }
-
     private static UIGearStoreItem Row(UIGearStoreTab p_tab, Struts.ItemType p_type, int p_index)
     {
         return p_tab.GetComponentsInChildren<UIGearStoreItem>().Single(r => r.targetItem.iType == p_type && r.targetItem.itemIndex == p_index);

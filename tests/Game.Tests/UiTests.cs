@@ -76,7 +76,7 @@ public class UiTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             UIBlockBiomeGroup plain = GameRun.Page<UIBlockInventoryTab>("InventoryMenu", 0).biomeGroups[(int)Biomes.Plain];
             run.Run(0.5f);
             Transform arrow = plain.mainButton.transform.Find("Arrow");
@@ -101,7 +101,7 @@ public class UiTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            ChestTests.Begin(run);
+            run.Begin();
             UIChestWidget slot = GameRun.Page<UIChestStoreTab>("ChestScreen", 0).chestWidgets[0];
             run.Run(0.5f);
             Animation intro = slot.playIntroAnimComponent.targetAnimation;
