@@ -55,6 +55,7 @@ public static class ToolScene
         inventory.pickaxeRarityLocalizer = rarity.AddComponent<Localize>();
         rarity.AddComponent<TextMeshProUGUI>();
         inventory.upgradeButton = MainScene.Button(inventory.transform, "UpgradeButton", inventory.OnUpgradeButton);
+        MainScene.Button(inventory.transform, "InfoButton", inventory.OnInfoButton);
 
         UIPickaxeStoreTab store = MainScene.Tab(MainScene.TabbedScreen("StoreScreen"), 1, "PickaxeStoreTab").AddComponent<UIPickaxeStoreTab>();
         GameObject row = MainScene.Child(store.transform, "PickaxeStoreRow");
@@ -87,6 +88,8 @@ public static class ToolScene
         entry.OnButtonReplaceTrigger = new EventTrigger.TriggerEvent();
         entry.OnButtonReplaceTrigger.AddPersistentListener(entry.UpdateView);
         entry.gameObject.AddComponent<Button>().onClick.AddPersistentListener(entry.OnButtonClick);
+        // A locked entry's lock lies over it and takes the tap.
+        entry.lockRoot = MainScene.Button(entry.transform, "LockRoot", entry.OnErrorClick).gameObject;
         return entry;
     }
 
@@ -94,6 +97,8 @@ public static class ToolScene
     {
         UIAbilityInfoPopup info = MainScene.Screen<UIAbilityInfoPopup>("AbilityInfoPopup", true);
         info.abilityLine = MainScene.Child(info.transform, "AbilityLine").AddComponent<UIAbilityUpgradeLine>();
+        MainScene.Button(info.abilityLine.transform, "InfoButton", info.abilityLine.OnInfoButton);
+        MainScene.Button(info.abilityLine.transform, "UpgradeButton", info.abilityLine.OnUpgradeButton);
         info.equipButton = MainScene.Button(info.transform, "EquipButton", info.OnUseButton);
         info.upgradeButton = MainScene.Button(info.transform, "UpgradeButton", info.OnUpgradeButton);
         // The lines sit two to a row; the popup shows and hides the rows.

@@ -29,8 +29,19 @@ public class UIScreenManager : MonoBehaviour
             gameObject.SetActive(false);
         }
 
+        /// <summary>
+        /// The device's back key: a modal closes, any other screen goes back to the root.
+        /// </summary>
         public virtual void OnBack()
         {
+            if (isModal)
+            {
+                RemoveSelf();
+            }
+            else if (null != _instance)
+            {
+                _instance.Show(_instance.rootScreenName);
+            }
         }
 
         public virtual void OnRegainActive()
@@ -93,11 +104,15 @@ public class UIScreenManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Hands a sideways swipe to the active screen: +1 for a swipe to the left (the next page),
-    /// -1 for one to the right.
+    /// Hands the back key to the active screen (none on the root screen), and a sideways swipe: +1
+    /// for a swipe to the left (the next page), -1 for one to the right.
     /// </summary>
     void Update()
     {
+        if (Input.GetKeyDown(KeyCode.Escape) && HasActiveNonRootScreen())
+        {
+            ActiveScreen().OnBack();
+        }
         if (Input.GetMouseButtonDown(0))
         {
             m_pressStart = Input.mousePosition;

@@ -9,6 +9,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
+        Escape = 27,
         Space = 32
     }
 

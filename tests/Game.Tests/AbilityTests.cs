@@ -63,6 +63,18 @@ public class AbilityTests
             // The tab's way: an ability of the list, its info popup's equip button, then a slot.
             UIAbilityButtonv3 entry = tab.GetComponentsInChildren<UIAbilityButtonv3>().Single(b => b.targetAbility == drill);
             Assert.False(entry.lockRoot.activeSelf);
+
+            // Every sixth tap on a locked ability tells that it is locked.
+            UIAbilityButtonv3 locked = tab.GetComponentsInChildren<UIAbilityButtonv3>().First(b => b.targetAbility != null && !b.targetAbility.IsUnlocked());
+            for (int i = 0; i < 5; i++)
+            {
+                GameRun.Press(locked.lockRoot.GetComponent<Button>());
+            }
+            Assert.Equal("PlayerEquipMenu", UIScreenManager.Instance.GetActiveScreenName());
+            GameRun.Press(locked.lockRoot.GetComponent<Button>());
+            Assert.Equal("UI_POPUP/ABILITY_LOCKED_TITLE", UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().titleText.text);
+            GameRun.Dismiss();
+
             GameRun.Press(entry.GetComponent<Button>());
             UIAbilityInfoPopup info = UIScreenManager.Instance.GetScreenComponent<UIAbilityInfoPopup>();
             GameRun.Press(info.equipButton);
@@ -388,6 +400,20 @@ public class AbilityTests
             Assert.Equal(3f, tnt.GetAbilityStatTypeValue(AbilityStatType.TNTThrow));
             Assert.False(info.upgradeButton.gameObject.activeSelf);
             Assert.Equal("3", info.statLines[1].abilityStatValueText.text);
+
+            // The line's info, closed with its OK; the line's upgrade, once confirmed.
+            GameRun.Press(info.abilityLine, "InfoButton");
+            run.Run(0.5f);
+            Assert.True(ResourceManager.PopupViewController.PopupActive());
+            PickaxeTests.PressConfirm(run, 0.25f, 0.75f);
+            Assert.False(ResourceManager.PopupViewController.PopupActive());
+            tnt.Quantity = tnt.NextLevelQuantityCost;
+            GameRun.Press(info.abilityLine, "UpgradeButton");
+            Assert.Equal(2, tnt.RawLevel);
+            run.Run(0.5f);
+            PickaxeTests.PressConfirm(run, 0.3f, 0.7f);
+            Assert.Equal(3, tnt.RawLevel);
+            Assert.Equal("Level 3", info.abilityLine.abilityLevel.text);
 
             tnt.SetLevel(10);
             tnt.Quantity = 100000;

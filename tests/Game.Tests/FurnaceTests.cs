@@ -144,6 +144,7 @@ public class FurnaceTests
             GameRun.Press(tab, "BoostButton");
             run.Run(1f);
             Assert.False(FurnaceController.Instance.FurnaceAdBoosted);
+            GameRun.Dismiss();
 
             FurnaceController.Instance.ActivateBoost(40);
             GameRun.Press(tab, "UpperMultiSet/Size5");

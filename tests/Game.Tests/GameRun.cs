@@ -81,7 +81,7 @@ public sealed class GameRun : IDisposable
 
     /// <summary>
     /// A press on a uGUI button as a player makes it: the button is on screen, interactable, under
-    /// no canvas group that takes presses away and no click blocker.
+    /// no canvas group that takes presses away, no click blocker and no modal screen of another.
     /// </summary>
     public static void Press(Button p_button)
     {
@@ -93,6 +93,9 @@ public sealed class GameRun : IDisposable
             Assert.True(group == null || group.blocksRaycasts && group.interactable, t.name + " takes the press");
         }
         Assert.False(UIScreenManager.Instance.clickBlocker.activeSelf, "clicks are blocked");
+        UIScreenManager.UIScreen top = UIScreenManager.Instance.GetActiveScreenComponent<UIScreenManager.UIScreen>();
+        bool onScreens = p_button.transform.IsChildOf(UIScreenManager.Instance.screenRoot);
+        Assert.True(!onScreens || !top.isModal || p_button.transform.IsChildOf(top.transform), top.name + " stands over " + p_button.name);
         p_button.onClick.Invoke();
     }
 

@@ -12,9 +12,10 @@ public class PickaxeTests
 {
     /// <summary>
     /// A press in the middle of the lower-left quarter of an IMGUI popup box that spans
-    /// p_top..p_bottom of the screen's height: the confirm button of SpendRunicPopup.
+    /// p_top..p_bottom of the screen's height: the confirm button of SpendRunicPopup, the OK of an
+    /// info popup.
     /// </summary>
-    private static void PressConfirm(GameRun p_run, float p_top, float p_bottom)
+    internal static void PressConfirm(GameRun p_run, float p_top, float p_bottom)
     {
         float guiY = Screen.height * p_bottom - Screen.height * (p_bottom - p_top) / 8f;
         Input.SetPointer(new Vector2(Screen.width * 0.3f, Screen.height - guiY), true);
@@ -123,8 +124,18 @@ public class PickaxeTests
         {
             run.Begin();
             PickaxeController.UnlockPickaxe(Pickaxe.Iron);
-            UIPickaxeInventoryItem[] items = GameRun.Page<Transform>("InventoryMenu", 1).GetComponentsInChildren<UIPickaxeInventoryItem>();
+            Transform page = GameRun.Page<Transform>("InventoryMenu", 1);
+            UIPickaxeInventoryItem[] items = page.GetComponentsInChildren<UIPickaxeInventoryItem>();
             Assert.Equal(Enum.GetValues(typeof(Pickaxe)).Length, items.Length);
+
+            // The active pickaxe's info stands over the page until its OK is pressed.
+            GameRun.Press(page, "InfoButton");
+            run.Run(0.5f);
+            Assert.Equal(typeof(PickaxeInfoPopup), ResourceManager.PopupViewController.CurrentPopupType());
+            Assert.Equal("GUIClickBlocker", UIScreenManager.Instance.GetActiveScreenName());
+            PressConfirm(run, 0.25f, 0.75f);
+            run.Run(0.1f);
+            Assert.False(ResourceManager.PopupViewController.PopupActive());
 
             UIPickaxeInventoryItem iron = items.Single(i => i.pickaxe == Pickaxe.Iron);
             Assert.False(iron.lockRoot.activeSelf);

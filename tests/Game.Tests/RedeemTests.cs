@@ -88,6 +88,15 @@ public class RedeemTests
             WaitFor(() => popup.dotsText.text == "X_X");
             Assert.Equal(runic + 50, RunicDust.GetCount());
             Assert.Equal(2, server.Requests.Count);
+
+            // The back key closes the popup (the settings put the game beneath it), then a tab screen.
+            Input.PressKey(KeyCode.Escape);
+            run.Run(0.1f);
+            Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
+            GameRun.Tab("SocialScreen");
+            Input.PressKey(KeyCode.Escape);
+            run.Run(0.1f);
+            Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
             Assert.Empty(run.Errors);
         }
     }

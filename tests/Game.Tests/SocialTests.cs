@@ -25,6 +25,8 @@ public class SocialTests
         using (var run = new GameRun(p_dataPath))
         {
             run.Begin();
+            GameRun.Press(UIHUDController.Instance, "BetaButton");
+            Assert.Equal("https://forms.example/beta-signup", URLController.Opened.Last());
             Assert.Equal(1f, AudioListener.volume);
             Assert.Equal(60, Application.targetFrameRate);
             Transform settings = Tab(1);

@@ -255,6 +255,7 @@ public class StoreTests
             GameRun.Press(Row(tab, Struts.ItemType.StorePowerup, (int)Struts.StorePowerups.InstantMob).buyButton);
             run.Run(0.5f);
             Assert.Equal(5, RunicDust.GetCount());
+            GameRun.Dismiss();
 
             RunicDust.Award(5, RunicDust.RunicRewardOrigins.FreeChest);
             GameRun.Press(Row(tab, Struts.ItemType.StorePowerup, (int)Struts.StorePowerups.InstantMob).buyButton);
