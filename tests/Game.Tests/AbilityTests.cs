@@ -405,13 +405,13 @@ public class AbilityTests
             GameRun.Press(info.abilityLine, "InfoButton");
             run.Run(0.5f);
             Assert.True(ResourceManager.PopupViewController.PopupActive());
-            PickaxeTests.PressConfirm(run, 0.25f, 0.75f);
+            GameRun.Confirm(0.25f, 0.75f);
             Assert.False(ResourceManager.PopupViewController.PopupActive());
             tnt.Quantity = tnt.NextLevelQuantityCost;
             GameRun.Press(info.abilityLine, "UpgradeButton");
             Assert.Equal(2, tnt.RawLevel);
             run.Run(0.5f);
-            PickaxeTests.PressConfirm(run, 0.3f, 0.7f);
+            GameRun.Confirm(0.3f, 0.7f);
             Assert.Equal(3, tnt.RawLevel);
             Assert.Equal("Level 3", info.abilityLine.abilityLevel.text);
 

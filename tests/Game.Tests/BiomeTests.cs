@@ -71,9 +71,7 @@ public class BiomeTests
             ResourceManager.PopupViewController.ShowPopup(biomePopup);
             run.Run(2f);
             Rect button = ((LTRect)typeof(BiomePopup).GetField("unlockButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(biomePopup)).rect;
-            Input.SetPointer(new Vector2(button.center.x, Screen.height - button.center.y), true);
-            run.Run(0.1f);
-            Input.SetPointer(Vector2.zero, false);
+            GameRun.Tap(button.center);
             run.Run(2f);
             Assert.True(GameData.biomesUnlocked[(int)Biomes.Snow]);
             Assert.Equal(0, GameData.activeBlockInventory[(int)snow.currencyBlock]);

@@ -99,6 +99,28 @@ public sealed class GameRun : IDisposable
         p_button.onClick.Invoke();
     }
 
+    /// <summary>
+    /// A press and release at a point in GUI coordinates (origin top left), as IMGUI buttons are
+    /// pressed, with the mouse button given.
+    /// </summary>
+    public static void Tap(Vector2 p_guiPoint, int p_button = 0)
+    {
+        Vector2 point = new Vector2(p_guiPoint.x, Screen.height - p_guiPoint.y);
+        Input.SetPointer(point, true, p_button);
+        PlayerLoop.Step(0.1f);
+        Input.SetPointer(point, false, p_button);
+        PlayerLoop.Step(0.1f);
+    }
+
+    /// <summary>
+    /// The middle of the lower-left quarter of an IMGUI popup box that spans p_top..p_bottom of the
+    /// screen's height: the confirm button of SpendRunicPopup, the OK of an info popup.
+    /// </summary>
+    public static void Confirm(float p_top, float p_bottom)
+    {
+        Tap(new Vector2(Screen.width * 0.3f, Screen.height * (p_bottom - (p_bottom - p_top) / 8f)));
+    }
+
     public static void Press(Component p_parent, string p_button)
     {
         Press(p_parent.transform.Find(p_button).GetComponent<Button>());

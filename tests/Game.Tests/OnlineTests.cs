@@ -32,15 +32,6 @@ public class OnlineTests
         return PlayFabBackend.Requests.OfType<ExecuteCloudScriptRequest>().Count(r => r.FunctionName == "CheckAndSave");
     }
 
-    // A tap on an IMGUI button (GUI coordinates, origin top left).
-    private static void Press(Rect p_rect)
-    {
-        Input.SetPointer(new Vector2(p_rect.center.x, Screen.height - p_rect.center.y), true);
-        PlayerLoop.Step(0.05f);
-        Input.SetPointer(Vector2.zero, false);
-        PlayerLoop.Step(0.05f);
-    }
-
     // The server keeps the save it is sent, as the live CheckAndSave script does.
     private static void RegisterCloudSaveScripts()
     {
@@ -68,7 +59,7 @@ public class OnlineTests
     {
         GameRun.Press(Settings().deviceSyncButton.GetComponent<Button>());
         p_run.Run(0.5f);
-        Press(new DeviceSyncPopup().syncButton);
+        GameRun.Tap(new DeviceSyncPopup().syncButton.center);
         p_run.Run(1f);
     }
 
@@ -230,7 +221,7 @@ public class OnlineTests
             PFVersionCheck.ExecuteCheck();
             run.Run(1f);
             Assert.True(GameData.currentPicks < 5000);
-            Press(new CloudRecovPopup(null, null).recoverButton);
+            GameRun.Tap(new CloudRecovPopup(null, null).recoverButton.center);
             run.Run(3f);
             Assert.True(GameData.currentPicks >= 5000);
             Assert.Empty(run.Errors);
@@ -276,7 +267,7 @@ public class OnlineTests
             run.Run(1f);
             Assert.Equal(typeof(VersionPopup), ResourceManager.PopupViewController.CurrentPopupType());
             Assert.True(GameData.updateRequired);
-            Press(new VersionPopup("9.9", "", true).laterButton);
+            GameRun.Tap(new VersionPopup("9.9", "", true).laterButton.center);
             Assert.Equal(typeof(VersionPopup), ResourceManager.PopupViewController.CurrentPopupType());
 
             // The next reply has no update: the requirement and the popup go.
@@ -292,7 +283,7 @@ public class OnlineTests
             PFVersionCheck.ExecuteCheck();
             run.Run(1f);
             Assert.Equal(typeof(VersionPopup), ResourceManager.PopupViewController.CurrentPopupType());
-            Press(new VersionPopup("9.9", "", false).laterButton);
+            GameRun.Tap(new VersionPopup("9.9", "", false).laterButton.center);
             Assert.Null(ResourceManager.PopupViewController.CurrentPopupType());
             Assert.Empty(run.Errors);
         }

@@ -10,19 +10,6 @@ using Xunit;
 /// </summary>
 public class PickaxeTests
 {
-    /// <summary>
-    /// A press in the middle of the lower-left quarter of an IMGUI popup box that spans
-    /// p_top..p_bottom of the screen's height: the confirm button of SpendRunicPopup, the OK of an
-    /// info popup.
-    /// </summary>
-    internal static void PressConfirm(GameRun p_run, float p_top, float p_bottom)
-    {
-        float guiY = Screen.height * p_bottom - Screen.height * (p_bottom - p_top) / 8f;
-        Input.SetPointer(new Vector2(Screen.width * 0.3f, Screen.height - guiY), true);
-        p_run.Run(0.1f);
-        Input.SetPointer(Vector2.zero, false);
-    }
-
     [Fact]
     public void BuyingAPickaxeInTheStoreSpendsItsBlocksUnlocksAndEquipsIt()
     {
@@ -103,7 +90,7 @@ public class PickaxeTests
             Assert.Equal(typeof(SpendRunicPopup), ResourceManager.PopupViewController.CurrentPopupType());
             Assert.Equal(1, PickaxeController.GetLevel(Pickaxe.Glass));
             run.Run(0.5f);
-            PressConfirm(run, 0.3f, 0.7f);
+            GameRun.Confirm(0.3f, 0.7f);
             run.Run(1f);
             Assert.Equal(2, PickaxeController.GetLevel(Pickaxe.Glass));
             Assert.Equal(50 - runicCost, RunicDust.GetCount());
@@ -133,7 +120,7 @@ public class PickaxeTests
             run.Run(0.5f);
             Assert.Equal(typeof(PickaxeInfoPopup), ResourceManager.PopupViewController.CurrentPopupType());
             Assert.Equal("GUIClickBlocker", UIScreenManager.Instance.GetActiveScreenName());
-            PressConfirm(run, 0.25f, 0.75f);
+            GameRun.Confirm(0.25f, 0.75f);
             run.Run(0.1f);
             Assert.False(ResourceManager.PopupViewController.PopupActive());
 

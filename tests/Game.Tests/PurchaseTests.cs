@@ -117,7 +117,7 @@ public class PurchaseTests
             PurchaseRetryPopup retry = Assert.IsType<PurchaseRetryPopup>(CurrentPopup(true));
 
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Tap(run, retry.retryButton);
+            GameRun.Tap(retry.retryButton.center);
             run.Run(1f);
             Assert.Equal(300, RunicDust.GetCount());
             Assert.Equal(1, RecordsController.GetIntRecord(Record.IAPsAwarded));
@@ -149,12 +149,5 @@ public class PurchaseTests
             return overlays[overlays.Count - 1];
         }
         return (PopupView)controller.GetField("m_current", flags).GetValue(ResourceManager.PopupViewController);
-    }
-
-    private static void Tap(GameRun p_run, Rect p_button)
-    {
-        Input.SetPointer(new Vector2(p_button.center.x, Screen.height - p_button.center.y), true);
-        p_run.Run(0.1f);
-        Input.SetPointer(Vector2.zero, false);
     }
 }

@@ -91,7 +91,7 @@ public class SocialTests
             // Facebook: the login for posting is refused, and nothing else happens.
             double picks = GameData.currentPicks;
             OpenShare(run);
-            PopupButton(run, 0, 3);
+            PopupButton(0, 3);
             Assert.Equal(new[] { "publish_actions" }, FB.LoginRequests.Single());
             Assert.Null(ResourceManager.PopupViewController.CurrentPopupType());
             Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
@@ -100,7 +100,7 @@ public class SocialTests
             // The share sheet: a screenshot file handed to the native share, and thanks.
             string[] before = Directory.GetFiles(Application.temporaryCachePath, "*.png");
             OpenShare(run);
-            PopupButton(run, 2, 3);
+            PopupButton(2, 3);
             run.Run(0.5f);
             // A PNG of the screen's size.
             byte[] png = File.ReadAllBytes(Directory.GetFiles(Application.temporaryCachePath, "*.png").Except(before).Single());
@@ -118,8 +118,8 @@ public class SocialTests
             GameData.biomesUnlocked[(int)Biomes.Desert] = true;
             RateChecks(run);
             Assert.Equal(typeof(RatePopup), ResourceManager.PopupViewController.CurrentPopupType());
-            PopupButton(run, 0, 2);
-            PopupButton(run, 0, 2);
+            PopupButton(0, 2);
+            PopupButton(0, 2);
             Assert.Null(ResourceManager.PopupViewController.CurrentPopupType());
             Assert.Equal(GameData.GoogleRateURL, URLController.Opened.Last());
             Assert.Equal(Struts.RatePopUp.HasRated, GameData.RateStatus);
@@ -341,43 +341,43 @@ public class SocialTests
             run.Run(1f);
             // Hidden until a tap with three fingers.
             double picks = GameData.currentPicks;
-            GuiButton(run, 2);
+            GuiButton(2);
             Assert.Equal(picks, GameData.currentPicks, 3);
             Input.touchCount = 3;
             run.Run(0.1f);
             Input.touchCount = 0;
-            GuiButton(run, 2);
-            GuiButton(run, 0);
+            GuiButton(2);
+            GuiButton(0);
             Assert.True(GameData.currentPicks >= picks + 10000);
-            GuiButton(run, 18);
+            GuiButton(18);
 
             int chests = ChestController.instance.chests.Count(c => c.chestState != ChestData.ChestState.Empty);
-            GuiButton(run, 8);
-            GuiButton(run, 0);
+            GuiButton(8);
+            GuiButton(0);
             Assert.Equal(chests + 1, ChestController.instance.chests.Count(c => c.chestState != ChestData.ChestState.Empty));
-            GuiButton(run, 18);
+            GuiButton(18);
 
-            GuiButton(run, 10);
-            GuiButton(run, 1);
+            GuiButton(10);
+            GuiButton(1);
             Assert.True(GameData.biomesUnlocked[(int)Biomes.Desert]);
-            GuiButton(run, 13);
+            GuiButton(13);
             run.Run(3f);
             Assert.Equal(Biomes.Wasteland, BiomeController.CurrentBiome.biomeLocation);
-            GuiButton(run, 18);
+            GuiButton(18);
 
             // Saved to the copy buffer, changed, loaded back.
-            GuiButton(run, 7);
-            GuiButton(run, 1);
+            GuiButton(7);
+            GuiButton(1);
             Assert.NotEmpty(GUIUtility.systemCopyBuffer);
             picks = GameData.currentPicks;
             GameData.EarnPicks(123456);
-            GuiButton(run, 0);
+            GuiButton(0);
             run.Run(3f);
             Assert.Equal(picks, GameData.currentPicks, 0);
-            GuiButton(run, 18);
+            GuiButton(18);
 
-            GuiButton(run, 9);
-            GuiButton(run, 2);
+            GuiButton(9);
+            GuiButton(2);
             Assert.True(MobControllerNew.IsMobActive());
 
             // The uGUI debug menu, which its Awake keeps hidden: its button called as the editor would.
@@ -387,9 +387,9 @@ public class SocialTests
             Assert.Equal(opened + 1, RecordsController.GetIntRecord(Record.ChestsOpened));
 
             // Reset, from the test menu.
-            RightClick(run);
-            GuiButton(run, 18);
-            GuiButton(run, 6);
+            RightClick();
+            GuiButton(18);
+            GuiButton(6);
             run.Run(5f);
             Assert.Equal(0, GameData.currentPicks, 3);
             Assert.False(GameData.biomesUnlocked[(int)Biomes.Desert]);
@@ -406,7 +406,7 @@ public class SocialTests
         p_run.Run(0.5f);
         // The unlock button: centred, under the title (BiomePopup's layout).
         float h = Screen.height;
-        Click(p_run, new Vector2(Screen.width / 2f, h * (0.325f + 0.35f * (0.05f + 0.15f + 0.05f + 0.175f))));
+        GameRun.Tap(new Vector2(Screen.width / 2f, h * (0.325f + 0.35f * (0.05f + 0.15f + 0.05f + 0.175f))));
         Assert.True(GameData.biomesUnlocked[(int)Biomes.Desert]);
     }
 
@@ -441,20 +441,20 @@ public class SocialTests
     /// <summary>
     /// Button p_index of p_count in a ChoicePopup's row (its layout on the screen).
     /// </summary>
-    private static void PopupButton(GameRun p_run, int p_index, int p_count)
+    private static void PopupButton(int p_index, int p_count)
     {
         float w = Screen.width;
         float h = Screen.height;
         float margin = h * 0.35f * 0.05f;
         float width = (w * 0.8f - margin * (p_count + 1)) / p_count;
         float x = w * 0.1f + margin + p_index * (width + margin) + width / 2f;
-        Click(p_run, new Vector2(x, h * (0.325f + 0.35f * 0.85f)));
+        GameRun.Tap(new Vector2(x, h * (0.325f + 0.35f * 0.85f)));
     }
 
     /// <summary>
     /// Button p_index of GUITest's grid: columns of six from the top left, 18 below them.
     /// </summary>
-    private static void GuiButton(GameRun p_run, int p_index)
+    private static void GuiButton(int p_index)
     {
         float w = Screen.width;
         float h = Screen.height;
@@ -462,23 +462,11 @@ public class SocialTests
         float step = h * 0.02f;
         Vector2 corner = p_index == 18 ? new Vector2(w / 2f - size.x / 2f, h * 0.8f - size.y - step)
             : new Vector2(w * 0.02f + p_index / 6 * (size.x + step), h * 0.17f + p_index % 6 * (size.y + step));
-        Click(p_run, corner + size / 2f);
+        GameRun.Tap(corner + size / 2f);
     }
 
-    /// <summary>
-    /// A press and release at a point in GUI coordinates (origin top left).
-    /// </summary>
-    private static void Click(GameRun p_run, Vector2 p_guiPoint, int p_button = 0)
+    private static void RightClick()
     {
-        Vector2 point = new Vector2(p_guiPoint.x, Screen.height - p_guiPoint.y);
-        Input.SetPointer(point, true, p_button);
-        p_run.Run(0.1f);
-        Input.SetPointer(point, false, p_button);
-        p_run.Run(0.1f);
-    }
-
-    private static void RightClick(GameRun p_run)
-    {
-        Click(p_run, new Vector2(Screen.width / 2f, Screen.height / 2f), 1);
+        GameRun.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f), 1);
     }
 }

@@ -259,7 +259,10 @@ public class StoreTests
 
             RunicDust.Award(5, RunicDust.RunicRewardOrigins.FreeChest);
             GameRun.Press(Row(tab, Struts.ItemType.StorePowerup, (int)Struts.StorePowerups.InstantMob).buyButton);
-            ConfirmRunic(run);
+            // "Yes" on the runic spending popup, once it has slid in.
+            run.Run(0.5f);
+            GameRun.Confirm(0.3f, 0.7f);
+            run.Run(0.5f);
             Assert.Equal(0, RunicDust.GetCount());
             Assert.True(MobControllerNew.IsMobActive());
 
@@ -353,17 +356,5 @@ public class StoreTests
             popup.OnGoodButton();
             p_run.Run(0.2f);
         }
-    }
-
-    /// <summary>
-    /// Taps "Yes" on the runic spending popup (the left half of its bottom line, once it has slid in).
-    /// </summary>
-    private static void ConfirmRunic(GameRun p_run)
-    {
-        p_run.Run(0.5f);
-        Input.SetPointer(new Vector2(Screen.width * 0.3f, Screen.height * 0.35f), true);
-        p_run.Run(0.1f);
-        Input.SetPointer(Vector2.zero, false);
-        p_run.Run(0.5f);
     }
 }
