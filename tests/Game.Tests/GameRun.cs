@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -66,6 +67,33 @@ public sealed class GameRun : IDisposable
         UnbiasedTime.Instance.Advance(p_time);
         PlayerLoop.SendApplicationPause(false);
         Run(p_after);
+    }
+
+    /// <summary>
+    /// Frames as the engine steps them, each as long as the clock time since the one before, with
+    /// short real pauses between them: a worker thread's or a server's answer arrives and is
+    /// handled meanwhile. They go on until p_done holds or p_seconds of clock time have passed.
+    /// </summary>
+    public static bool RunClock(Func<bool> p_done, double p_seconds)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        double last = 0;
+        while (!p_done() && clock.Elapsed.TotalSeconds < p_seconds)
+        {
+            Thread.Sleep(10);
+            double now = clock.Elapsed.TotalSeconds;
+            PlayerLoop.Step((float)(now - last));
+            last = now;
+        }
+        return p_done();
+    }
+
+    /// <summary>
+    /// Waits until p_done holds, allowing a busy machine 30 s of clock time.
+    /// </summary>
+    public static void WaitFor(Func<bool> p_done)
+    {
+        Assert.True(RunClock(p_done, 30), "no answer within 30 s");
     }
 
     public void Dispose()

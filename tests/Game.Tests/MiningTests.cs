@@ -174,21 +174,18 @@ public class MiningTests
             double blocks = heldNotBroken();
             picks = GameData.currentPicks;
             Away(run, 1200);
+            // The blocks are counted on a worker thread, once for the screen and once for its items.
             UIReturnRewardScreen screen = null;
-            for (int i = 0; i < 50 && screen == null; i++)
-            {
-                Thread.Sleep(10);
-                run.Run(0.1f);
-                screen = UIScreenManager.Instance.GetActiveScreenComponent<UIReturnRewardScreen>();
-            }
+            GameRun.WaitFor(() => (screen = UIScreenManager.Instance.GetActiveScreenComponent<UIReturnRewardScreen>()) != null);
             Assert.True(UIReturnRewardScreen.RewardGUIActive);
+            GameRun.WaitFor(() => screen.GetComponentsInChildren<UIReturnRewardItem>().Length > 0);
             run.Run(3f);
             UIReturnRewardItem[] items = screen.GetComponentsInChildren<UIReturnRewardItem>();
             Assert.NotEmpty(items);
             int rewardBlocks = items.Sum(item => int.Parse(item.countText.text));
             Assert.Equal(blocks, heldNotBroken());
 
-            screen.OnCloseClick();
+            GameRun.Press(screen, "CloseButton");
             run.Run(3f);
             Assert.False(UIReturnRewardScreen.RewardGUIActive);
             Assert.Equal(blocks + rewardBlocks, heldNotBroken());

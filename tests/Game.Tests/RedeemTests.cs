@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using AmpBackend;
 using Facebook.Unity;
 using UnityEngine;
@@ -15,25 +14,10 @@ using Xunit;
 /// </summary>
 public class RedeemTests
 {
-    // Steps frames until p_done holds (the reply arrived and the game handled it).
-    private static void WaitFor(Func<bool> p_done)
-    {
-        for (int i = 0; i < 500 && !p_done(); i++)
-        {
-            PlayerLoop.Step(0.05f);
-            Thread.Sleep(10);
-        }
-        Assert.True(p_done());
-    }
-
-    // A few frames with real time between them, for a reply that changes nothing to be handled.
+    // Two seconds of clock time, for a reply that changes nothing to arrive and be handled.
     private static void Settle()
     {
-        for (int i = 0; i < 30; i++)
-        {
-            PlayerLoop.Step(0.05f);
-            Thread.Sleep(10);
-        }
+        GameRun.RunClock(() => false, 2);
     }
 
     private static int HashFailures()
@@ -77,7 +61,7 @@ public class RedeemTests
             int dirt = GameData.activeBlockInventory[(int)BlockIndex.Dirt];
 
             UIRedeemCodePopup popup = Submit("dig50");
-            WaitFor(() => popup.dotsText.text == "Success!");
+            GameRun.WaitFor(() => popup.dotsText.text == "Success!");
             Assert.Equal(runic + 50, RunicDust.GetCount());
             Assert.Equal(dirt + 20, GameData.activeBlockInventory[(int)BlockIndex.Dirt]);
             run.Run(3f);
@@ -85,7 +69,7 @@ public class RedeemTests
 
             // Once redeemed, the code is refused.
             popup = Submit("DIG50");
-            WaitFor(() => popup.dotsText.text == "X_X");
+            GameRun.WaitFor(() => popup.dotsText.text == "X_X");
             Assert.Equal(runic + 50, RunicDust.GetCount());
             Assert.Equal(2, server.Requests.Count);
 
@@ -108,7 +92,7 @@ public class RedeemTests
         {
             run.Begin();
             Submit("DIG51");
-            WaitFor(() => UIScreenManager.Instance.GetActiveScreenName() == "Main");
+            GameRun.WaitFor(() => UIScreenManager.Instance.GetActiveScreenName() == "Main");
             Assert.Empty(run.Errors);
         }
     }
@@ -128,7 +112,7 @@ public class RedeemTests
             run.Run(2f);
             int failures = HashFailures();
             Fentetix.AMPVersionCheck.ExecuteCheck();
-            WaitFor(() => server.Requests.Count == 1);
+            GameRun.WaitFor(() => server.Requests.Count == 1);
             Settle();
             // Checked within the hour: no second request.
             Fentetix.AMPVersionCheck.ExecuteCheck();
@@ -139,7 +123,7 @@ public class RedeemTests
             server.TamperReplies = true;
             UnbiasedTime.Instance.Advance(TimeSpan.FromHours(2));
             Fentetix.AMPVersionCheck.ExecuteCheck();
-            WaitFor(() => HashFailures() == failures + 1);
+            GameRun.WaitFor(() => HashFailures() == failures + 1);
             Assert.Equal("AmpResponse-version", FB.AppEvents.Last(e => e.Name == "hash_failure").Parameters["fb_content_id"]);
             Assert.Empty(run.Errors);
         }
@@ -160,14 +144,14 @@ public class RedeemTests
             int runic = RunicDust.GetCount();
             var receipt = new Dictionary<string, string> { { "token", "receipt-1" }, { "signature", "signed" } };
             Fentetix.AMPPurchaseValidation.VerifyPurchase(Struts.IAP.RunicSmall, receipt);
-            WaitFor(() => server.Requests.Count == 2);
+            GameRun.WaitFor(() => server.Requests.Count == 2);
             Settle();
             Assert.Equal(runic, RunicDust.GetCount());
             Assert.Equal(0, RecordsController.GetIntRecord(Record.IAPsPurchasedValid));
 
             Billing.MarkPaid(Struts.ProductIDforIAP(Struts.IAP.RunicSmall));
             Fentetix.AMPPurchaseValidation.VerifyPurchase(Struts.IAP.RunicSmall, receipt);
-            WaitFor(() => RunicDust.GetCount() > runic);
+            GameRun.WaitFor(() => RunicDust.GetCount() > runic);
             Assert.Equal(runic + Struts.RunicRewardForIAP(Struts.IAP.RunicSmall), RunicDust.GetCount());
             Assert.Equal(1, RecordsController.GetIntRecord(Record.IAPsPurchasedValid));
             Assert.Empty(run.Errors);
