@@ -307,7 +307,7 @@ public static class Analytics {
 
     public static void LogEnderPearlsSpent(float pearlsSpent, string item) {
         WrapLogCall(() => {
-            FBAppEventLogger._logRunicSpent(pearlsSpent, item);
+            FBAppEventLogger._logEnderPearlsSpent(pearlsSpent, item);
         });
     }
 

@@ -213,6 +213,8 @@ public class StoreTests
             EnderPearls.Award(pearls + 1 - EnderPearls.UIinteger);
             Confirm(run, store.OnAbilitySlotButton);
             Assert.True(AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop));
+            // Reported as a pearl spend.
+            Assert.Equal(new float?[] { balance.abilitySlotEnderCost }, Facebook.Unity.FB.AppEvents.Where(e => e.Name == "epearl_spend").Select(e => e.ValueToSum));
             store = GameRun.Page<UIEnderStore>("StoreScreen", 3);
             Confirm(run, store.OnArtifactSlotButton);
             Assert.True(ArtifactController.instance.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop));
