@@ -13,17 +13,21 @@ public class IAPController : MonoBehaviour
     public static bool inPurchaseFlow = false;
 
     /// <summary>
-    /// Each instance subscribes PurchaseMobile in Awake. Until one has, Purchase does nothing at
-    /// all, not even logging.
+    /// The first live instance subscribes PurchaseMobile in Awake and drops it on destroy. Until
+    /// one has, Purchase does nothing at all, not even logging.
     /// </summary>
     private void Awake()
     {
         if (IAPInstance == null)
         {
             IAPInstance = this;
+            PurchaseEvent += PurchaseMobile;
         }
+    }
 
-        PurchaseEvent += PurchaseMobile;
+    private void OnDestroy()
+    {
+        PurchaseEvent -= PurchaseMobile;
     }
 
     public static void Purchase(Struts.IAP iapToPurchase)
