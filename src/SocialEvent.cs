@@ -476,8 +476,9 @@ public class SocialEvent
             {
                 // get error object
                 object error;
-                // Result comes from parsing the raw response, so it can be null here.
-                if (result.TryGetValue("error", out error))
+                // Result comes from parsing the raw response, so it is null when that is empty or
+                // not JSON.
+                if (result != null && result.TryGetValue("error", out error))
                 {
                     bool recoverError = false;
 
@@ -529,7 +530,7 @@ public class SocialEvent
             {
                 // get permission data object
                 object _data;
-                if (result.TryGetValue("data", out _data))
+                if (result != null && result.TryGetValue("data", out _data))
                 {
                     List<object> dataArray = _data as List<object>;
 
