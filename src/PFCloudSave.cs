@@ -91,8 +91,9 @@ public static class PFCloudSave
         {
             PFErrorHandler.LogCloudScriptResult(eCloudScriptResult);
 
-            // Assumes the script always returns an object; a null FunctionResult would throw here.
+            // A script that fails or returns nothing leaves FunctionResult null: nothing to act on.
             PlayFab.Json.JsonObject jsonResult = (PlayFab.Json.JsonObject)eCloudScriptResult.FunctionResult;
+            if (jsonResult == null) return;
             if (jsonResult.TryGetValue("resultMessage", out object resultMessage))
             {
                 switch (resultMessage.ToString())
