@@ -240,7 +240,7 @@ public static class PFVersionCheck
 
 
     /// <summary>
-    /// Uses the same single-retry login guard. The retry passes fromUI as false by default.
+    /// Uses the same single-retry login guard. The retry keeps fromUI.
     /// </summary>
     public static void CheckPFUnixTime(bool retryCall = false, bool fromUI = false)
     {
@@ -250,7 +250,7 @@ public static class PFVersionCheck
 
             PFAuthController.AuthRetryWithCallback(() =>
             {
-                CheckPFUnixTime(true);
+                CheckPFUnixTime(true, fromUI);
             });
 
             return;
