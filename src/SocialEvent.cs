@@ -374,10 +374,8 @@ public class SocialEvent
 	{
 		if (Application.platform == RuntimePlatform.Android)
 		{
-            // The parameters are joined with "&amp;" rather than "&", so the URL contains that
-            // text literally.
             URLController.OpenURL(Address + "?text=" + WWW.EscapeURL(shareCaption())
-			                      + "&amp;related=" + WWW.EscapeURL("ExampleGame") + "&amp;lang=" + WWW.EscapeURL("en"));
+			                      + "&related=" + WWW.EscapeURL("ExampleGame") + "&lang=" + WWW.EscapeURL("en"));
 
 		}
 		else if (Application.platform == RuntimePlatform.IPhonePlayer)
@@ -596,6 +594,7 @@ public class SocialEvent
         tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         tex.Apply();
         byte[] screenshot = tex.EncodeToPNG();
+        UnityEngine.Object.Destroy(tex);
 
         //Actually share it
         InputController.StartActivityIndicatorWithTimeout(5);
