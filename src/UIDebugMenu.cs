@@ -110,11 +110,12 @@ public class UIDebugMenu : MonoBehaviour
         for(int i = 0; i < reps; i++)
         {
             Debug.Log("Load iteration: " + i);
-            // loadCompleted is never reset, so after the first load this wait no longer blocks.
+            // Reset once seen, so each iteration waits for a load of its own.
             while(!loadCompleted)
             {
                 yield return null;
             }
+            loadCompleted = false;
             yield return new WaitForEndOfFrame();
             yield return new WaitForEndOfFrame();
             yield return new WaitForEndOfFrame();
