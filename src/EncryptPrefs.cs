@@ -557,11 +557,10 @@ public class EncryptPrefs
             if (File.Exists(filePath))
             {
                 //Load from local file
-                FileStream file = new FileStream(filePath, FileMode.Open);
-
-                encPref = readerD.Deserialize(CreateSafeReader(file)) as EncryptPrefs;
-
-                file.Close();
+                using (FileStream file = new FileStream(filePath, FileMode.Open))
+                {
+                    encPref = readerD.Deserialize(CreateSafeReader(file)) as EncryptPrefs;
+                }
 
                 if (!checkHash(encPref))
                 {
