@@ -607,15 +607,16 @@ public class GUITest : MonoBehaviour
 
     IEnumerator takeScreenshot()
     {
+        bool buttonsHidden = hidebuttons;
         hidebuttons = true;
         hidefps = true;
         yield return 0;
         // The file name uses UTC file time, so repeated captures get distinct names.
         Application.CaptureScreenshot("pickcraft-screenshot" + DateTime.UtcNow.ToFileTimeUtc().ToString() + ".png");
-        // Waits a frame before showing the menu again, so the capture is taken before the menu is
-        // redrawn.
+        // Waits a frame before restoring the menu as it was, so the capture is taken before the
+        // menu is redrawn.
         yield return 0;
-        hidebuttons = false;
+        hidebuttons = buttonsHidden;
         hidefps = false;
     }
     IEnumerator delayScreenCap(int seconds)
@@ -706,9 +707,11 @@ public class GUITest : MonoBehaviour
 
     void BlockBreakCycleWrapper()
     {
-        // A second press flips the flag off, and the running cycleBreak loop then stops on its
-        // next check. The coroutine is started by name, so the method name must stay "cycleBreak".
+        // A second press flips the flag off and stops the running cycleBreak loop, so a press on
+        // again starts the only one. The coroutine is started and stopped by name, so the method
+        // name must stay "cycleBreak".
         blockBreakCycle = blockBreakCycle ? false : true;
+        StopCoroutine("cycleBreak");
         if (blockBreakCycle)
             StartCoroutine("cycleBreak");
     }
@@ -997,8 +1000,8 @@ public class GUITest : MonoBehaviour
 
         PlayFabClientAPI.GetUserData(request, userResult =>
         {
-            // Throws if the "saveData" key is missing from the response. This callback has no
-            // try/catch.
+            // A player with no save on the server has no "saveData" key: nothing to load.
+            if (!userResult.Data.ContainsKey("saveData")) return;
             byte[] data = System.Convert.FromBase64String(userResult.Data["saveData"].Value);
             string data2 = System.Text.Encoding.UTF8.GetString(data);
             EncryptPrefs encryptPrefs = JsonConvert.DeserializeObject<EncryptPrefs>(data2);

@@ -127,7 +127,12 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine((IEnumerator)Messages.Invoke(this, methodName));
+            Coroutine c = StartCoroutine((IEnumerator)Messages.Invoke(this, methodName));
+            if (c != null)
+            {
+                c.m_MethodName = methodName;
+            }
+            return c;
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -138,6 +143,11 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine)
         {
             Coroutines.Stop(this, routine);
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            Coroutines.Stop(this, methodName);
         }
 
         public void StopAllCoroutines()

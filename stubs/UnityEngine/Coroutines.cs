@@ -86,6 +86,7 @@ namespace UnityEngine
         internal float m_ResumeTime;
         internal int m_AdvancedFrame;
         internal bool m_Done;
+        internal string m_MethodName;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -198,6 +199,17 @@ namespace UnityEngine
             foreach (var c in s_Running)
             {
                 if (c.m_Owner == owner && c.m_Routine == routine)
+                {
+                    c.m_Done = true;
+                }
+            }
+        }
+
+        internal static void Stop(MonoBehaviour owner, string methodName)
+        {
+            foreach (var c in s_Running)
+            {
+                if (ReferenceEquals(c.m_Owner, owner) && c.m_MethodName == methodName)
                 {
                     c.m_Done = true;
                 }
