@@ -1212,6 +1212,7 @@ public class ChestDrops
         genSeasonalTreasure = null;
         genSeasonalSpecial = null;
         genPickaxe = null;
+        runicDrop = null;
         abilityQuantity = new int[0];
         generatedAbilities = new AbilityType[0];
         genArtifacts = new ArtifactData[0];
