@@ -64,7 +64,8 @@ public class ChestData
 		{
 			chestState = ChestState.Timer;
 			// The timer keeps ticking from the saved remaining time; totalDurationSeconds is left
-			// as it was.
+			// as it was. A chest already counting down is subscribed once only.
+			TimerController.UnsubscribeToTimer( "PickaxePowerController", OnTimerEvent );
 			TimerController.SubscribeToTimer( "PickaxePowerController", OnTimerEvent );
 		}
 
@@ -128,6 +129,8 @@ public class ChestData
 			totalDurationSeconds = GameBalance.gameBalance.ChestDef.ChestDropsBySize[chestSize].UNLOCK_DURATION;
 			remainDurationSeconds = totalDurationSeconds;
 
+			// Removed first, so a restarted timer does not tick twice.
+			TimerController.UnsubscribeToTimer( "PickaxePowerController", OnTimerEvent );
 			TimerController.SubscribeToTimer( "PickaxePowerController", OnTimerEvent );
 		}
 	}

@@ -139,8 +139,11 @@ public class ChestTests
             ChestController.instance.TryAddChest(ChestSize.silver);
             Assert.False(ChestController.instance.CanStartChestTimer());
 
+            int freeLeft = ChestController.instance.freeChests[0].remainDurationSeconds;
             run.Run(60f, 0.5f);
             Assert.InRange(chest.remainDurationSeconds, 7139, 7141);
+            // The free chest, counting down since the start, ticks once a second as well.
+            Assert.InRange(freeLeft - ChestController.instance.freeChests[0].remainDurationSeconds, 59, 61);
             Assert.Equal("01:59:0", Widget(run, 0).timerText.text.Substring(0, 7));
 
             run.Away(TimeSpan.FromHours(2), 3f);
