@@ -56,10 +56,13 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
 
   private ChestData m_targetChest;
   private ChestSize m_targetSize;
+  private string m_unlockTimeTerm;
 
   protected void Awake()
   {
     rootCanvas.alpha = 0;
+    // The unlock time's own term, put back after a chest that shows no unlock time.
+    m_unlockTimeTerm = unlockTimeLoc.Term;
   }
 
   public override void Hide()
@@ -92,16 +95,20 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
 
   public void SetChestData(ChestData p_data)
   {
+    // The previous chest's handler is removed first, so handlers never pile up while the popup
+    // stays enabled.
+    if (m_targetChest != null)
+      m_targetChest.OnTimerChangeEvent -= OnChestTimer;
     m_targetChest = p_data;
-    // Each call adds a handler; only the current chest is removed on disable, so a previous chest
-    // set without disabling keeps its handler.
     m_targetChest.OnTimerChangeEvent += OnChestTimer;
     UpdateView();
   }
 
   public void SetIAPChestSize(ChestSize p_size)
   {
-    // Clearing the chest switches UpdateView into purchase-menu mode.
+    // Clearing the chest switches UpdateView into purchase-menu mode; its handler goes with it.
+    if (m_targetChest != null)
+      m_targetChest.OnTimerChangeEvent -= OnChestTimer;
     m_targetChest = null;
     m_targetSize = p_size;
     UpdateView();
@@ -118,8 +125,8 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
     openNowRunic.gameObject.SetActive(null != m_targetChest);
     ChestDisplayData displayData = ChestController.instance.GetDisplayDataForSize(targetSize);
     chestIcon.sprite = displayData.sprite;
-    // Free chests other than the basic free size get the active season badge; the badge is never
-    // turned off here.
+    // Free chests other than the basic free size get the active season badge; other chests hide it.
+    seasonalIcon.gameObject.SetActive(false);
     if (isFreeChest && targetSize != ChestSize.free && GameData.ACTIVE_SEASON != 0)
     {
       seasonalIcon.sprite = GameData.activeSeasonImage;
@@ -132,6 +139,7 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
     //calculate total unlock time for display (if is timer based)
     if (m_targetChest != null)
     {
+      unlockTimeLoc.SetTerm(m_unlockTimeTerm);
       if (m_targetChest.chestState == ChestData.ChestState.Timer)
       {
         // A running timer shows its live countdown; otherwise the full unlock duration is shown as

@@ -268,6 +268,8 @@ public class ChestTests
             Assert.True(info.m_runicLine.gameObject.activeSelf);
             Assert.Contains(Localizer.GetLocalString(GameBalance.gameBalance.ChestDef.free.ARTIFACT_UI_CHANCE), info.m_artLine.textComponent.text);
             Assert.False(info.runicOpenNowButton.gameObject.activeSelf);
+            // Its countdown shows, though the premium chest before it had no unlock time.
+            Assert.NotEqual(Localizer.EMPTY_TERM, info.unlockTimeLoc.Term);
             PlayerLoop.Quit();
             Assert.Empty(run.Errors);
         }
