@@ -1531,8 +1531,8 @@ public class ChestDrops
     /// <summary>
     /// Fills the block array in a fixed order: specific seasonal blocks, future rare, future
     /// common, guaranteed rare, rolled rare, then common for the remaining slots. Each stage stops
-    /// at numBlocks. Specific blocks take up index slots first, so they eat into the numBlocks
-    /// budget for the stages after them.
+    /// at the array's end. Specific blocks take up the first index slots, on top of the rolled
+    /// block count.
     /// </summary>
     private void rollBlocks()
     {
@@ -1550,6 +1550,9 @@ public class ChestDrops
         int numSpecific = Random.Range(data.SPECIFIC_BLOCK_MIN, data.SPECIFIC_BLOCK_MAX + 1);
         generatedBlocks = new BlockIndex[numBlocks + numSpecific];
         blockQuantity = new int[numBlocks + numSpecific];
+        // Specific blocks come on top of the rolled count, so the stages below fill the array to
+        // its end.
+        numBlocks += numSpecific;
 
         int index = 0;
         int limit = numBlocks;

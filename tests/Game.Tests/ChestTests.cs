@@ -276,6 +276,34 @@ public class ChestTests
     }
 
     [Fact]
+    public void SeasonalFreeChestGivesItsSeasonalBlocksOnTopOfTheRolledOnes()
+    {
+        Start.Launch(typeof(ChestTests), nameof(SeasonalFreeChest), Start.NewDataPath());
+    }
+
+    private static void SeasonalFreeChest(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Begin();
+            StoreTests.SetSeason("harvest", 20);
+            run.Away(TimeSpan.FromHours(3), 3f);
+            GameRun.Press(Widget(run, ChestController.MAX_CHEST_SLOTS), "TapButton");
+            // No ad doubles it: the plain open.
+            GameRun.Press(UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().cancelButton.GetComponent<Button>());
+            ChestDrops drops = GameBalance.gameBalance.ChestDef;
+            Assert.Equal(ChestSize.harvest_free, drops.size);
+            // Every block slot is rolled; the rolls never pick Dirt while a slot is left at its
+            // default (Dirt).
+            Assert.DoesNotContain(BlockIndex.Dirt, drops.generatedBlocks);
+            Assert.Contains(drops.generatedBlocks, b => BlockLevelManager.BlockDataDict[b].IsSeasonal);
+            PlayOpening(run);
+            PlayerLoop.Quit();
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
     public void ArtifactsJoinEquipUpgradeRerollAndTrashAndSurviveSaveAndLoad()
     {
         string dataPath = Start.NewDataPath();

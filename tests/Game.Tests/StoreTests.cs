@@ -325,7 +325,7 @@ public class StoreTests
     /// <summary>
     /// The event list as the version check hands it over, processed as a load does.
     /// </summary>
-    private static void SetSeason(string p_event, int p_daysLeft)
+    internal static void SetSeason(string p_event, int p_daysLeft)
     {
         GameData.specialEventList = p_event + ":" + DateTimeOffset.UtcNow.AddDays(p_daysLeft).AddMinutes(1).ToUnixTimeSeconds();
         GameData.ProcessEvents();
