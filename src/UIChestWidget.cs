@@ -29,6 +29,8 @@ public class UIChestWidget : MonoBehaviour
 
 	// State.
 	private ChestData.ChestState m_prevState;
+	// The widget whose doubler ad was shown last; only it opens its chest when the ad completes.
+	private static UIChestWidget s_adWidget;
 
 	/// <summary>
 	/// Subscriptions must be paired with Deactivate, since the controller events outlive this
@@ -213,6 +215,7 @@ public class UIChestWidget : MonoBehaviour
 					AdsController.AdCompletedEvent += OnAdSuccess;
 					AdsController.AdClosedEvent += OnAdClose;
 					AdsController.AdFailedEvent += AdCleanup;
+					s_adWidget = this;
 					AdsController.ShowAdForPlacement(AdsController.AdPlacements.ChestIncreaser);
 				}, 
 				() => 
@@ -250,8 +253,9 @@ public class UIChestWidget : MonoBehaviour
 
 	private void OnAdSuccess(AdsController.AdPlacements adPlacement)
 	{
-		// Ad events are shared, so only this placement's completion opens the chest.
-		if(adPlacement == AdsController.AdPlacements.ChestIncreaser)
+		// Ad events are shared, and a widget whose ad was closed early keeps its handlers, so only
+		// this placement's completion of this widget's ad opens the chest.
+		if(adPlacement == AdsController.AdPlacements.ChestIncreaser && s_adWidget == this)
 		{
 			AdCleanup();
 			// Set before opening so the open uses the doubled reward count.
