@@ -121,8 +121,8 @@ public class ChestController : M8.SingletonBehaviour<ChestController>
 
     /// <summary>
     /// Restores slot state from parallel arrays; timers and sizes are read by the same index, so
-    /// sizes must be at least as long as timers. Free slots are always restored as the plain free
-    /// size, whatever season is active.
+    /// sizes must be at least as long as timers. Free slots are restored as the free size of the
+    /// active season, as at initialisation.
     /// </summary>
     public void LoadFromSave(int[] timers, int[] sizes, int[] freeTimers, int shuffleSeed, int discoverIndex)
     {
@@ -139,7 +139,7 @@ public class ChestController : M8.SingletonBehaviour<ChestController>
             if (i < freeChests.Length)
             {
                 freeChests[i].InitFromSavedData(freeTimers[i]);
-                freeChests[i].chestSize = ChestSize.free;
+                freeChests[i].chestSize = FreeChestSizeForSeason(GameData.ACTIVE_SEASON);
             }
         }
 
