@@ -60,6 +60,9 @@ public class ChestDrops
             num += (genSeasonalItem != null) ? 1 : 0;
             num += (genPPScompanion != null) ? 1 : 0;
             num += (runicDrop != null) ? 1 : 0;
+            num += (genSeasonalTreasure != null) ? 1 : 0;
+            num += (genSeasonalSpecial != null) ? 1 : 0;
+            num += (specificSeasonalGearDrops != null) ? specificSeasonalGearDrops.Length : 0;
 
             return num;
         }

@@ -288,6 +288,9 @@ public class ChestTests
             run.Begin();
             StoreTests.SetSeason("harvest", 20);
             run.Away(TimeSpan.FromHours(3), 3f);
+            // The dice fall so that the chest holds a seasonal gear drop.
+            UnityEngine.Random.InitState(2);
+            ResourceManager.rand = new System.Random(2);
             GameRun.Press(Widget(run, ChestController.MAX_CHEST_SLOTS), "TapButton");
             // No ad doubles it: the plain open.
             GameRun.Press(UIScreenManager.Instance.GetActiveScreenComponent<UISimplePopup>().cancelButton.GetComponent<Button>());
@@ -297,7 +300,9 @@ public class ChestTests
             // default (Dirt).
             Assert.DoesNotContain(BlockIndex.Dirt, drops.generatedBlocks);
             Assert.Contains(drops.generatedBlocks, b => BlockLevelManager.BlockDataDict[b].IsSeasonal);
-            PlayOpening(run);
+            // The opening shows the gear as well as the blocks.
+            SeasonalItem gear = Assert.Single(drops.specificSeasonalGearDrops).itemEnum;
+            Assert.Contains(Localizer.GetLocalString(gear), PlayOpening(run));
             PlayerLoop.Quit();
             Assert.Empty(run.Errors);
         }
