@@ -56,6 +56,10 @@ public class UIAbilityCooldownView : MonoBehaviour
 
 	private void OnEnable()
 	{
+		// OnDisable let go of the ability's events; unsubscribing first keeps a target set while
+		// disabled from being subscribed twice.
+		UnsubscribeAbilityEvents(targetAbility);
+		SubscribeAbilityEvents(targetAbility);
 		if (targetAbility != null)
 		{
 			UpdateView(targetAbility.CurrentAbilityState, p_forceSet: true);

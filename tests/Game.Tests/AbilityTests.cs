@@ -90,6 +90,15 @@ public class AbilityTests
             UIAbilityButton slot = UIAbilityScreen.Instance.abilitybuttons[1];
             Assert.Same(drill.AbilityIcon, slot.abilityIcon.sprite);
             Assert.False(slot.emptyRoot.activeSelf);
+
+            // Used from the HUD, then the menu opened again on its ability page: the slot's rings
+            // follow the drill from in use to cooling down.
+            GameRun.Press(slot.GetComponent<Button>());
+            GameRun.Tab("PlayerEquipMenu");
+            UIAbilityCooldownView rings = tab.slotButtons[1].cooldownView;
+            Assert.True(rings.inUseRoot.activeSelf);
+            run.Run(drill.BaseDuration + 1f);
+            Assert.True(rings.cooldownRoot.activeSelf);
             Assert.Empty(run.Errors);
         }
     }
