@@ -176,8 +176,8 @@ public class FTETutorial_3 : MonoBehaviour
 				UITabbedWindow tabWindow = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
 				if (null != tabWindow) {
 					tabWindow.ShowTabIndex(0);
+					skillTab = tabWindow.tabChildren[0].GetComponent<UISkillTab>();
 				}
-				skillTab = tabWindow.tabChildren[0].GetComponent<UISkillTab>();
 				// If a point can be bought, or none is pending, the lesson points at the buy
 				// button; otherwise it jumps straight to the tree tab.
 				if (SkillController.Instance.NextSkillPointCost <= GameData.currentPicks || GameData.skillPointsPending <= 0) {
@@ -217,8 +217,8 @@ public class FTETutorial_3 : MonoBehaviour
 						UITabbedWindow tabWin = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
 						if (null != tabWin) {
 							tabWin.ShowTabIndex(0);
+							skillTab = tabWin.tabChildren[0].GetComponent<UISkillTab>();
 						}
-						skillTab = tabWin.tabChildren[0].GetComponent<UISkillTab>();
 					}
 					// The idle tree is tab index 2; fewer than three tabs leaves the finger where
 					// it was.
@@ -253,8 +253,8 @@ public class FTETutorial_3 : MonoBehaviour
 						UITabbedWindow tabWin = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
 						if (null != tabWin) {
 							tabWin.ShowTabIndex(0);
+							skillTab = tabWin.tabChildren[0].GetComponent<UISkillTab>();
 						}
-						skillTab = tabWin.tabChildren[0].GetComponent<UISkillTab>();
 					}
 					if (skillTab != null) {
 						hopperSkillButton = skillTab.trees[2].GetTopMiddleSkillButton();
