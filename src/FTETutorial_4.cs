@@ -160,14 +160,16 @@ public class FTETutorial_4 : MonoBehaviour
 				ActionAfterDelay(delegate () {
 					chestTab = UIScreenManager.Instance.GetActiveScreenComponent<UIChestStoreTab>();
 					if (chestTab != null && chestTab.chestWidgets != null) {
-						// Keeps the last widget whose chest is the tutorial chest; stays 0 if none
-						// matches.
+						// Keeps the last regular widget whose chest is the tutorial chest, and that
+						// chest's slot in the chest array; both stay 0 if none matches.
+						int widgetIndex = 0;
 						for (int i = 0; i < chestTab.chestWidgets.Length; i++) {
-							if (ChestController.instance.chests[chestTab.chestWidgets[i].chestIndex].chestSize == ChestSize.tutorial) {
-								chestIndex = i;
+							if (!chestTab.chestWidgets[i].isFreeChest && ChestController.instance.chests[chestTab.chestWidgets[i].chestIndex].chestSize == ChestSize.tutorial) {
+								widgetIndex = i;
+								chestIndex = chestTab.chestWidgets[i].chestIndex;
 							}
 						}
-						RectTransform rt = chestTab.chestWidgets[chestIndex].GetComponent<RectTransform>();
+						RectTransform rt = chestTab.chestWidgets[widgetIndex].GetComponent<RectTransform>();
 						if (rt != null) {
 							Vector2 posInParentRectTransform = UIUtility.SwitchToRectTransform(rt, ParentRect);
 							ActionFingerLoc.anchoredPosition = new Vector2(
