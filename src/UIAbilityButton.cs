@@ -106,13 +106,11 @@ public class UIAbilityButton : MonoBehaviour
 	private void PlayerController_OnAbilityChange(Ability oldAbility, Ability newAbility)
 	{
 		Ability ability = AbilityController.AbilitiesEquipped[abilityIndex];
-		if (ability == newAbility)
+		if (ability == newAbility && newAbility != null)
 		{
 			UnsubscribeAbilityEvents(oldAbility);
 			SubscribeAbilityEvents(newAbility);
 			CurrentAbility_UpdateAbilityIcon();
-			// Assumes newAbility is non-null whenever it matches this slot's entry; a null match
-			// would throw here.
 			UpdateView(newAbility.CurrentAbilityState);
 			cooldownView.SetTargetAbility(newAbility);
 			ShowLockedOrEmpty();
