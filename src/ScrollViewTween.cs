@@ -31,6 +31,9 @@ public class ScrollViewTween : MonoBehaviour {
             targetLocalPosition.y = maxScrollY;
         }
 
+        // Keeps the current x, as the snap does, so only the vertical position moves.
+        targetLocalPosition.x = content.localPosition.x;
+
         LeanTween.move(content, targetLocalPosition, scrollTime).setEase(easeType);
 
 
