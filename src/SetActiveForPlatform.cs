@@ -16,11 +16,17 @@ public class SetActiveForPlatform : MonoBehaviour {
     }
 
     /// <summary>
-    /// Applies activeMobile only; the other flags are not read here.
+    /// Applies the flag of the platform the build is for: WebGL, standalone, else mobile.
     /// </summary>
     public void CheckActiveStatus()
     {
+#if UNITY_WEBGL
+        ChangeActive(activeWebGL);
+#elif UNITY_STANDALONE
+        ChangeActive(activeStandalone);
+#else
         ChangeActive(activeMobile);
+#endif
     }
 
     void ChangeActive(bool status)
