@@ -49,6 +49,13 @@ public class UIAbilityUpgradeLine : MonoBehaviour
 
 	private void OnEnable()
 	{
+		// OnDisable let go of the upgrade event; unsubscribing first keeps a target set while
+		// disabled from being subscribed twice.
+		if (targetAbility != null)
+		{
+			targetAbility.OnAbilityUpgrade -= UpdateDisplay;
+			targetAbility.OnAbilityUpgrade += UpdateDisplay;
+		}
 		UpdateDisplay();
 	}
 
