@@ -40,7 +40,7 @@ public class GridLayoutHelper : MonoBehaviour
 
         // E.g. width 400, spacing 10, minCols 3: (400 − 20) / 3 − 1 ≈ 125.67, with height 125.67 ×
         // aspectRatio.
-        float newCellSizeX = (actualGridWidth - (target.spacing.x * 2)) / minCols - 1;
+        float newCellSizeX = (actualGridWidth - (target.spacing.x * (minCols - 1))) / minCols - 1;
         target.cellSize = new Vector2(newCellSizeX, newCellSizeX * aspectRatio);
     }
 }
