@@ -67,13 +67,17 @@ public class RedeemTests
             run.Run(3f);
             Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
 
-            // Once redeemed, the code is refused.
+            // Once redeemed, the code is refused, and the popup closes after showing so.
             popup = Submit("DIG50");
             GameRun.WaitFor(() => popup.dotsText.text == "X_X");
             Assert.Equal(runic + 50, RunicDust.GetCount());
             Assert.Equal(2, server.Requests.Count);
+            run.Run(2f);
+            Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
 
             // The back key closes the popup (the settings put the game beneath it), then a tab screen.
+            GameRun.Press(GameRun.Page<UISettingsScreen>("SocialScreen", 1), "AmpCodesButton");
+            Assert.NotNull(UIScreenManager.Instance.GetActiveScreenComponent<UIRedeemCodePopup>());
             Input.PressKey(KeyCode.Escape);
             run.Run(0.1f);
             Assert.Equal("Main", UIScreenManager.Instance.GetActiveScreenName());
