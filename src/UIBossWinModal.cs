@@ -38,6 +38,7 @@ public class UIBossWinModal : UIScreenManager.UIScreen
 	[SerializeField]
 	private Animator AccoladeAnimator;
 
+	private string killsPrefix;
 	private string currentKillsStr;
 	private string newKillsBigStr;
 	private string newKillsStr;
@@ -69,11 +70,13 @@ public class UIBossWinModal : UIScreenManager.UIScreen
 			FullModalRect.anchoredPosition = new Vector2((Screen.width * 0.6f) / 2f - FullModalRect.sizeDelta.x / 2f, FullModalRect.anchoredPosition.y);
 		}
 		tData = data;
-		// Kills.text is read as a prefix here and then replaced below, so a second Initialize on
-		// this instance would stack the old count onto the prefix.
-		currentKillsStr = Kills.text + data.CurrentTrophyKills.ToString();
-		newKillsBigStr = Kills.text + "<color=yellow><size=14>" + data.NewTrophyKills.ToString() + "</size></color>";
-		newKillsStr = Kills.text + data.NewTrophyKills.ToString();
+		// Kills.text is kept as the prefix on the first call, before it is replaced below, so a
+		// second Initialize on this instance starts from the same prefix.
+		if (killsPrefix == null)
+			killsPrefix = Kills.text;
+		currentKillsStr = killsPrefix + data.CurrentTrophyKills.ToString();
+		newKillsBigStr = killsPrefix + "<color=yellow><size=14>" + data.NewTrophyKills.ToString() + "</size></color>";
+		newKillsStr = killsPrefix + data.NewTrophyKills.ToString();
 		Title.text = data.CurrentTrophyType.ToString() + " Bunny Trophy";
 
 		//in the middle of the animation sequence we'll adjust these, but for now we'll show the current state

@@ -123,9 +123,9 @@ public class BiomeTests
     }
 
     /// <summary>
-    /// Presses on the mob, as a finger would, until it is gone.
+    /// Presses on the mob, as a finger would, until it is gone; a press and a release take p_step each.
     /// </summary>
-    internal static int TapMobUntilGone(GameRun p_run)
+    internal static int TapMobUntilGone(GameRun p_run, float p_step = 0.1f)
     {
         int presses = 0;
         while (Mob != null && presses < 200)
@@ -133,11 +133,11 @@ public class BiomeTests
             if (Mob.thisCollider.enabled)
             {
                 Input.SetPointer(Mob.transform.position, true);
-                p_run.Run(0.1f);
+                p_run.Run(p_step);
                 Input.SetPointer(Vector2.zero, false);
                 presses++;
             }
-            p_run.Run(0.1f);
+            p_run.Run(p_step);
         }
         return presses;
     }
@@ -211,6 +211,14 @@ public class BiomeTests
             Assert.Equal("Rusty", trophy.CurrentTrophyType);
             Assert.Equal("Bronze", trophy.NewTrophyType);
             Assert.True(trophy.IsNewTrophy);
+
+            // A second win, tapped fast while the modal still shows, counts on from the first.
+            MobControllerNew.SummonMob(MobType.Creep);
+            run.Run(0.2f);
+            TapMobUntilGone(run, 0.05f);
+            run.Run(2.5f);
+            Text kills = (Text)typeof(UIBossWinModal).GetField("Kills", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(modal);
+            Assert.Equal("2", kills.text);
             Assert.Empty(run.Errors);
         }
     }
