@@ -102,6 +102,16 @@ public class UIHUDController : UIScreenManager.UIScreen
         // Events that change call-to-action rules:
         GameData.BlockAddedEvent -= GameData_BlockAddedEvent;
         GameData.OnBlockSpentEvent -= UpdateCallsToAction;
+
+        // The chest controller may be gone first when the whole scene is torn down.
+        if (null != ChestController.instance)
+        {
+            ChestController.instance.OnChestReadyEvent -= UpdateChestState;
+            ChestController.instance.OnChestOpenEvent -= UpdateChestState;
+        }
+        SaveSystem.LoadCompletedEvent      -= OnGameStateLoaded;
+        PickaxeController.PickaxeUpgraded  -= UpdateCallsToAction;
+        PickaxeController.PickaxeSwitched  -= UpdateCallsToAction;
     }
 
     private void GameData_BlockAddedEvent(BlockIndex blockIndex, int numOfBlocks)
@@ -171,7 +181,7 @@ public class UIHUDController : UIScreenManager.UIScreen
             var currInv = GameData.activeBlockInventory[(int)blockType];
 
             // Pip when able to upgrade one of the visible pickaxes.
-            if (currInv > upgradeCost && upgradable)
+            if (currInv >= upgradeCost && upgradable)
             {
                 pipEnabled = true;
                 break;
@@ -191,7 +201,7 @@ public class UIHUDController : UIScreenManager.UIScreen
             {
                 ItemCost biomeCost = GameBalance.gameBalance.BiomeCost[(Biomes)topBiomeIx+1];
                 int currInv = GameData.activeBlockInventory[(int)biomeCost.currencyBlock];
-                // Unlike the pickaxe check, holding exactly the biome cost is enough here.
+                // As in the pickaxe check, holding exactly the biome cost is enough here.
                 biomePipRoot.SetActive(currInv >= biomeCost.cost);
             }
 

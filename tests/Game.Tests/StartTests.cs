@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -153,6 +154,11 @@ public class StartTests
             Assert.Equal(0, GameData.activeBlockInventory[(int)BlockIndex.Dirt]);
             Assert.False(GameData.tutorialsCompleted[0]);
             Assert.NotNull(UITutorialManager.Instance.currentTutorial.GetComponent<FTETutorial_1>());
+            // The HUD went with the screens: only the new one still listens to the chests, loads and pickaxes.
+            const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+            Assert.Single(((Delegate)typeof(ChestController).GetField("OnChestReadyEvent", flags).GetValue(ChestController.instance)).GetInvocationList(), d => d.Target is UIHUDController);
+            Assert.Single(((Delegate)typeof(SaveSystem).GetField("LoadCompletedEvent", flags).GetValue(null)).GetInvocationList(), d => d.Target is UIHUDController);
+            Assert.Single(((Delegate)typeof(PickaxeController).GetField("PickaxeUpgraded", flags).GetValue(null)).GetInvocationList(), d => d.Target is UIHUDController);
             Assert.Empty(run.Errors);
         }
     }
