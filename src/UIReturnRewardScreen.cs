@@ -283,7 +283,7 @@ public class UIReturnRewardScreen : UIScreenManager.UIScreen
 					{
 						item.blockImage.sprite = BlockLevelManager.BlockDataDict[kvp.Key].Icon;
 						item.countText.text = kvp.Value.ToString();
-						item.blockText.text = BlockLevelManager.BlockDataDict[kvp.Key].name;
+						item.blockText.text = Localizer.GetLocalString(kvp.Key);
 					}
 					
 					// Added even when setup was skipped, so m_items lines up with the spawned

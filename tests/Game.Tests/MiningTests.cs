@@ -182,6 +182,7 @@ public class MiningTests
             run.Run(3f);
             UIReturnRewardItem[] items = screen.GetComponentsInChildren<UIReturnRewardItem>();
             Assert.NotEmpty(items);
+            Assert.All(items, item => Assert.StartsWith("BLOCKINDEX/", item.blockText.text));
             int rewardBlocks = items.Sum(item => int.Parse(item.countText.text));
             Assert.Equal(blocks, heldNotBroken());
 
