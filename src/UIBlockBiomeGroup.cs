@@ -41,8 +41,7 @@ public class UIBlockBiomeGroup : MonoBehaviour {
     private bool m_expanded = false;
 
     /// <summary>
-    /// Orders tiles by OrderRank, then by BlockType. It never returns 0, so two blocks equal on
-    /// both keys compare as greater in either direction.
+    /// Orders tiles by OrderRank, then by BlockType; two blocks equal on both keys compare as 0.
     /// </summary>
     private static Comparison<UIBlockWidget> comparison = delegate (UIBlockWidget x, UIBlockWidget y)
     {
@@ -52,9 +51,9 @@ public class UIBlockBiomeGroup : MonoBehaviour {
         {
             int typeX = (int)BlockLevelManager.BlockDataDict[x.selectedBlock].BlockType;
             int typeY = (int)BlockLevelManager.BlockDataDict[y.selectedBlock].BlockType;
-            return typeX < typeY ? -1 : 1;
+            return typeX.CompareTo(typeY);
         }
-        return orderX < orderY ? -1 : 1;
+        return orderX.CompareTo(orderY);
     };
 
     private bool m_poolSpawned;
@@ -358,10 +357,15 @@ public class UIBlockBiomeGroup : MonoBehaviour {
 
     private void GameData_BlockAddedEvent(BlockIndex blockIndex, int numOfBlocks)
     {
-        // Only blocks whose affinity is this biome trigger a refresh, so special and seasonal
-        // groups refresh only for blocks matching targetBiome.
-        if(BlockLevelManager.BlockDataDict[blockIndex].BiomeAffinity == targetBiome)
+        // Blocks whose affinity is this biome trigger a refresh, and special or seasonal blocks for
+        // the special or seasonal group; an expanded group first rebinds its tiles to the stock.
+        BlockData data = BlockLevelManager.BlockDataDict[blockIndex];
+        if(data.BiomeAffinity == targetBiome || (showSpecialBlocks && data.isSpecialBlock) || (showSeasonalBlocks && data.IsSeasonal))
         {
+            if (m_expanded)
+            {
+                SpawnChildren();
+            }
             UpdateView();
         }
     }
