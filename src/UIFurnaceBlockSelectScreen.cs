@@ -104,7 +104,7 @@ public class UIFurnaceBlockSelectScreen : UIScreenManager.UIScreen
 		component2.UpdateView();
 		transform2.gameObject.SetActive(true);
 		this.m_widgetList.Add(component2);
-		if (UIFurnaceBlockSelectScreen.biomeTabExpanded[Enum.GetValues(typeof(Biomes)).Length - 2])
+		if (UIFurnaceBlockSelectScreen.biomeTabExpanded[UIFurnaceBlockSelectScreen.biomeTabExpanded.Length - 2])
 		{
 			component2.ToggleView(true, true);
 		}
@@ -118,7 +118,7 @@ public class UIFurnaceBlockSelectScreen : UIScreenManager.UIScreen
 		// expanded.
 		transform2.gameObject.SetActive(GameData.ACTIVE_SEASON != SpecialEvent.None);
 		this.m_widgetList.Add(component2);
-		if (UIFurnaceBlockSelectScreen.biomeTabExpanded[Enum.GetValues(typeof(Biomes)).Length - 1] || GameData.ACTIVE_SEASON != SpecialEvent.None)
+		if (UIFurnaceBlockSelectScreen.biomeTabExpanded[UIFurnaceBlockSelectScreen.biomeTabExpanded.Length - 1] || GameData.ACTIVE_SEASON != SpecialEvent.None)
 		{
 			component2.ToggleView(true, true);
 		}
