@@ -180,8 +180,7 @@ public class UIPickaxeInventoryTab : UISubcanvas
 
     void SortAndUpdate()
     { 
-        // Unlocked pickaxes come first, then the rest in render order. The comparer never returns
-        // 0 for equal items.
+        // Unlocked pickaxes come first, then the rest in render order; equal items compare as 0.
         m_items.Sort((x, y) =>
         {
             bool xUnlocked = PickaxeController.IsUnlocked(x.pickaxe);
@@ -190,7 +189,7 @@ public class UIPickaxeInventoryTab : UISubcanvas
             if (xUnlocked == yUnlocked)
             {
                 // sort by renderOrder
-                return PickaxeController.GetRenderOder(x.pickaxe) < PickaxeController.GetRenderOder(y.pickaxe) ? -1 : 1;
+                return PickaxeController.GetRenderOder(x.pickaxe).CompareTo(PickaxeController.GetRenderOder(y.pickaxe));
             }
             // List all Unlocked items first:
             else if (xUnlocked && !yUnlocked)
@@ -231,7 +230,7 @@ public class UIPickaxeInventoryTab : UISubcanvas
 
         // Vanity text color:
         bool vanityActive = PickaxeController.isVanity(PickaxeController.ActivePickaxe);
-        Color orange = new Color(0f, 204f, 0f, 1.0f);
+        Color orange = new Color(1f, 0.5f, 0f, 1.0f);
         pickaxeStrength.color   = (vanityActive) ? orange : Color.white;
         pickaxeCritChance.color = (vanityActive) ? orange : Color.white;
 
@@ -256,7 +255,8 @@ public class UIPickaxeInventoryTab : UISubcanvas
 			glowImg.texture = tex;
 			glowImg.color = color;		
 		}
-        glowImg.enabled = glow;
+        if (null != glowImg)
+            glowImg.enabled = glow;
 
         // Progress of Upgrade:
         UpdateFillBar();
