@@ -197,6 +197,7 @@ public class UIDailyRewards : UIScreenManager.UIScreen {
 			BlockIndex blockIndex = gemIndexes[randomGem];
 			spinnerEnabled = false;
 			gemSpinIndex = randomGem;
+			m_items[SPINNER_REWARD_INDEX].icon.sprite = gemImgs[gemSpinIndex];
 			// The count comes from the silver chest's rare-block range. Random.Range with integers
 			// excludes the maximum.
 			int blockCount = UnityEngine.Random.Range(GameBalance.gameBalance.ChestDef.silver.BLOCK_RARE_MIN, GameBalance.gameBalance.ChestDef.silver.BLOCK_RARE_MAX);
