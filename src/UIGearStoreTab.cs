@@ -131,8 +131,8 @@ public class UIGearStoreTab : UISubcanvas
                     if ((xRunic) && (!yRunic)) return 1;
                     else if ((!xRunic) && (yRunic)) return -1;
                 }
-                // Never returns 0, so equal indexes still order one way.
-                return ((x.originalListIndex < y.originalListIndex) ? -1 : 1);
+                // Equal indexes, an item with itself, compare as 0.
+                return x.originalListIndex.CompareTo(y.originalListIndex);
             });
         }
 		else
@@ -147,7 +147,7 @@ public class UIGearStoreTab : UISubcanvas
                     // otherwise currency decides first, then affordable items come ahead.
                     if (x.affordable == y.affordable)
                     {
-                        return ((x.originalListIndex < y.originalListIndex) ? -1 : 1);
+                        return x.originalListIndex.CompareTo(y.originalListIndex);
                     }
                     else if ((xRunic) && (!yRunic)) return 1;
                     else if ((!xRunic) && (yRunic)) return -1;
@@ -155,7 +155,7 @@ public class UIGearStoreTab : UISubcanvas
 
                 if ((x.affordable) && (!y.affordable)) return -1;
                 else if ((!x.affordable) && (y.affordable)) return 1;
-                return ((x.originalListIndex < y.originalListIndex) ? -1 : 1);
+                return x.originalListIndex.CompareTo(y.originalListIndex);
             });
         }
 		for (int i = 0; i < keyList.Count; ++i) 
