@@ -229,7 +229,7 @@ public class UIScreenManager : MonoBehaviour
     public T GetActiveScreenComponent<T>() where T : Component
     {
         UIScreen active = ActiveScreen();
-        return null != active ? active.GetComponent<T>() : null;
+        return null != active ? active.GetComponentInChildren<T>() : null;
     }
 
     public string GetActiveScreenName()
