@@ -449,9 +449,12 @@ public class Ability
     {
         if (seconds > 0)
         {
-            // The state changes before CoolDown is stored. Calling this again on an ability that
-            // is already cooling down adds another tick subscription.
-            ActivateCoolDown();
+            // The state changes before CoolDown is stored. An ability already cooling down or in
+            // use keeps its one tick subscription.
+            if (CurrentAbilityState != AbilityState.OnCoolDown && CurrentAbilityState != AbilityState.InUse)
+            {
+                ActivateCoolDown();
+            }
         }
         else
         {
@@ -731,7 +734,9 @@ public static class AbilityController
                 }
                 return;
             }
-            if (AbilitiesEquipped[i] == null)
+            // An outgoing type that is not equipped fills the first empty slot; one that is
+            // equipped is looked for past empty slots and replaced in its own slot.
+            if (AbilitiesEquipped[i] == null && Array.IndexOf(AbilitiesEquipped, AbilityCollection[abilityToUnequip]) < 0)
             {
                 AbilitiesEquipped[i] = AbilityCollection[abilityToEquip];
                 if (OnAbilityChange != null)
@@ -740,9 +745,7 @@ public static class AbilityController
                 }
                 return;
             }
-            // Scanning stops at the first empty slot, so a replacement target that sits after an
-            // empty slot fills the empty slot instead and stays equipped.
-            if (AbilitiesEquipped[i].CurrentAbility == abilityToUnequip)
+            if (AbilitiesEquipped[i] != null && AbilitiesEquipped[i].CurrentAbility == abilityToUnequip)
             {
                 AbilitiesEquipped[i] = AbilityCollection[abilityToEquip];
                 if (OnAbilityChange != null)
@@ -980,21 +983,24 @@ public static class AbilityController
             }
             // If the same ability type shows up twice in the saved slots, every slot is cleared
             // and the rest of the list is skipped. Abilities already equipped in earlier slots are
-            // dropped too, and each one keeps the cooldown it was given.
+            // dropped too, and each one keeps the cooldown it was given. The restored slot unlocks
+            // stay.
             if (equippedAbilities.Contains(abilitiesEquippedFromSaveFile[i])) //ERROR!!
             {
-                ResetAbilitySlots();
+                AbilitiesEquipped = new Ability[MAX_ABILITY_SLOTS];
                 break;
             }
             // A saved slot index at or beyond the unlocked slot count is left null. That is why
             // the slot unlocks must be restored before this loop runs.
             if (AbilityCollection.ContainsKey(abilitiesEquippedFromSaveFile[i]) && CurrentAbilitySlotsUnlocked > i)
             {
-                // Passing the same type as both the one to equip and the one to unequip makes
-                // EquipAbility fill the first null slot. Because the loop runs in index order
-                // after a reset, that first null slot is normally slot i. The check below confirms
-                // slot i was actually filled before its cooldown is applied.
-                EquipAbility(AbilityCollection[abilitiesEquippedFromSaveFile[i]].CurrentAbility, AbilityCollection[abilitiesEquippedFromSaveFile[i]].CurrentAbility);
+                // The ability goes into its saved slot i, so an empty slot saved before it stays
+                // empty, and the change is announced as EquipAbility does for an empty slot.
+                AbilitiesEquipped[i] = AbilityCollection[abilitiesEquippedFromSaveFile[i]];
+                if (OnAbilityChange != null)
+                {
+                    OnAbilityChange(null, AbilitiesEquipped[i]);
+                }
                 if (AbilitiesEquipped[i] != null)
                 {
                     // abilityCooldowns is indexed by slot and must be at least as long as the

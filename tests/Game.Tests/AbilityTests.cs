@@ -368,6 +368,10 @@ public class AbilityTests
             Assert.InRange(cooldown, tnt.BaseCoolDown - 6, tnt.BaseCoolDown - 3);
             run.Away(TimeSpan.FromSeconds(100));
             Assert.InRange(tnt.CoolDown, cooldown - 103, cooldown - 100);
+            // After the resume it still counts down one second a second.
+            cooldown = tnt.CoolDown;
+            run.Run(10f);
+            Assert.InRange(tnt.CoolDown, cooldown - 11, cooldown - 9);
 
             run.Away(TimeSpan.FromHours(1));
             Assert.Equal(Ability.AbilityState.Ready, tnt.CurrentAbilityState);
@@ -439,6 +443,7 @@ public class AbilityTests
         string dataPath = Start.NewDataPath();
         Start.Launch(typeof(AbilityTests), nameof(FillSlots), dataPath);
         Start.Launch(typeof(AbilityTests), nameof(SlotsLoaded), dataPath);
+        Start.Launch(typeof(AbilityTests), nameof(DuplicateLoaded), dataPath);
     }
 
     private static readonly AbilityType[] s_equipped = { AbilityType.TNT, AbilityType.Drill, AbilityType.LuckPotion, AbilityType.Teleport };
@@ -460,6 +465,8 @@ public class AbilityTests
             }
             Assert.Same(Get(AbilityType.Teleport), AbilityController.AbilitiesEquipped[3]);
             Use(AbilityType.TNT);
+            // A slot emptied before the save, as an older game's save may hold, stays empty.
+            AbilityController.AbilitiesEquipped[1] = null;
             PlayerLoop.Quit();
             Assert.Empty(run.Errors);
         }
@@ -469,15 +476,41 @@ public class AbilityTests
     {
         using (var run = new GameRun(p_dataPath))
         {
-            run.Run(2f);
+            run.Begin();
+            run.Run(1f);
             Assert.Equal(4, AbilityController.CurrentAbilitySlotsUnlocked);
             Assert.True(AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop));
-            Assert.Equal(s_equipped, AbilityController.AbilitiesEquipped.Take(4).Select(a => a.CurrentAbility));
+            Assert.Equal(new AbilityType?[] { AbilityType.TNT, null, AbilityType.LuckPotion, AbilityType.Teleport }, AbilityController.AbilitiesEquipped.Take(4).Select(a => a?.CurrentAbility));
             Assert.Equal(Ability.AbilityState.OnCoolDown, Get(AbilityType.TNT).CurrentAbilityState);
             Assert.Same(Get(AbilityType.Teleport).AbilityIcon, UIAbilityScreen.Instance.abilitybuttons[3].abilityIcon.sprite);
 
             AbilityController.RemoveAbilitySlot(AbilityController.OriginSlot.EnderShop);
             Assert.Null(AbilityController.AbilitiesEquipped[3]);
+
+            // The ability after the empty slot is replaced in its own slot.
+            UIAbilityTab tab = GameRun.Page<UIAbilityTab>("PlayerEquipMenu", 1);
+            GameRun.Press(tab.GetComponentsInChildren<UIAbilityButtonv3>().Single(b => b.targetAbility == Get(AbilityType.Drill)).GetComponent<Button>());
+            GameRun.Press(UIScreenManager.Instance.GetScreenComponent<UIAbilityInfoPopup>().equipButton);
+            GameRun.Press(tab.slotButtons[2].GetComponent<Button>());
+            Assert.Null(AbilityController.AbilitiesEquipped[1]);
+            Assert.Same(Get(AbilityType.Drill), AbilityController.AbilitiesEquipped[2]);
+            GameRun.Home();
+
+            // A save that holds one ability twice keeps its bought slot.
+            AbilityController.AddAbilitySlot(AbilityController.OriginSlot.EnderShop);
+            AbilityController.AbilitiesEquipped[1] = Get(AbilityType.TNT);
+            PlayerLoop.Quit();
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    private static void DuplicateLoaded(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Run(2f);
+            Assert.Equal(4, AbilityController.CurrentAbilitySlotsUnlocked);
+            Assert.True(AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop));
             Assert.Empty(run.Errors);
         }
     }
