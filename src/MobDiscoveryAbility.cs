@@ -70,6 +70,7 @@ public class MobDiscoveryAbility : Ability
 
         for (int i = 0; i < 3; i++)
         {
+            luckyMob = null;
             // Next's upper bound is exclusive, so the roll is in [0, totalWeight) and always falls
             // inside one creature's band while weights are positive.
             random = ResourceManager.rand.Next(0, totalWeight);
@@ -101,7 +102,7 @@ public class MobDiscoveryAbility : Ability
                 quantity                    = (int)effectStat.Value;
             }
         }
-        StartEffectForMob(mobsPool[0], 5);
+        StartEffectForMob(mobsPool[0], quantity);
     }
 
     /// <summary>

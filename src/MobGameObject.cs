@@ -410,6 +410,11 @@ public class MobGameObject : MonoBehaviour {
         {
             if(CurrentWaveHealth <= 0)
             {
+                // The beaten wave's fail timer stops now, not after the fade.
+                if (FailCoroutineCheck != null)
+                {
+                    StopCoroutine(FailCoroutineCheck);
+                }
                 CurrentWaveHealth = MobDataToUse.TapHealthPerWave;
                 WaveFadeAway(SummonWave, true);
                 CurrentWaveNumber++;

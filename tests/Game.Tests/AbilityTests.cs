@@ -311,8 +311,10 @@ public class AbilityTests
 
             Assert.False(MobControllerNew.IsMobActive());
             Use(AbilityType.MobDiscovery);
-            run.Run(3f);
+            run.Run(5f);
             Assert.True(MobControllerNew.IsMobActive());
+            // Level 1 summons one.
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<MobGameObject>());
             Assert.Empty(run.Errors);
         }
     }

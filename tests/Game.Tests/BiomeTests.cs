@@ -181,6 +181,22 @@ public class BiomeTests
             Assert.False(MobControllerNew.IsMobActive());
             Assert.Equal(1, RecordsController.GetIntRecord(mob.WinRecords[0]));
             Assert.True(GameData.activeBlockInventory.Sum() > blocks);
+
+            // A wave beaten just before its time runs out goes on to the next wave.
+            MobControllerNew.SummonMob(MobType.Guardian);
+            run.Run(4f);
+            mob = Mob.MobDataToUse;
+            int wins = RecordsController.GetIntRecord(mob.WinRecords[0]);
+            for (int i = 0; i < mob.TapHealthPerWave; i++)
+            {
+                Input.SetPointer(Mob.transform.position, true);
+                run.Run(0.1f);
+                Input.SetPointer(Vector2.zero, false);
+                run.Run(0.1f);
+            }
+            run.Run(1f);
+            TapMobUntilGone(run);
+            Assert.Equal(wins + 1, RecordsController.GetIntRecord(mob.WinRecords[0]));
             Assert.Empty(run.Errors);
         }
     }
