@@ -245,8 +245,7 @@ public class BucketAbility : Ability
 				case BucketState.RadiationWaste:
 					{
 						TransformBlockToNewBlock(BlockIndex.DilutedWaste, blocksToAdd);
-						SetStateOfBucket(BucketState.Empty);
-						break;
+						return SetStateOfBucket(BucketState.Empty);
 					}
 				}
 				break;
@@ -260,14 +259,12 @@ public class BucketAbility : Ability
 					}
 				case BucketState.Lava:
 					{
-						SetStateOfBucket(BucketState.Empty, shortCooldown: true);
-						break;
+						return SetStateOfBucket(BucketState.Empty, shortCooldown: true);
 					}
 				case BucketState.RadiationWaste:
 					{
 						TransformBlockToNewBlock(BlockIndex.NuclearWaste, blocksToAdd);
-						SetStateOfBucket(BucketState.Empty);
-						break;
+						return SetStateOfBucket(BucketState.Empty);
 					}
 				case BucketState.Empty:
 					{

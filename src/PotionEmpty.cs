@@ -18,6 +18,7 @@ public class PotionEmpty : MonoBehaviour
     public float shrinkSpeed;
     public float AudioThresholdValue = 0.001f;
     private Vector3 randomRotation;
+    private Vector3 startScale;
     bool hasBroken;
     bool hasHit;
     string colliderName;
@@ -31,6 +32,7 @@ public class PotionEmpty : MonoBehaviour
     private void Awake()
     {
         potionRigidBody = GetComponent<Rigidbody>();
+        startScale = transform.localScale;
     }
     void Start()
     {
@@ -52,8 +54,13 @@ public class PotionEmpty : MonoBehaviour
 
     private void OnEnable()
     {
-        // Every enable resets position and reapplies the throw force, so a pooled bottle is
-        // relaunched from the same spot.
+        // Every enable resets position, scale and the hit state and reapplies the throw force, so
+        // a pooled bottle is relaunched from the same spot as a new one.
+        hasBroken = false;
+        hasHit = false;
+        colliderName = null;
+        AudioBreakThreshold = false;
+        transform.localScale = startScale;
         transform.position = new Vector3(2.31f, -1.53f, -5.51f);
         potionRigidBody.isKinematic = false;
         potionRigidBody.AddForce(new Vector3(xForce, yForce, zForce));

@@ -15,10 +15,14 @@ public class psSparkle : MonoBehaviour {
         GameData.BlockMaterialUpdate += RefreshParticleSystem;
     }
 
+    void OnDestroy () {
+        GameData.BlockMaterialUpdate -= RefreshParticleSystem;
+    }
+
     void RefreshParticleSystem ()
     {
-        // A rare block with missing or not-five colours leaves the emitter in its previous state,
-        // neither turned on nor off.
+        // A rare block with missing or not-five colours turns the emitter off, as a common block
+        // does.
         if (GameData.loadSucceeded && BlockLevelManager.BlockDataDict[BiomeController.CurrentBiome.currentBlock.BlockType].isRareBlock)
         {
             BlockScriptableObject b = BlockLevelManager.Instance.GetBlockResource(BiomeController.CurrentBiome.currentBlock.BlockType);
@@ -29,6 +33,11 @@ public class psSparkle : MonoBehaviour {
                 pRenderer.enabled = true;
                 pEmitter.emit = true;
                 pAnimator.colorAnimation = b.SparkleColors;
+            }
+            else
+            {
+                pEmitter.emit = false;
+                pRenderer.enabled = false;
             }
         }
         else
