@@ -68,10 +68,6 @@ public class Biome
                 return;
             }
 
-            // getNextLevel overwrites currentBlock, so the block on screen is saved here and put
-            // back afterwards.
-            Block originalBiome = currentBlock;
-
             while (seconedsDamageApplied > 0)
             {
                 if (watchDogExpired)
@@ -91,7 +87,9 @@ public class Biome
                     return;
                 }
 
-                Block nextBlock = getNextLevel();
+                // Drawn without setting currentBlock, which the main thread hits and reads
+                // meanwhile.
+                Block nextBlock = getNextLevel(false);
 
                 // Runic blocks are redrawn without using up damage, so the loop relies on other
                 // block types to make progress.
@@ -123,11 +121,6 @@ public class Biome
                     seconedsDamageApplied = 0;
                 }
                 seconedsDamageApplied -= nextBlock.BlockBaseHealth;
-            }
-
-            if(originalBiome != null)
-            {
-                currentBlock = originalBiome;
             }
 
             if(blocksDictionary.Count == 0)
@@ -231,23 +224,28 @@ public class Biome
     }
 
 
-    public Block getNextLevel()
+    public Block getNextLevel(bool setCurrentBlock = true)
     {
         // Weighted pick: weights 3 and 7 give a roll from 0 to 9; 0–2 picks the first block, 3–9
         // the second.
+        Block nextBlock = currentBlock;
         int rand = ResourceManager.rand.Next(0, CurrentTotalBlockWeight);
         for (int i = 0; i < currentBlocks.Count; i++)
         {
             if (rand < currentBlocks[i].BlockCurrentWeight)
             {
-                currentBlock = currentBlocks[i];
+                nextBlock = currentBlocks[i];
                 break;
             }
             rand = rand - currentBlocks[i].BlockCurrentWeight;
         }
         // If the total weight does not cover the roll, the previous currentBlock is returned
         // unchanged.
-        return currentBlock;
+        if (setCurrentBlock)
+        {
+            currentBlock = nextBlock;
+        }
+        return nextBlock;
     }
 
     public void hitCurrentBlockHealth(double hit, bool isPassiveHit)
