@@ -165,9 +165,9 @@ using System.Linq;
 
             newFreeAudioSource.clip = audioClip;
 
-            // The source returns to the pool once the clip's length has passed; with a pitch other
-            // than 1 the clip can end earlier or be cut short.
-            StartCoroutine(delayedSetInactive(newFreeAudioSource, audioClip.length, false));
+            // The source returns to the pool once the clip's length at this pitch has passed: at
+            // pitch 0.5 a 1 s clip takes 2 s.
+            StartCoroutine(delayedSetInactive(newFreeAudioSource, audioClip.length / GlobalPitchSetting, false));
             newFreeAudioSource.Play();
         }
     }

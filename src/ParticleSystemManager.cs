@@ -29,6 +29,11 @@ public class ParticleSystemManager : MonoBehaviour
         // Called once directly so gravity matches the biome already active at start.
         OnBiomeChange();
     }
+
+    private void OnDestroy()
+    {
+        BiomeController.BiomeChange -= OnBiomeChange;
+    }
     
     
     private void OnBiomeChange()

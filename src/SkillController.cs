@@ -47,9 +47,9 @@ public class SkillController : MonoBehaviour
     {
         if (_instance != null)
         {
-            // A destroyed duplicate still runs the loading below and subscribes to
-            // LoadCompletedEvent.
+            // A duplicate destroys itself and loads nothing.
             Destroy(this.gameObject);
+            return;
         }
         else
         {
@@ -259,7 +259,7 @@ public class SkillController : MonoBehaviour
             // The crossover cost is the midpoint between the mid and late curves at the crossover
             // point. For example, with mid 1000 and late 1400 it gives 1000 + 200 = 1200. It is
             // cached, so later balance changes are ignored for this instance.
-            LateGameCrossoverCalc = midCrossover + ((System.Math.Max(midCrossover, lateCrossover) - System.Math.Min(midCrossover, lateCrossover)) / 2d);
+            LateGameCrossoverCalc = System.Math.Min(midCrossover, lateCrossover) + ((System.Math.Max(midCrossover, lateCrossover) - System.Math.Min(midCrossover, lateCrossover)) / 2d);
         }
 
         // The first point always costs 100, whatever the early curve would give.
