@@ -193,7 +193,8 @@ public static class ChestScene
     {
         UISkillTab skills = MainScene.Tab(MainScene.TabbedScreen("PlayerEquipMenu"), 0, "SkillTab").AddComponent<UISkillTab>();
         skills.UnlockButton = MainScene.Button(skills.transform, "UnlockButton", skills.UnlockSkillPointClick);
-        MainScene.Button(skills.transform, "ResetButton", skills.ResetButtonClicked);
+        skills.ResetButtonRoot = MainScene.Child(skills.transform, "ResetButtonRoot");
+        skills.resetbuttonCG = MainScene.Button(skills.ResetButtonRoot.transform, "ResetButton", skills.ResetButtonClicked).gameObject.AddComponent<CanvasGroup>();
         skills.SkillPointProgressBar = MainScene.Child(skills.transform, "SkillPointProgressBar").AddComponent<UIBarFill>();
         skills.skillPointsCountPopAni = MainScene.Child(skills.transform, "SkillPointsCount").AddComponent<UIPopColorAnimation>();
         skills.TreeTabButtons = new Button[s_trees.Length];

@@ -221,6 +221,45 @@ public class FurnaceTests
     }
 
     [Fact]
+    public void AResetRefundsEverySpentSkillPointForRunicAndTakesBackTheSkillsAbilitySlot()
+    {
+        Launch(nameof(SkillReset));
+    }
+
+    private static void SkillReset(string p_dataPath)
+    {
+        using (var run = new GameRun(p_dataPath))
+        {
+            run.Begin();
+            GameData.EarnPicks(1e6);
+            UISkillTab tab = ChestTests.ShowTab<UISkillTab>(run, "PlayerEquipMenu", 0);
+            UISkillTree player = tab.trees[(int)SkillTree.Player];
+            // The reset is offered from five points earned; five are spent down to the ability slot.
+            Assert.False(tab.ResetButtonRoot.activeSelf);
+            foreach (SkillType skill in new[] { SkillType.PickDamage, SkillType.LuckPercent, SkillType.PickaxePowerDuration, SkillType.PickaxePowerCooldown, SkillType.AddAbilitySlot })
+            {
+                GameRun.Press(tab.UnlockButton);
+                GameRun.Press(player.transform.Find(skill.ToString()).GetComponent<Button>());
+                run.Run(0.2f);
+                UISkillInfoPopup popup = UIScreenManager.Instance.GetScreenComponent<UISkillInfoPopup>();
+                GameRun.Press(popup.upgradeButton);
+                GameRun.Press(popup, "CloseButton");
+            }
+            Assert.Equal(AbilityController.DEFAULT_ABILITY_SLOTS + 1, AbilityController.CurrentAbilitySlotsUnlocked);
+            RunicDust.Award(80, RunicDust.RunicRewardOrigins.IAP);
+            run.Run(0.2f);
+            GameRun.Press(tab.ResetButtonRoot.transform, "ResetButton");
+            run.Run(0.2f);
+            GameRun.Press(UIScreenManager.Instance.GetScreenComponent<UISpendRunicPopup>(), "ConfirmButton");
+            Assert.Equal(5, GameData.skillPointsPending);
+            Assert.Equal(0, GameData.skillLevels[(int)SkillType.AddAbilitySlot]);
+            Assert.Equal(AbilityController.DEFAULT_ABILITY_SLOTS, AbilityController.CurrentAbilitySlotsUnlocked);
+            Assert.Equal(0, RunicDust.GetCount());
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
     public void PrestigeIsRefusedBelowTheRequirementAndOtherwiseResetsAndAwardsPearls()
     {
         Launch(nameof(Prestige));
