@@ -123,7 +123,18 @@ public class BiomeTests
     }
 
     /// <summary>
-    /// Presses on the mob, as a finger would, until it is gone; a press and a release take p_step each.
+    /// Presses on the mob once, as a finger would: the press and the release take p_step each.
+    /// </summary>
+    private static void PressMob(GameRun p_run, float p_step = 0.1f)
+    {
+        Input.SetPointer(Mob.transform.position, true);
+        p_run.Run(p_step);
+        Input.SetPointer(Vector2.zero, false);
+        p_run.Run(p_step);
+    }
+
+    /// <summary>
+    /// Presses on the mob until it is gone.
     /// </summary>
     internal static int TapMobUntilGone(GameRun p_run, float p_step = 0.1f)
     {
@@ -132,12 +143,13 @@ public class BiomeTests
         {
             if (Mob.thisCollider.enabled)
             {
-                Input.SetPointer(Mob.transform.position, true);
-                p_run.Run(p_step);
-                Input.SetPointer(Vector2.zero, false);
+                PressMob(p_run, p_step);
                 presses++;
             }
-            p_run.Run(p_step);
+            else
+            {
+                p_run.Run(p_step);
+            }
         }
         return presses;
     }
@@ -189,10 +201,7 @@ public class BiomeTests
             int wins = RecordsController.GetIntRecord(mob.WinRecords[0]);
             for (int i = 0; i < mob.TapHealthPerWave; i++)
             {
-                Input.SetPointer(Mob.transform.position, true);
-                run.Run(0.1f);
-                Input.SetPointer(Vector2.zero, false);
-                run.Run(0.1f);
+                PressMob(run);
             }
             run.Run(1f);
             TapMobUntilGone(run);
