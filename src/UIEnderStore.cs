@@ -46,11 +46,11 @@ public class UIEnderStore : UISubcanvas
 		}
 		// A bought slot stays listed but is dimmed to half opacity, made non-interactable and has
 		// its cost hidden.
-		bool flag = AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop);
-		this.AbilitySlotCG.interactable = !flag;
-		this.AbilitySlotCG.alpha = ((!flag) ? 1f : 0.5f);
-		this.AbilitySlotCostRoot.SetActive(!flag);
-		if (flag)
+		bool isAbilitySlotBought = AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop);
+		this.AbilitySlotCG.interactable = !isAbilitySlotBought;
+		this.AbilitySlotCG.alpha = ((!isAbilitySlotBought) ? 1f : 0.5f);
+		this.AbilitySlotCostRoot.SetActive(!isAbilitySlotBought);
+		if (isAbilitySlotBought)
 		{
 			this.AbilitySlotTxt.SetTerm("UI_MENUS/ENDER_STORE_ASLOT_GOT");
 			// The bought entry moves to the end of its parent. The immediate rebuild resizes it
@@ -58,11 +58,11 @@ public class UIEnderStore : UISubcanvas
 			this.AbilitySlotCG.gameObject.transform.SetAsLastSibling();
 			LayoutRebuilder.ForceRebuildLayoutImmediate(this.AbilitySlotCG.gameObject.transform as RectTransform);
 		}
-		bool flag2 = ArtifactController.instance.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop);
-		this.ArtifactSlotCG.interactable = !flag2;
-		this.ArtifactSlotCG.alpha = ((!flag2) ? 1f : 0.5f);
-		this.ArtifactSlotCostRoot.SetActive(!flag2);
-		if (flag2)
+		bool isArtifactSlotBought = ArtifactController.instance.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop);
+		this.ArtifactSlotCG.interactable = !isArtifactSlotBought;
+		this.ArtifactSlotCG.alpha = ((!isArtifactSlotBought) ? 1f : 0.5f);
+		this.ArtifactSlotCostRoot.SetActive(!isArtifactSlotBought);
+		if (isArtifactSlotBought)
 		{
 			this.ArtifactSlotTxt.SetTerm("UI_MENUS/ENDER_STORE_ARTSLOT_GOT");
 			this.ArtifactSlotCG.gameObject.transform.SetAsLastSibling();
@@ -151,8 +151,7 @@ public class UIEnderStore : UISubcanvas
 
 	public void OnAbilitySlotButton()
 	{
-		bool flag = AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop);
-		if (flag)
+		if (AbilityController.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop))
 		{
 			UISimplePopup.CreatePopup("UI_POPUP/ABILITY_SLOT_ALREADY_BOUGHT_TITLE", "UI_POPUP/ABILITY_SLOT_ALREADY_BOUGHT_BODY", true, null);
 		}
@@ -165,8 +164,7 @@ public class UIEnderStore : UISubcanvas
 
 	public void OnArtifactSlotButton()
 	{
-		bool flag = ArtifactController.instance.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop);
-		if (flag)
+		if (ArtifactController.instance.IsSpecialSlotUnlocked(AbilityController.OriginSlot.EnderShop))
 		{
 			UISimplePopup.CreatePopup("UI_POPUP/ABILITY_SLOT_ALREADY_BOUGHT_TITLE", "UI_POPUP/ABILITY_SLOT_ALREADY_BOUGHT_BODY", true, null);
 		}
