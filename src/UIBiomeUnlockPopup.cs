@@ -27,8 +27,8 @@ public class UIBiomeUnlockPopup : UIScreenManager.UIScreen
         {
             // Reads the inventory slot for the block type used as currency, not a general coin
             // total.
-            int k = GameData.activeBlockInventory[(int)iCost.currencyBlock];
-            return (k >= iCost.cost);
+            int blocksOwned = GameData.activeBlockInventory[(int)iCost.currencyBlock];
+            return (blocksOwned >= iCost.cost);
         }
     }
 
@@ -125,9 +125,9 @@ public class UIBiomeUnlockPopup : UIScreenManager.UIScreen
 
     void UpdateData()
     {
-        int k = GameData.activeBlockInventory[(int)iCost.currencyBlock];
+        int blocksOwned = GameData.activeBlockInventory[(int)iCost.currencyBlock];
         // Shows "have/need", e.g. "40/120", when short, and just the cost once affordable.
-        costText.text = (enoughCurrency) ? iCost.cost.ToString() : (k.ToString() + "/" + iCost.cost.ToString());
+        costText.text = (enoughCurrency) ? iCost.cost.ToString() : (blocksOwned.ToString() + "/" + iCost.cost.ToString());
         costText.color = (enoughCurrency) ? Color.white : ResourceManager.darkred;
     }
 }
