@@ -35,16 +35,13 @@ public class UIFAQScreen : UIScreenManager.UIScreen
 	private void Init()
 	{
 		// The font size is fixed before the text is assigned.
-		int fontSize = 14;
-		string text = this.textAsset.text;
-		this.mainText.fontSize = fontSize;
-		this.mainText.text = text;
+		this.mainText.fontSize = 14;
+		this.mainText.text = this.textAsset.text;
 	}
 
 	public void FeedbackAction()
 	{
-		string url = GameData.FeedbackURL();
-		URLController.OpenURL(url);
+		URLController.OpenURL(GameData.FeedbackURL());
 	}
 
 	public void ContantUsAction()
