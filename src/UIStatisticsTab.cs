@@ -39,12 +39,12 @@ public class UIStatisticsTab : UISubcanvas
         // pool.
         M8.PoolController.CreatePool ("UIStats").AddType(statLineTemplate.transform, m_GUIStatScreen.statLines.Count, m_GUIStatScreen.statLines.Count, null);
         for (int i = 0; i < m_GUIStatScreen.statLines.Count; i++) {
-            var t = M8.PoolController.Spawn("UIStats", statLineTemplate.name, statLineTemplate.name, layout.transform);
-            var go = t.GetComponent<StatsLineView>();
-            if (null != go) {
-                go.statLine = m_GUIStatScreen.statLines[i];
-                go.Init();
-                go.OnViewChanged += Layout_OnViewChanged;
+            var lineTransform = M8.PoolController.Spawn("UIStats", statLineTemplate.name, statLineTemplate.name, layout.transform);
+            var lineView = lineTransform.GetComponent<StatsLineView>();
+            if (null != lineView) {
+                lineView.statLine = m_GUIStatScreen.statLines[i];
+                lineView.Init();
+                lineView.OnViewChanged += Layout_OnViewChanged;
             }
         }
         m_rebuildLayout = true;
