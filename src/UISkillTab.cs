@@ -32,7 +32,7 @@ public class UISkillTab : UISubcanvas
 	
 	private bool enoughPicks = false;
 	private double picksTarget;
-	private double skillPercentDub;
+	private double shownPercent;
 	
 	private int resetButtonErrorCount = 0;
 	
@@ -92,13 +92,13 @@ public class UISkillTab : UISubcanvas
 					
 					// The text changes only when the two-decimal value changes, for example 0.456
 					// becomes 0.46, shown as "46%".
-					var t = System.Math.Round(newPercent, 2);
+					var roundedPercent = System.Math.Round(newPercent, 2);
 					
-					if(t != skillPercentDub)
+					if(roundedPercent != shownPercent)
 					{
-						skillPercentDub = t;
+						shownPercent = roundedPercent;
 						
-						SkillPointProgPercent.text = string.Format("{0:#0%}", skillPercentDub);
+						SkillPointProgPercent.text = string.Format("{0:#0%}", shownPercent);
 					}
 				}
 				else
