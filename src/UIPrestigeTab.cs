@@ -130,8 +130,8 @@ public class UIPrestigeTab : UISubcanvas {
     private void PickaxeAnimationComplete()
     {
         // show prestige animation
-        var obj = Instantiate(Resources.Load("Prefabs/Biomes/PrestigeEffect")) as GameObject;
-        var prestigeEffect = obj.GetComponent<PrestigeEffectScript>();
+        var effectObject = Instantiate(Resources.Load("Prefabs/Biomes/PrestigeEffect")) as GameObject;
+        var prestigeEffect = effectObject.GetComponent<PrestigeEffectScript>();
 
         if (prestigeEffect != null)
         {
