@@ -19,8 +19,8 @@ public class UIWindowsStoreGate : MonoBehaviour {
 		windowsPlatform = true;
 		#endif
 
-		bool useWindowsStore = PluginController.IsOfferwallEnabled();
-		if( windowsPlatform || !(includeOfferWallAvailability?useWindowsStore:true) )
+		bool offerwallEnabled = PluginController.IsOfferwallEnabled();
+		if( windowsPlatform || !(includeOfferWallAvailability?offerwallEnabled:true) )
 			windowsStoreTrigger.Invoke( eventData );
 		else
 			defaultTrigger.Invoke( eventData );
