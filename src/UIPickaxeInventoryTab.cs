@@ -216,7 +216,7 @@ public class UIPickaxeInventoryTab : UISubcanvas
 	{
 		string strength = string.Empty;
 		string critChance = string.Empty;
-		PickaxeController.GetStrAndCritStrings((Pickaxe)PickaxeController.ActivePickaxe, out strength, out critChance);
+		PickaxeController.GetStrAndCritStrings(PickaxeController.ActivePickaxe, out strength, out critChance);
 		pickaxeStrength.text = strength;
 		pickaxeCritChance.text = critChance;
 
@@ -339,7 +339,7 @@ public class UIPickaxeInventoryTab : UISubcanvas
 
             // The fill can be above 1; for example, 150 held against a cost of 100 gives 1.5, and
             // Image.fillAmount clamps it to 1.
-            float fillPercentage = (float)currInv / ((float)blockCost * 1.0f);
+            float fillPercentage = (float)currInv / (float)blockCost;
             upgradeProgressBar.fillAmount = fillPercentage;
         }
     }
