@@ -77,7 +77,7 @@ public class UIGearStoreTab : UISubcanvas
 			iItem.parentTab = this;
 
 			// The widget for gear at itemIndex 3 has its buy button exposed as bootsBuyButton.
-			if (iItem.targetItem.iType == GearStoreItem.ItemType.Gear && iItem.targetItem.itemIndex == 3) 
+			if (iItem.targetItem.iType == GearStoreItem.ItemType.Gear && iItem.targetItem.itemIndex == (int)PPSEquipment.Boots) 
 			{
 				bootsBuyButton = iItem.buyButton;
 			}
