@@ -83,9 +83,9 @@ public class UIDailyRewards : UIScreenManager.UIScreen {
 		m_items.Clear();
 		float popupdelay = 0.1f;
 		for(int i = 0; i < dayBoxes.Length; i++){
-			Transform t = M8.PoolController.Spawn("DailyRewardBoxes", itemTemplate.name, itemTemplate.name, gridLayout.transform);
-			gridLayout.AddObject(t);
-			UIDailyRewardsItem item = t.GetComponent<UIDailyRewardsItem>();
+			Transform boxTransform = M8.PoolController.Spawn("DailyRewardBoxes", itemTemplate.name, itemTemplate.name, gridLayout.transform);
+			gridLayout.AddObject(boxTransform);
+			UIDailyRewardsItem item = boxTransform.GetComponent<UIDailyRewardsItem>();
 
 			item.dayText.text = dayBoxes[i].dayTitle;
 			item.countText.text = dayBoxes[i].countText;
