@@ -134,11 +134,9 @@ public class UIReturnRewardScreen : UIScreenManager.UIScreen
 	private IEnumerator SpinDelayForCloudLoading()
 	{
 		// 4 s / 0.1 s gives 40 checks, after which the popup is shown anyway.
-		int cycles = Mathf.RoundToInt(syncSpinDelay / syncSpinIter);
+		int maxSyncRecycles = Mathf.RoundToInt(syncSpinDelay / syncSpinIter);
 		
 		WaitForSeconds delay = new WaitForSeconds(syncSpinIter);
-		
-		int maxSyncRecycles = cycles;
 		
 		int iter = 0;
 		while(iter < maxSyncRecycles)
