@@ -175,7 +175,7 @@ public class UIRedeemCodePopup : UIScreenManager.UIScreen
 
 	private IEnumerator AnimateDots()
 	{
-		var waitFrame = new WaitForSeconds(0.5f);
+		var dotInterval = new WaitForSeconds(0.5f);
 		
 		while (!m_serverCallOver)
 		{
@@ -186,7 +186,7 @@ public class UIRedeemCodePopup : UIScreenManager.UIScreen
 			else
 				dotsText.text += ".";
 			
-			yield return waitFrame;
+			yield return dotInterval;
 		}
 	}
 
