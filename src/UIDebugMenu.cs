@@ -29,7 +29,7 @@ public class UIDebugMenu : MonoBehaviour
 
     private int currArtLevels = 0;
     private int currArtSeeds = 0;
-    private int currNum = 0;
+    private int currArtCount = 0;
     private int totalArtifactLevels = 0;
     private int totalArtifactSeed = 0;
     private int totalArtifactNumber = 0;
@@ -144,8 +144,8 @@ public class UIDebugMenu : MonoBehaviour
         var allArts = ArtifactController.instance.GetAllArtifacts();
         currArtLevels = GetArtifactLevelSum(allArts);
         currArtSeeds = GetArtifactSeedSum(allArts);
-        currNum = allArts.Count;
-        Debug.Log("Load complete. Artifact count: " + currNum);
+        currArtCount = allArts.Count;
+        Debug.Log("Load complete. Artifact count: " + currArtCount);
 
         // The first loads only record a baseline, so comparisons start once iterator exceeds 1.
         if(iterator > 1)
@@ -163,9 +163,9 @@ public class UIDebugMenu : MonoBehaviour
                 hasError = true;
             }
 
-            if(currNum != totalArtifactNumber)
+            if(currArtCount != totalArtifactNumber)
             {
-                Debug.Log("Artifact number not equal: " + currNum + "/" + totalArtifactNumber);
+                Debug.Log("Artifact number not equal: " + currArtCount + "/" + totalArtifactNumber);
                 hasError = true;
             }
 
@@ -180,7 +180,7 @@ public class UIDebugMenu : MonoBehaviour
         // first.
         totalArtifactLevels = currArtLevels;
         totalArtifactSeed = currArtSeeds;
-        totalArtifactNumber = currNum;
+        totalArtifactNumber = currArtCount;
     }
 
     private void PauseGame()
