@@ -136,8 +136,8 @@ public class UIAbilityButton : MonoBehaviour
 		UISimplePopup.CreatePopup_TwoButton("UI_POPUP/ABILITY_EMPTY_TITLE", "UI_POPUP/ABILITY_EMPTY_BODY", false, delegate
 		{
 			UIScreenManager.Instance.Show("PlayerEquipMenu");
-			UITabbedWindow screenComponent = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
-			screenComponent.ShowTabIndex(1);
+			UITabbedWindow tabbedWindow = UIScreenManager.Instance.GetScreenComponent<UITabbedWindow>();
+			tabbedWindow.ShowTabIndex(1);
 		}, delegate
 		{
 			UIScreenManager.Instance.Show("ChestScreen");
@@ -166,30 +166,30 @@ public class UIAbilityButton : MonoBehaviour
 		// Pulse only on an increase; a decrease just refreshes the text.
 		if (newLevel > oldLevel)
 		{
-			float num = 0.2f;
-			float num2 = 1.2f;
+			float popTime = 0.2f;
+			float popScale = 1.2f;
 			// Scale up to 1.2x over 0.2s, then back to 1 after a 0.2s delay, so the pop takes 0.4s
 			// in total.
-			LeanTween.scale(stackRoot, Vector3.one * num2, num).setEase(LeanTweenType.easeInOutCubic);
-			LeanTween.scale(stackRoot, Vector3.one, num).setEase(LeanTweenType.easeInOutCubic).setDelay(num);
+			LeanTween.scale(stackRoot, Vector3.one * popScale, popTime).setEase(LeanTweenType.easeInOutCubic);
+			LeanTween.scale(stackRoot, Vector3.one, popTime).setEase(LeanTweenType.easeInOutCubic).setDelay(popTime);
 			Ability ability = AbilityController.AbilitiesEquipped[abilityIndex];
-			float num3 = 1f;
-			float num4 = 2f;
-			int num5 = 100;
-			int num6 = 1000;
-			float t = 0f;
-			float t2 = 1f;
+			float minTopScale = 1f;
+			float maxTopScale = 2f;
+			int growthStartLevel = 100;
+			int growthEndLevel = 1000;
+			float growth = 0f;
+			float topScale = 1f;
 			// Above 100 stacks the top badge grows linearly, reaching 2x at 1000 and clamped
-			// there. Example: 550 stacks gives t = 450/900 = 0.5, so scale 1.5.
-			if (ability != null && ability.StackableUsageLevel > num5)
+			// there. Example: 550 stacks gives growth = 450/900 = 0.5, so scale 1.5.
+			if (ability != null && ability.StackableUsageLevel > growthStartLevel)
 			{
-				t = Mathf.Clamp((float)(ability.StackableUsageLevel - num5) * 1f / ((float)(num6 - num5) * 1f), 0f, 1f);
-				t2 = Mathf.Lerp(num3, num4, t);
+				growth = Mathf.Clamp((float)(ability.StackableUsageLevel - growthStartLevel) / (float)(growthEndLevel - growthStartLevel), 0f, 1f);
+				topScale = Mathf.Lerp(minTopScale, maxTopScale, growth);
 			}
-			// The top badge pulses around its grown size t2 rather than 1, keeping its enlarged
+			// The top badge pulses around its grown size topScale rather than 1, keeping its enlarged
 			// scale after the pop.
-			LeanTween.scale(topStackRoot, Vector3.one * num2 * t2, num).setEase(LeanTweenType.easeInOutCubic);
-			LeanTween.scale(topStackRoot, Vector3.one * t2, num).setEase(LeanTweenType.easeInOutCubic).setDelay(num);
+			LeanTween.scale(topStackRoot, Vector3.one * popScale * topScale, popTime).setEase(LeanTweenType.easeInOutCubic);
+			LeanTween.scale(topStackRoot, Vector3.one * topScale, popTime).setEase(LeanTweenType.easeInOutCubic).setDelay(popTime);
 		}
 		UpdateStacksView();
 	}
@@ -240,26 +240,26 @@ public class UIAbilityButton : MonoBehaviour
 		}
 		// The two badges are exclusive: 1 to 99 stacks uses the normal badge, 100 or more uses the
 		// top badge.
-		bool flag = ability.IsStackableAbility && ability.StackableUsageLevel > 0 && ability.IsUnlocked();
-		bool flag2 = ability.IsStackableAbility && ability.StackableUsageLevel > 99 && ability.IsUnlocked();
-		string text = (flag && !flag2) ? ("+" + ability.StackableUsageLevel) : string.Empty;
-		string text2 = (flag && flag2) ? ("+" + ability.StackableUsageLevel) : string.Empty;
+		bool showStacks = ability.IsStackableAbility && ability.StackableUsageLevel > 0 && ability.IsUnlocked();
+		bool showTopStacks = ability.IsStackableAbility && ability.StackableUsageLevel > 99 && ability.IsUnlocked();
+		string stacksText = (showStacks && !showTopStacks) ? ("+" + ability.StackableUsageLevel) : string.Empty;
+		string topStacksText = (showStacks && showTopStacks) ? ("+" + ability.StackableUsageLevel) : string.Empty;
 		if (null != stackableText)
 		{
-			bool flag3 = !flag2 && flag;
-			if (stackRoot.activeSelf != flag3)
+			bool showNormalBadge = !showTopStacks && showStacks;
+			if (stackRoot.activeSelf != showNormalBadge)
 			{
-				stackRoot.SetActive(flag3);
+				stackRoot.SetActive(showNormalBadge);
 			}
-			stackableText.text = text;
+			stackableText.text = stacksText;
 		}
 		if (null != topStackableText)
 		{
-			if (topStackRoot.activeSelf != flag2)
+			if (topStackRoot.activeSelf != showTopStacks)
 			{
-				topStackRoot.SetActive(flag2);
+				topStackRoot.SetActive(showTopStacks);
 			}
-			topStackableText.text = text2;
+			topStackableText.text = topStacksText;
 		}
 	}
 
@@ -280,23 +280,23 @@ public class UIAbilityButton : MonoBehaviour
 
 	private void Ability_OnAbilityCooldownReduced(int reduceSeconds)
 	{
-		Vector2 vector = RectTransformUtility.WorldToScreenPoint(Camera.main, base.transform.position);
+		Vector2 screenPoint = RectTransformUtility.WorldToScreenPoint(Camera.main, base.transform.position);
 		// WorldToScreenPoint has its origin at the bottom left; the points HUD expects y measured
 		// from the top.
-		vector.y = (float)Screen.height - vector.y;
-		ResourceManager.GUI_pointsHUD.displayPickPlus("-" + reduceSeconds + "s", false, false, vector, 2f);
+		screenPoint.y = Screen.height - screenPoint.y;
+		ResourceManager.GUI_pointsHUD.displayPickPlus("-" + reduceSeconds + "s", false, false, screenPoint, 2f);
 	}
 
 	private void Ability_OnAbilityActivateFail(string errorLocKey)
 	{
 		if (!string.IsNullOrEmpty(errorLocKey))
 		{
-			Vector2 vector = RectTransformUtility.WorldToScreenPoint(Camera.main, base.transform.position);
+			Vector2 screenPoint = RectTransformUtility.WorldToScreenPoint(Camera.main, base.transform.position);
 			// Failure messages are centred horizontally and keep only the button's height.
-			vector.x = (float)Screen.width * 0.5f;
-			vector.y = (float)Screen.height - vector.y;
-			string text = ScriptLocalization.Get(errorLocKey);
-			ResourceManager.GUI_pointsHUD.displayPickPlus(text, false, false, vector, 2f);
+			screenPoint.x = Screen.width * 0.5f;
+			screenPoint.y = Screen.height - screenPoint.y;
+			string errorText = ScriptLocalization.Get(errorLocKey);
+			ResourceManager.GUI_pointsHUD.displayPickPlus(errorText, false, false, screenPoint, 2f);
 		}
 	}
 }
