@@ -98,21 +98,20 @@ public class UIAbilityButtonv3 : MonoBehaviour
 			icon.sprite = targetAbility.AbilityIcon;
 			upgradeAmountText.text = targetAbility.Quantity + "/" + targetAbility.NextLevelQuantityCost;
 			// Progress toward the next level as a 0..1 fill; a cost of zero divides by zero here.
-			float num = (float)targetAbility.Quantity * 1f / ((float)targetAbility.NextLevelQuantityCost * 1f);
-			fillbarImage.fillAmount = num;
-			bool flag = targetAbility.IsUnlocked();
-			bool flag2 = targetAbility.IsMaxLevel();
+			fillbarImage.fillAmount = (float)targetAbility.Quantity / (float)targetAbility.NextLevelQuantityCost;
+			bool isUnlocked = targetAbility.IsUnlocked();
+			bool isMaxLevel = targetAbility.IsMaxLevel();
 			bool isComingSoon = targetAbility.IsComingSoon;
-			fillRoot.SetActive(flag && !flag2 && !isComingSoon);
+			fillRoot.SetActive(isUnlocked && !isMaxLevel && !isComingSoon);
 			for (int i = 0; i < newMessageRoot.Length; i++)
 			{
-				bool flag3 = targetAbility.IsNew && targetAbility.IsUnlocked();
-				if (newMessageRoot[i].activeSelf != flag3)
+				bool showNew = targetAbility.IsNew && targetAbility.IsUnlocked();
+				if (newMessageRoot[i].activeSelf != showNew)
 				{
-					newMessageRoot[i].SetActive(flag3);
+					newMessageRoot[i].SetActive(showNew);
 				}
 			}
-			lockRoot.SetActive(!flag && !isComingSoon);
+			lockRoot.SetActive(!isUnlocked && !isComingSoon);
 			comingSoonRoot.SetActive(isComingSoon);
 		}
 	}
@@ -183,14 +182,14 @@ public class UIAbilityButtonv3 : MonoBehaviour
 				UpdateView();
 			}
 			UIScreenManager.Instance.Show("AbilityInfoPopup");
-			UIAbilityInfoPopup screenComponent = UIScreenManager.Instance.GetScreenComponent<UIAbilityInfoPopup>();
-			if (null != screenComponent)
+			UIAbilityInfoPopup infoPopup = UIScreenManager.Instance.GetScreenComponent<UIAbilityInfoPopup>();
+			if (null != infoPopup)
 			{
-				screenComponent.targetAbility = targetAbility;
-				screenComponent.parentTab = parentTab;
+				infoPopup.targetAbility = targetAbility;
+				infoPopup.parentTab = parentTab;
 				// Remembered so a replace started from the info popup knows which button to swap.
 				parentTab.replacingAbilityButton = this;
-				screenComponent.UpdateView();
+				infoPopup.UpdateView();
 			}
 		}
 	}
