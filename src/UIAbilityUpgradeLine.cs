@@ -74,35 +74,33 @@ public class UIAbilityUpgradeLine : MonoBehaviour
 			return;
 		}
 		Ability ability = targetAbility;
-		bool flag = !ability.IsUnlocked();
-		bool flag2 = ability.IsMaxLevel();
-		lockedRoot.SetActive(flag);
+		bool isLocked = !ability.IsUnlocked();
+		lockedRoot.SetActive(isLocked);
 		icon.sprite = targetAbility.AbilityIcon;
 		abilityName.text = I2.Loc.ScriptLocalization.Get(ability.AbilityNameKey);
-		string text = string.Empty;
-		if (!flag)
+		string levelText = string.Empty;
+		if (!isLocked)
 		{
-			text = "Level " + ability.RawLevel;
+			levelText = "Level " + ability.RawLevel;
 			abilityLevel.color = Color.white;
 			if (ability.BoostedLevel > 0 || ability.BuffedLevel > 0)
 			{
-				text = text + "(+" + (ability.BoostedLevel + ability.BuffedLevel) + ")";
+				levelText = levelText + "(+" + (ability.BoostedLevel + ability.BuffedLevel) + ")";
 				abilityLevel.color = BOOST_COLOR;
 			}
 		}
-		abilityLevel.text = text;
+		abilityLevel.text = levelText;
 		descriptionText.text = I2.Loc.ScriptLocalization.Get(ability.AbilityDescriptionKey);
 		tierText.text = Localizer.GetLocalString(ability.Rarity);
 		tierText.color = ability.GetRarityColor();
 		upgradeAmountText.text = targetAbility.Quantity + "/" + targetAbility.NextLevelQuantityCost;
-		float num = (float)targetAbility.Quantity * 1f / ((float)targetAbility.NextLevelQuantityCost * 1f);
-		fillbarImage.fillAmount = num;
-		bool flag3 = targetAbility.IsMaxLevel();
+		fillbarImage.fillAmount = (float)targetAbility.Quantity / (float)targetAbility.NextLevelQuantityCost;
+		bool isMaxLevel = targetAbility.IsMaxLevel();
 		// The progress line is hidden once the ability reaches max level; it is only toggled when
 		// its state differs.
-		if (null != lineRoot && flag3 == lineRoot.activeSelf)
+		if (null != lineRoot && isMaxLevel == lineRoot.activeSelf)
 		{
-			lineRoot.SetActive(!flag3);
+			lineRoot.SetActive(!isMaxLevel);
 		}
 	}
 
