@@ -161,7 +161,7 @@ public class UIAbilityCooldownView : MonoBehaviour
 			}
 			// Example: going from 0.4 to 0.5, halfway through the second the ring shows 0.45; past
 			// one second the interpolant clamps at the target.
-			cooltimePercent = Mathf.Lerp(m_lastTickValueCD, m_targetTickValueCD, (Time.time - m_lastTickTimeCD) / 1f);
+			cooltimePercent = Mathf.Lerp(m_lastTickValueCD, m_targetTickValueCD, (Time.time - m_lastTickTimeCD) / c_tickTime);
 			cooldownCircleIndicator.fillAmount = cooltimePercent;
 			if (wasBigDigit != currentAbility.CoolDownTextBig)
 			{
@@ -190,11 +190,10 @@ public class UIAbilityCooldownView : MonoBehaviour
 		Ability ability = targetAbility;
 		// Fill rises from 0 to 1 as the cooldown runs down; a BaseCoolDown of zero gives a
 		// division by zero.
-		float num = ability.CoolDown - p_offset;
+		float remainingCoolDown = ability.CoolDown - p_offset;
 		float baseCoolDown = ability.BaseCoolDown;
-		float num2 = num / baseCoolDown;
-		num2 = 1f - num2;
-		return num2;
+		float remainingPercent = remainingCoolDown / baseCoolDown;
+		return 1f - remainingPercent;
 	}
 
 	private float GetInUseCirclePercent(int p_offset = 0)
@@ -204,10 +203,10 @@ public class UIAbilityCooldownView : MonoBehaviour
 			return 0f;
 		}
 		Ability ability = targetAbility;
-		float num = ability.Duration - p_offset;
+		float remainingDuration = ability.Duration - p_offset;
 		float baseDuration = ability.BaseDuration;
 		// Unlike the cooldown ring, this one shrinks from 1 toward 0 as the duration runs out.
-		return num / baseDuration;
+		return remainingDuration / baseDuration;
 	}
 
 	private IEnumerator DoInUse(bool p_startFromCurrentValue = false)
@@ -232,7 +231,7 @@ public class UIAbilityCooldownView : MonoBehaviour
 				m_targetTickValueDur = durationPercent;
 				firstTick = false;
 			}
-			durationPercent = Mathf.Lerp(m_lastTickValueDur, m_targetTickValueDur, (Time.time - m_lastTickTimeDur) / 1f);
+			durationPercent = Mathf.Lerp(m_lastTickValueDur, m_targetTickValueDur, (Time.time - m_lastTickTimeDur) / c_tickTime);
 			durationCircleIndicator.fillAmount = durationPercent;
 			if (durationText.isActiveAndEnabled)
 			{
