@@ -25,38 +25,37 @@ public class UIFurnaceBlockSelectScreen : UIScreenManager.UIScreen
 	public override void Show()
 	{
 		base.Show();
-		int num = Enum.GetValues(typeof(Biomes)).Length;
+		int biomeCount = Enum.GetValues(typeof(Biomes)).Length;
 		// The pool is sized to exactly one group per biome. The two extra groups are spawned
 		// beyond that count.
-		PoolController.CreatePool("FurnaceBiome").AddType(this.biomePrototype.transform, num, num, null);
-		for (int i = 0; i < num; i++)
+		PoolController.CreatePool("FurnaceBiome").AddType(this.biomePrototype.transform, biomeCount, biomeCount, null);
+		for (int i = 0; i < biomeCount; i++)
 		{
-			Transform transform = PoolController.Spawn("FurnaceBiome", this.biomePrototype.name, this.biomePrototype.name, this.layout.transform);
-			UIBlockBiomeGroup component = transform.GetComponent<UIBlockBiomeGroup>();
-			component.showSpecialBlocks = false;
-			component.showSeasonalBlocks = false;
-			component.showOutOfSeasonBlocks = true;
+			Transform groupTransform = PoolController.Spawn("FurnaceBiome", this.biomePrototype.name, this.biomePrototype.name, this.layout.transform);
+			UIBlockBiomeGroup biomeGroup = groupTransform.GetComponent<UIBlockBiomeGroup>();
+			biomeGroup.showSpecialBlocks = false;
+			biomeGroup.showSeasonalBlocks = false;
+			biomeGroup.showOutOfSeasonBlocks = true;
 			// Groups are made for every biome value. Those with no smeltable blocks are hidden,
 			// not skipped, so every biome still has a widget.
-			component.targetBiome = (Biomes)i;
-			component.UpdateView();
+			biomeGroup.targetBiome = (Biomes)i;
+			biomeGroup.UpdateView();
 			bool active = false;
 			// Special non-canon biomes count even when locked. They show only if the player holds
 			// at least one block used in a furnace recipe of their blocks.
-			bool flag = BiomeController.IsBiomeSpecialNonCannon((Biomes)i);
-			if (GameData.biomesUnlocked[i] || flag)
+			bool isSpecialNonCanon = BiomeController.IsBiomeSpecialNonCannon((Biomes)i);
+			if (GameData.biomesUnlocked[i] || isSpecialNonCanon)
 			{
-				List<BlockIndex> blockAffiliationsForBiome = BiomeController.Instance.GetBlockAffiliationsForBiome(component.targetBiome);
+				List<BlockIndex> blockAffiliationsForBiome = BiomeController.Instance.GetBlockAffiliationsForBiome(biomeGroup.targetBiome);
 				for (int j = 0; j < blockAffiliationsForBiome.Count; j++)
 				{
 					// Block indices past the inventory's length are ignored so the inventory
 					// lookups stay in range.
 					if ((int)blockAffiliationsForBiome[j] < GameData.activeBlockInventory.Length)
 					{
-						bool hasRecipe = BlockLevelManager.BlockDataDict[blockAffiliationsForBiome[j]].HasRecipe;
-						if (hasRecipe)
+						if (BlockLevelManager.BlockDataDict[blockAffiliationsForBiome[j]].HasRecipe)
 						{
-							if (flag)
+							if (isSpecialNonCanon)
 							{
 								List<FurnaceRecipeComponent> furnaceRecipe = BlockLevelManager.BlockDataDict[blockAffiliationsForBiome[j]].FurnaceRecipe;
 								for (int k = 0; k < furnaceRecipe.Count; k++)
@@ -80,51 +79,51 @@ public class UIFurnaceBlockSelectScreen : UIScreenManager.UIScreen
 				}
 			}
 			// SetActive is called only when the state differs, to avoid needless toggles.
-			if (transform.gameObject.activeSelf != active)
+			if (groupTransform.gameObject.activeSelf != active)
 			{
-				transform.gameObject.SetActive(active);
+				groupTransform.gameObject.SetActive(active);
 			}
 			if (UIFurnaceBlockSelectScreen.biomeTabExpanded[i])
 			{
-				component.ToggleView(true, true);
+				biomeGroup.ToggleView(true, true);
 			}
 			Biomes key = (Biomes)i;
 			// Only biome groups go in the lookup used for scrolling. The two extra groups go only
 			// in the list.
 			if (!this.m_widgets.ContainsKey(key))
 			{
-				this.m_widgets.Add(key, component);
-				this.m_widgetList.Add(component);
+				this.m_widgets.Add(key, biomeGroup);
+				this.m_widgetList.Add(biomeGroup);
 			}
 		}
-		Transform transform2 = PoolController.Spawn("FurnaceBiome", this.biomePrototype.name, this.biomePrototype.name, this.layout.transform);
-		UIBlockBiomeGroup component2 = transform2.GetComponent<UIBlockBiomeGroup>();
-		component2.targetBiome = Biomes.Plain;
-		component2.showSpecialBlocks = true;
-		component2.UpdateView();
-		transform2.gameObject.SetActive(true);
-		this.m_widgetList.Add(component2);
+		Transform extraGroupTransform = PoolController.Spawn("FurnaceBiome", this.biomePrototype.name, this.biomePrototype.name, this.layout.transform);
+		UIBlockBiomeGroup extraGroup = extraGroupTransform.GetComponent<UIBlockBiomeGroup>();
+		extraGroup.targetBiome = Biomes.Plain;
+		extraGroup.showSpecialBlocks = true;
+		extraGroup.UpdateView();
+		extraGroupTransform.gameObject.SetActive(true);
+		this.m_widgetList.Add(extraGroup);
 		if (UIFurnaceBlockSelectScreen.biomeTabExpanded[UIFurnaceBlockSelectScreen.biomeTabExpanded.Length - 2])
 		{
-			component2.ToggleView(true, true);
+			extraGroup.ToggleView(true, true);
 		}
-		transform2 = PoolController.Spawn("FurnaceBiome", this.biomePrototype.name, this.biomePrototype.name, this.layout.transform);
-		component2 = transform2.GetComponent<UIBlockBiomeGroup>();
-		component2.targetBiome = Biomes.Plain;
-		component2.showSeasonalBlocks = true;
-		component2.showOutOfSeasonBlocks = false;
-		component2.UpdateView();
+		extraGroupTransform = PoolController.Spawn("FurnaceBiome", this.biomePrototype.name, this.biomePrototype.name, this.layout.transform);
+		extraGroup = extraGroupTransform.GetComponent<UIBlockBiomeGroup>();
+		extraGroup.targetBiome = Biomes.Plain;
+		extraGroup.showSeasonalBlocks = true;
+		extraGroup.showOutOfSeasonBlocks = false;
+		extraGroup.UpdateView();
 		// The seasonal group is visible only while a season is active, and then it always starts
 		// expanded.
-		transform2.gameObject.SetActive(GameData.ACTIVE_SEASON != SpecialEvent.None);
-		this.m_widgetList.Add(component2);
+		extraGroupTransform.gameObject.SetActive(GameData.ACTIVE_SEASON != SpecialEvent.None);
+		this.m_widgetList.Add(extraGroup);
 		if (UIFurnaceBlockSelectScreen.biomeTabExpanded[UIFurnaceBlockSelectScreen.biomeTabExpanded.Length - 1] || GameData.ACTIVE_SEASON != SpecialEvent.None)
 		{
-			component2.ToggleView(true, true);
+			extraGroup.ToggleView(true, true);
 		}
-		for (int l = 0; l < this.m_widgetList.Count; l++)
+		for (int i = 0; i < this.m_widgetList.Count; i++)
 		{
-			this.m_widgetList[l].OnActivate();
+			this.m_widgetList[i].OnActivate();
 		}
 		// The scroll waits a frame so the groups have laid out first.
 		base.StartCoroutine(CoroutineUtility.SimpleWaitFrame(new Action(this.OpenTargetBiome)));
@@ -143,11 +142,11 @@ public class UIFurnaceBlockSelectScreen : UIScreenManager.UIScreen
 		{
 			return;
 		}
-		UIBlockBiomeGroup uiblockBiomeGroup = this.m_widgets[BiomeController.CurrentBiome.biomeLocation];
-		this.targetBiomeTransform = uiblockBiomeGroup.transform;
+		UIBlockBiomeGroup biomeGroup = this.m_widgets[BiomeController.CurrentBiome.biomeLocation];
+		this.targetBiomeTransform = biomeGroup.transform;
 		if (null != this.targetBiomeTransform)
 		{
-			base.StartCoroutine(this.TweenToBiome(uiblockBiomeGroup));
+			base.StartCoroutine(this.TweenToBiome(biomeGroup));
 		}
 	}
 
