@@ -210,22 +210,22 @@ public class UIBlockBiomeGroup : MonoBehaviour {
         //NOTE: This code ties into static members on the UIBlockInventoryTab & UIFurnaceBlockSelectScreen to
         //      enable remembering which biome groups were expanded when you exit the block inventory or select
         //      screens.  Watch out for how you structure these calls in the editor.
-        bool[] array = (isFurnace) ? UIFurnaceBlockSelectScreen.biomeTabExpanded : UIBlockInventoryTab.biomeTabExpanded;
+        bool[] expandedStates = (isFurnace) ? UIFurnaceBlockSelectScreen.biomeTabExpanded : UIBlockInventoryTab.biomeTabExpanded;
 
         // The last two slots hold the special and seasonal groups, so per-biome indices must stay
         // below Length - 2; the bound check here only guards Length.
         if (showSpecialBlocks)
         {
-            array[array.Length - 2] = m_expanded;
+            expandedStates[expandedStates.Length - 2] = m_expanded;
         }
         else if (showSeasonalBlocks)
         {
-            array[array.Length - 1] = m_expanded;
+            expandedStates[expandedStates.Length - 1] = m_expanded;
         }
         else
         {
-            if ((int)targetBiome < array.Length)
-                array[(int)targetBiome] = m_expanded;
+            if ((int)targetBiome < expandedStates.Length)
+                expandedStates[(int)targetBiome] = m_expanded;
         }
     }
 
@@ -263,9 +263,9 @@ public class UIBlockBiomeGroup : MonoBehaviour {
             }
             if (BlockLevelManager.BlockDataDict[b].isSpecialBlock && showSpecialBlocks && hideSpecialBiomeAffinity)
             {
-                Biomes biom = BlockLevelManager.BlockDataDict[b].BiomeAffinity;
+                Biomes affinityBiome = BlockLevelManager.BlockDataDict[b].BiomeAffinity;
 
-                if (GameData.biomesUnlocked[(int)biom] == false)
+                if (GameData.biomesUnlocked[(int)affinityBiome] == false)
                     continue;
 
             }
