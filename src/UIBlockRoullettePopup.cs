@@ -51,7 +51,7 @@ public class UIBlockRoullettePopup : UIScreenManager.UIScreen {
 		float startTime = Time.unscaledTime;
 		float timeDiff = Time.unscaledTime - startTime;
 
-		List<BlockIndex> numBlocks = BlockLevelManager.GetValidBlocksThatCanAppearInABiome();
+		List<BlockIndex> validBlocks = BlockLevelManager.GetValidBlocksThatCanAppearInABiome();
 
 		float nextDelay = 0.0f;
 		Sprite targetSprite;
@@ -69,7 +69,7 @@ public class UIBlockRoullettePopup : UIScreenManager.UIScreen {
 
 			// Shown blocks are random and may repeat. An empty list from the manager would make
 			// this index throw.
-			BlockIndex randomBlock = numBlocks[Random.Range(0, numBlocks.Count)];
+			BlockIndex randomBlock = validBlocks[Random.Range(0, validBlocks.Count)];
 			targetSprite = BlockLevelManager.BlockDataDict[randomBlock].Icon;
 
 			rouletteImage.sprite = targetSprite;
