@@ -64,16 +64,16 @@ public class FTETutorial_5 : MonoBehaviour {
 
 			case TutState.WaitForAbilityUnlock:
 			{
-				AbilityType cabType;
+				AbilityType abilityType;
 				// Which ability counts depends on progress: PotionOfStrength after any prestige or
 				// with biome index 3 unlocked, otherwise Drill.
 				if (PrestigeController.Level > 0 || GameData.biomesUnlocked[3]) {
-					cabType = AbilityType.PotionOfStrength;
+					abilityType = AbilityType.PotionOfStrength;
 				} else {
-					cabType = AbilityType.Drill;
+					abilityType = AbilityType.Drill;
 				}
 
-				if (AbilityController.AbilityCollection[cabType].IsUnlocked()) {
+				if (AbilityController.AbilityCollection[abilityType].IsUnlocked()) {
 					state = TutState.Wait;
 					// State stays Wait for the five seconds, so this check stops polling once the
 					// unlock is seen.
