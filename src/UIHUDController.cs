@@ -322,7 +322,7 @@ public class UIHUDController : UIScreenManager.UIScreen
 
     bool isPrimaryScreen(string p_screen)
 	{
-		bool result = (p_screen == "InventoryMenu" ||
+		return (p_screen == "InventoryMenu" ||
                        p_screen == "StoreScreen" ||
                        p_screen == "BiomeScreen" ||
                        p_screen == "SocialScreen" ||
@@ -331,7 +331,6 @@ public class UIHUDController : UIScreenManager.UIScreen
                        p_screen == "PlayerEquipMenu" || 
                        p_screen == "ChestScreen")
                       || string.IsNullOrEmpty(p_screen);
-		return result;
 	}
 
     public void SetButtonStatus(MenuButtonDisabledState newState)
