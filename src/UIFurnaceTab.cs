@@ -55,7 +55,7 @@ public class UIFurnaceTab : UISubcanvas
 	/// LeanTween id of the running progress-bar drain; null means no tween, so the next tick starts
 	/// a fresh one from the current progress.
 	/// </summary>
-	private int? p_tweenID;
+	private int? m_tweenID;
 	/// <summary>
 	/// Cleared on Deactivate so the first tick after reopening re-reads the crafted block icon and
 	/// queue count.
@@ -129,10 +129,10 @@ public class UIFurnaceTab : UISubcanvas
 	{
 		base.Deactivate();
 
-		if (p_tweenID != null)
+		if (m_tweenID != null)
 		{
-			LeanTween.cancel(p_tweenID.Value);
-			p_tweenID = null;
+			LeanTween.cancel(m_tweenID.Value);
+			m_tweenID = null;
 		}
 		m_progressBlockSet = false;
 
@@ -243,14 +243,14 @@ public class UIFurnaceTab : UISubcanvas
 				// The running operation counts as one on top of the queue, e.g. 4 queued shows 5.
 				progressRemainingCount.text = (FurnaceController.CraftQueueSize + 1).ToString ();
 			}
-			if (p_tweenID == null) 
+			if (m_tweenID == null) 
             {
 				// Progress at or above 0.6 starts the bar full instead.
 				progressFill.fillAmount = FurnaceController.CurrentOpFloatProgress () < 0.6f ?
 					FurnaceController.CurrentOpFloatProgress () : 1;
 				// Drains from the current fill to 0 over the remaining craft time, so the bar
 				// shows time left rather than time done.
-				p_tweenID = LeanTween.value (progressFill.fillAmount, 0f, FurnaceController.Instance.CurrentOperation.RemainingCraftTime)
+				m_tweenID = LeanTween.value (progressFill.fillAmount, 0f, FurnaceController.Instance.CurrentOperation.RemainingCraftTime)
 					.setOnUpdate ((newVal) => {
 						progressFill.fillAmount = newVal;
 					}).uniqueId;
@@ -278,10 +278,10 @@ public class UIFurnaceTab : UISubcanvas
         }
         // The drain is tied to one operation; cancelling lets the next tick start a new drain for
         // the next queued operation.
-        if (p_tweenID != null)
+        if (m_tweenID != null)
         {
-            LeanTween.cancel(p_tweenID.Value);
-            p_tweenID = null;
+            LeanTween.cancel(m_tweenID.Value);
+            m_tweenID = null;
         }
         OnProgressTick();
         progressRemainingCount.text = (FurnaceController.CraftQueueSize + 1).ToString();
@@ -295,10 +295,10 @@ public class UIFurnaceTab : UISubcanvas
 
     private void OnProgressDone()
 	{
-		if (p_tweenID != null) 
+		if (m_tweenID != null) 
         {
-			LeanTween.cancel (p_tweenID.Value);
-			p_tweenID = null;
+			LeanTween.cancel (m_tweenID.Value);
+			m_tweenID = null;
 		}
 		progressRoot.SetActive (false);
         RefreshOutputBlock();
