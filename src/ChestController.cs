@@ -81,7 +81,7 @@ public class ChestController : M8.SingletonBehaviour<ChestController>
             newChest.OnChestReadyEvent += OnChestDataReady;
             // -2 is the serialized code for an empty slot, the same value GetSerializedTimerData
             // writes for Empty.
-            newChest.InitFromSavedData(-2);
+            newChest.InitFromSavedData(ChestData.CHEST_TIMER_EMPTY);
             chests[i] = newChest;
         }
 
@@ -156,7 +156,7 @@ public class ChestController : M8.SingletonBehaviour<ChestController>
     {
         for (int i = 0; i < chests.Length; i++)
         {
-            chests[i].InitFromSavedData(-2);
+            chests[i].InitFromSavedData(ChestData.CHEST_TIMER_EMPTY);
         }
         for (int i = 0; i < freeChests.Length; i++)
         {
@@ -255,9 +255,9 @@ public class ChestController : M8.SingletonBehaviour<ChestController>
         // it is missing, the generic prefab is used.
         GameObject t_animationPrefab = Resources.Load("Chests/" + p_size + "/ChestAnimation") as GameObject;
         if (t_animationPrefab != null)
-            ChestOpenInstance = Instantiate(t_animationPrefab) as GameObject;
+            ChestOpenInstance = Instantiate(t_animationPrefab);
         else
-            ChestOpenInstance = Instantiate(chestOpenScenePrefab) as GameObject;
+            ChestOpenInstance = Instantiate(chestOpenScenePrefab);
         
         ChestAnimationNew chestAnimationController = ChestOpenInstance.GetComponent<ChestAnimationNew>();
         chestAnimationController.SetupWithChestData(ChestRollDefinition);
@@ -271,18 +271,18 @@ public class ChestController : M8.SingletonBehaviour<ChestController>
     /// </summary>
     public void UpdateTimersFromResume(DateTime lastResume)
     {
-        int num = 0;
+        int elapsedSeconds = 0;
         DateTime t_now = UnbiasedTime.Instance.UtcNow();
-        if (t_now > lastResume) { num = (int)t_now.Subtract(lastResume).TotalSeconds; }
+        if (t_now > lastResume) { elapsedSeconds = (int)t_now.Subtract(lastResume).TotalSeconds; }
         for (int i = 0; i < chests.Length; i++)
         {
             if (chests[i].chestState == ChestData.ChestState.Timer)
-                chests[i].UpdateTimerFromResume(num); 
+                chests[i].UpdateTimerFromResume(elapsedSeconds); 
         }
         for (int i = 0; i < freeChests.Length; i++)
         {
             if (freeChests[i].chestState == ChestData.ChestState.Timer)
-                freeChests[i].UpdateTimerFromResume(num); 
+                freeChests[i].UpdateTimerFromResume(elapsedSeconds); 
         }
         if (OnStateLoaded != null) OnStateLoaded();
     }
@@ -299,10 +299,10 @@ public class ChestController : M8.SingletonBehaviour<ChestController>
             switch (freeChests[i].chestState)
             {
                 case ChestData.ChestState.Empty:
-                    timers[i] = -2;
+                    timers[i] = ChestData.CHEST_TIMER_EMPTY;
                     break;
                 case ChestData.ChestState.Active:
-                    timers[i] = -1;
+                    timers[i] = ChestData.CHEST_TIMER_ACTIVE;
                     break;
                 case ChestData.ChestState.Ready:
                     timers[i] = 0;
@@ -324,10 +324,10 @@ public class ChestController : M8.SingletonBehaviour<ChestController>
             switch (chests[i].chestState)
             {
                 case ChestData.ChestState.Empty:
-                    timers[i] = -2;
+                    timers[i] = ChestData.CHEST_TIMER_EMPTY;
                     break;
                 case ChestData.ChestState.Active:
-                    timers[i] = -1;
+                    timers[i] = ChestData.CHEST_TIMER_ACTIVE;
                     break;
                 case ChestData.ChestState.Ready:
                     timers[i] = 0;
