@@ -93,12 +93,12 @@ public class ChestAnimationNew : MonoBehaviour
 		{
 			// The prefab is cloned, and the clone's name is set to the prefab name so the pool can
 			// spawn it by that name.
-			GameObject inst = GameObject.Instantiate(chestItemPrefab) as GameObject;
+			GameObject inst = GameObject.Instantiate(chestItemPrefab);
 			inst.name = chestItemPrefab.name;
 			Pool p = PoolController.CreatePool("3dChestDrop");
 			p.AddType(inst.transform, 10, 25);
 
-			inst = GameObject.Instantiate(layoutDummyPrefab) as GameObject;
+			inst = GameObject.Instantiate(layoutDummyPrefab);
 			inst.name = layoutDummyPrefab.name;
 			// Makes the pool under the same name a second time, this time adding the layout dummy
 			// type.
@@ -463,12 +463,12 @@ public class ChestAnimationNew : MonoBehaviour
 		if (null != m_drops.runicDrop)
 		{
 			// flag already did modulo calc when generate
-			int value = m_drops.runicDrop.Value;
+			int runicAmount = m_drops.runicDrop.Value;
 
 			RectTransform rt = this.EmitDrop( autoScaleOut: isLastItem );
 
 			var item = rt.GetComponent<UIChestRewardItem>();
-			item.SetForBlockId( BlockIndex.Runic, value, true );
+			item.SetForBlockId( BlockIndex.Runic, runicAmount, true );
 
 			if ( this.m_currDelayBetweenItems > 0.0f || item.audioLabel != ResourceManager.AudioLabel.ChestItem )
 			{
@@ -558,7 +558,7 @@ public class ChestAnimationNew : MonoBehaviour
 
 			// confetti cannon
 			GameObject confettiEffectPrefab = Resources.Load("Chests/Effects/Confetti_02") as GameObject;
-			GameObject confettiEffect = Instantiate(confettiEffectPrefab) as GameObject;
+			GameObject confettiEffect = Instantiate(confettiEffectPrefab);
 			// Keeps the prefab's local pose, now relative to the chest camera.
 			if (null != confettiEffect)
 			{
