@@ -51,20 +51,20 @@ public class ChestDrops
     {
         get
         {
-            int num = 0;
-            num += (generatedBlocks != null) ? generatedBlocks.Length : 0;
-            num += (generatedAbilities != null) ? generatedAbilities.Length : 0;
-            num += (genArtifacts != null) ? genArtifacts.Length : 0;
-            num += (genChestTreasure != null) ? 1 : 0;
-            num += (genPickaxe != null) ? 1 : 0;
-            num += (genSeasonalItem != null) ? 1 : 0;
-            num += (genPPScompanion != null) ? 1 : 0;
-            num += (runicDrop != null) ? 1 : 0;
-            num += (genSeasonalTreasure != null) ? 1 : 0;
-            num += (genSeasonalSpecial != null) ? 1 : 0;
-            num += (specificSeasonalGearDrops != null) ? specificSeasonalGearDrops.Length : 0;
+            int itemCount = 0;
+            itemCount += (generatedBlocks != null) ? generatedBlocks.Length : 0;
+            itemCount += (generatedAbilities != null) ? generatedAbilities.Length : 0;
+            itemCount += (genArtifacts != null) ? genArtifacts.Length : 0;
+            itemCount += (genChestTreasure != null) ? 1 : 0;
+            itemCount += (genPickaxe != null) ? 1 : 0;
+            itemCount += (genSeasonalItem != null) ? 1 : 0;
+            itemCount += (genPPScompanion != null) ? 1 : 0;
+            itemCount += (runicDrop != null) ? 1 : 0;
+            itemCount += (genSeasonalTreasure != null) ? 1 : 0;
+            itemCount += (genSeasonalSpecial != null) ? 1 : 0;
+            itemCount += (specificSeasonalGearDrops != null) ? specificSeasonalGearDrops.Length : 0;
 
-            return num;
+            return itemCount;
         }
     }
 
@@ -1813,7 +1813,7 @@ public class ChestDrops
     /// sorted to 0.81, 0.1, 0.09. Because of the sort, weights are not tied to their biome. A roll
     /// beyond the summed weights maps to the last biome.
     /// </summary>
-    private Biomes GenFutureBiome(ChestSize ChestSZ)
+    private Biomes GenFutureBiome(ChestSize chestSize)
     {
         Biomes result;
         // A value of 1 or below goes straight to the last biome.
@@ -1821,7 +1821,7 @@ public class ChestDrops
         if (futureBiomes > 1)
         {
             List<double> weights = new List<double>();
-            if (ChestSZ == ChestSize.silver)
+            if (chestSize == ChestSize.silver)
             {
                 weights.Add(0.5);
                 weights.Add(0.5);
@@ -1836,7 +1836,7 @@ public class ChestDrops
             while (futureBiomes > 0)
             {
                 futureBiomes--;
-                double factor = ChestSZ == ChestSize.silver ? 0.6 : 0.9;
+                double factor = chestSize == ChestSize.silver ? 0.6 : 0.9;
                 List<double> scaled = new List<double>();
                 foreach (double weight in weights)
                     scaled.Add(weight * factor);
