@@ -274,9 +274,9 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
 
   public void OnStartUnlockButton()
   {
-    ChestData chstData = m_targetChest;
-    bool isFree = chstData.isFreeChest;
-    if (chstData.chestState == ChestData.ChestState.Active && !isFree)
+    ChestData chest = m_targetChest;
+    bool isFree = chest.isFreeChest;
+    if (chest.chestState == ChestData.ChestState.Active && !isFree)
     {
       if (ChestController.instance.CanStartChestTimer())
       {
@@ -285,16 +285,16 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
         // uniform draw.
         if (StatController.CalculatedStats[Stat.ChestInstantUnlockChance] > 0)
         {
-          double inChance = StatController.CalculatedStats[Stat.ChestInstantUnlockChance] / 100.0f;
-          if (ResourceManager.rand.NextDouble() <= inChance)
+          double instantUnlockChance = StatController.CalculatedStats[Stat.ChestInstantUnlockChance] / 100.0f;
+          if (ResourceManager.rand.NextDouble() <= instantUnlockChance)
           {
             //Instant Unlock
             AudioManager.Play(ResourceManager.AudioLabel.ChestInstantUnlock);
             // The state is always Active here, so ForceToOpen always runs before OpenChest.
-            if (chstData.chestState == ChestData.ChestState.Active || chstData.chestState == ChestData.ChestState.Timer)
-              chstData.ForceToOpen(); //prepare timestamp of latest ob
+            if (chest.chestState == ChestData.ChestState.Active || chest.chestState == ChestData.ChestState.Timer)
+              chest.ForceToOpen(); //prepare timestamp of latest ob
 
-            chstData.OpenChest();
+            chest.OpenChest();
             UpdateView();
             Hide();
             return;
@@ -302,7 +302,7 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
         }
         //Normal Unlock
         AudioManager.Play(ResourceManager.AudioLabel.ChestStartUnlock);
-        chstData.StartChestTimer();
+        chest.StartChestTimer();
         UpdateView();
         // Starting a timer is the point where a notification permission prompt may be offered.
         GameData.CheckForNotifPrompt();
@@ -310,7 +310,7 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
       }
       else
       {
-        UISimplePopup.CreatePopupWithParam("UI_POPUP/MAX_CHEST_SLOTS_TITLE", "UI_POPUP/MAX_CHEST_SLOTS_BODY", Localizer.NUM_KEY, 1.ToString());
+        UISimplePopup.CreatePopupWithParam("UI_POPUP/MAX_CHEST_SLOTS_TITLE", "UI_POPUP/MAX_CHEST_SLOTS_BODY", Localizer.NUM_KEY, ChestController.MAX_TIMER_SLOTS.ToString());
         Hide();
       }
     }
@@ -411,16 +411,16 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
 
     //loop all IAPS to find smallest amount giving equal or more runic than the missing runic
     int iapCount = System.Enum.GetNames(typeof(Struts.IAP)).Length;
-    int biggestIAPRunic = Struts.RunicRewardForIAP(Struts.IAP.RunicXXLarge);
+    int chosenPackRunic = Struts.RunicRewardForIAP(Struts.IAP.RunicXXLarge);
     Struts.IAP runicIAP = Struts.IAP.RunicXXLarge;
     // Picks the smallest pack whose reward still covers the shortfall; if none covers it, the
     // largest pack is kept.
     for (int i = 0; i < iapCount; i++)
     {
-      int onParamount = Struts.RunicRewardForIAP((Struts.IAP)i);
-      if (onParamount < biggestIAPRunic && onParamount >= missingRunicCount)
+      int packRunic = Struts.RunicRewardForIAP((Struts.IAP)i);
+      if (packRunic < chosenPackRunic && packRunic >= missingRunicCount)
       {
-        biggestIAPRunic = onParamount;
+        chosenPackRunic = packRunic;
         runicIAP = (Struts.IAP)i;
       }
     }
@@ -460,11 +460,11 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
   int GetRunicCostForTimeRemaining()
   {
     //one runic per 12 minutes remaining
-    int secondsRemaining = (int)((m_targetChest.chestState == ChestData.ChestState.Timer) ? m_targetChest.remainDurationSeconds : m_targetChest.GetTotalUnlockDuration());
-    float minutesRemaining = secondsRemaining * 1.0f / 720.0f;
+    int secondsRemaining = (m_targetChest.chestState == ChestData.ChestState.Timer) ? m_targetChest.remainDurationSeconds : m_targetChest.GetTotalUnlockDuration();
+    float exactCost = secondsRemaining * 1.0f / ChestData.SECONDS_PER_RUNIC;
     // Rounds to the nearest whole unit, e.g. 3000 seconds is 4.17 and costs 4, with a minimum cost
     // of 1.
-    int finalCost = Mathf.RoundToInt(minutesRemaining);
+    int finalCost = Mathf.RoundToInt(exactCost);
     if (finalCost <= 0) finalCost = 1;
 
     return finalCost;
