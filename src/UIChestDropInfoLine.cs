@@ -117,10 +117,10 @@ public class UIChestDropInfoLine : MonoBehaviour
     private void SetForRange(int min, int max, string predicate = "")
     {
         // The line is hidden when both bounds are zero or equal, and shown only for a real range.
-        bool activeValue = ((min == 0) && (max == 0)) || (min == max);
-        if (!activeValue != gameObject.activeSelf)
+        bool isHidden = ((min == 0) && (max == 0)) || (min == max);
+        if (!isHidden != gameObject.activeSelf)
         {
-            gameObject.SetActive(!activeValue);
+            gameObject.SetActive(!isHidden);
         }
 
         string valueDisplay = min + "-" + max;
