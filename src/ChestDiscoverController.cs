@@ -24,10 +24,10 @@ public class ChestDiscoverController : M8.SingletonBehaviour<ChestDiscoverContro
         BlockLevelManager.Instance.OnBlockBreak += BlockLevelManager_instance_OnBlockBreak;
     }
 
-    public void BlockLevelManager_instance_OnBlockBreak(BlockIndex obj)
+    public void BlockLevelManager_instance_OnBlockBreak(BlockIndex brokenBlock)
     {
         Biomes topBiome = (Biomes)GameData.TopBiomeIndex();
-        BlockData blockData = BlockLevelManager.BlockDataDict[obj];
+        BlockData blockData = BlockLevelManager.BlockDataDict[brokenBlock];
         // Breaks in any biome other than the top one do not count, unless that biome is special
         // non-cannon.
         if (BiomeController.CurrentBiome.biomeLocation != topBiome && !BiomeController.IsBiomeSpecialNonCannon(BiomeController.CurrentBiome.biomeLocation))
