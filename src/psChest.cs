@@ -40,8 +40,8 @@ public class psChest : MonoBehaviour
     {
         // Only as many slots as both arrays allow are coloured, and extra block indexes are
         // ignored. ChestRenderers must already be filled by Start.
-        int colors = Mathf.Min(blockIndexs.Length, ChestParticleRenderers.Length);
-        for (int i = 0; i < colors; i++)
+        int slotCount = Mathf.Min(blockIndexs.Length, ChestParticleRenderers.Length);
+        for (int i = 0; i < slotCount; i++)
         {
             tempBlockScriptableObject = BlockLevelManager.Instance.GetBlockResource(blockIndexs[i]);
             // A slot with no block resource keeps its previous mesh and material.
