@@ -59,26 +59,26 @@ public class UIChestWidget : MonoBehaviour
 		// overwrite the new state.
 		this.StopAllCoroutines();
 
-		var active = chestData.chestState != ChestData.ChestState.Empty;
+		var hasChest = chestData.chestState != ChestData.ChestState.Empty;
 
 		// When a chest just became empty, the empty art shows at once but the ready and timer
 		// roots stay up for one second before hiding.
-		if(m_prevState != ChestData.ChestState.Empty && !active)
+		if(m_prevState != ChestData.ChestState.Empty && !hasChest)
 		{
-			emptyRoot.SetActive(!active);
+			emptyRoot.SetActive(!hasChest);
 			// StartCoroutine fails on an inactive object, so the delayed hide is skipped while
 			// hidden.
 			if(gameObject.activeInHierarchy)
 			{
-				StartCoroutine(SetDisplayRootsActive(active));
+				StartCoroutine(SetDisplayRootsActive(hasChest));
 			}
 		}
 		else
 		{
-			emptyRoot.SetActive(!active);
+			emptyRoot.SetActive(!hasChest);
 
-			readyRoot.SetActive(active);
-			timerRoot.SetActive(active);
+			readyRoot.SetActive(hasChest);
+			timerRoot.SetActive(hasChest);
 
 			if(null != timerText && timerText.gameObject.activeSelf)
 			{
