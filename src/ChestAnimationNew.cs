@@ -95,15 +95,15 @@ public class ChestAnimationNew : MonoBehaviour
 			// spawn it by that name.
 			GameObject inst = GameObject.Instantiate(chestItemPrefab);
 			inst.name = chestItemPrefab.name;
-			Pool p = PoolController.CreatePool("3dChestDrop");
-			p.AddType(inst.transform, 10, 25);
+			Pool pool = PoolController.CreatePool("3dChestDrop");
+			pool.AddType(inst.transform, 10, 25);
 
 			inst = GameObject.Instantiate(layoutDummyPrefab);
 			inst.name = layoutDummyPrefab.name;
 			// Makes the pool under the same name a second time, this time adding the layout dummy
 			// type.
-			p = PoolController.CreatePool("3dChestDrop");
-			p.AddType(inst.transform, 10, 25);
+			pool = PoolController.CreatePool("3dChestDrop");
+			pool.AddType(inst.transform, 10, 25);
 
 			s_initPools = true;
 		}
@@ -320,13 +320,12 @@ public class ChestAnimationNew : MonoBehaviour
 				var item = rt.GetComponent<UIChestRewardItem>();
 				if (drop.isItem)
 				{
-					// The enum value is cast straight from the stored int.
-					SeasonalItem? seasonalItem = (SeasonalItem)drop.itemEnum;
+					SeasonalItem? seasonalItem = drop.itemEnum;
 					item.SetItem(seasonalItem);
 				}
 				else
 				{
-					SeasonalTreasure? seasonalTreasure = (SeasonalTreasure)drop.treasureEnum;
+					SeasonalTreasure? seasonalTreasure = drop.treasureEnum;
 					item.SetSeasonTreasure(seasonalTreasure);
 				}
 
