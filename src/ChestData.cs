@@ -101,11 +101,11 @@ public class ChestData
 	{
 		DateTime day = new DateTime();
 
-		TimeSpan ts = new TimeSpan( 0, 0, ( totalDurationSeconds - remainDurationSeconds ) );
+		TimeSpan elapsed = new TimeSpan( 0, 0, ( totalDurationSeconds - remainDurationSeconds ) );
 		day = day.AddSeconds( this.totalDurationSeconds );
-		if ( ( ts.Ticks <= day.Ticks ) )
+		if ( ( elapsed.Ticks <= day.Ticks ) )
 		{
-			day = day.Subtract( ts );
+			day = day.Subtract( elapsed );
 		}
 		return day.ToString("HH:mm:ss");
 	}
