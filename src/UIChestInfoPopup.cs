@@ -148,9 +148,9 @@ public class UIChestInfoPopup : UIScreenManager.UIScreen
       }
       else if (!m_targetChest.isFreeChest)
       {
-        TimeSpan unlockDurFormatted = TimeSpan.FromSeconds(dropData.UNLOCK_DURATION);
+        TimeSpan unlockDuration = TimeSpan.FromSeconds(dropData.UNLOCK_DURATION);
         // Only the Hours component is printed, so durations of a day or more lose the day part.
-        unlockTimeLocParam.SetParameterValue(Localizer.NUM_KEY, string.Format("{0:D2}:{1:D2}:{2:D2}", unlockDurFormatted.Hours, unlockDurFormatted.Minutes, unlockDurFormatted.Seconds));
+        unlockTimeLocParam.SetParameterValue(Localizer.NUM_KEY, string.Format("{0:D2}:{1:D2}:{2:D2}", unlockDuration.Hours, unlockDuration.Minutes, unlockDuration.Seconds));
       }
       else
       {
