@@ -170,11 +170,9 @@ public class Ability
     #region Virtuals
     public virtual bool ActivateAbility()
     {
-        bool isInCoolDown = IsInCoolDown();
-
         // All three checks must pass. A level-0 ability, or one with any cooldown left, cannot be
         // activated.
-        if (isInCoolDown == false && CurrentAbilityState == AbilityState.Ready && RawLevel > 0)
+        if (IsInCoolDown() == false && CurrentAbilityState == AbilityState.Ready && RawLevel > 0)
         {
             // The pending buff from the controller applies to this activation only and is used up
             // here. It is cleared when the cooldown starts.
@@ -362,8 +360,8 @@ public class Ability
 
     public AbilityLevelStruct GetAbilityStatsForCurrentLevel()
     {
-        int nextLevelStat = Mathf.Clamp(CalculatedLevel, 1, AbilityLevelCollection.Count);
-        return AbilityLevelCollection[nextLevelStat];
+        int currentLevelStat = Mathf.Clamp(CalculatedLevel, 1, AbilityLevelCollection.Count);
+        return AbilityLevelCollection[currentLevelStat];
     }
 
     public AbilityLevelStruct GetAbilityStatsForNextLevel()
@@ -577,7 +575,7 @@ public static class AbilityController
 
     public const int MAX_ABILITY_SLOTS = 5;
     public const int DEFAULT_ABILITY_SLOTS = 3;
-    public static int CurrentAbilitySlotsUnlocked = 3;
+    public static int CurrentAbilitySlotsUnlocked = DEFAULT_ABILITY_SLOTS;
 
     public static event Action OnAbilitySlotChange;
 
@@ -664,7 +662,7 @@ public static class AbilityController
     /// </summary>
     static void CalculateSlotUnlocks(bool shouldUpdateUI)
     {
-        CurrentAbilitySlotsUnlocked = 3;
+        CurrentAbilitySlotsUnlocked = DEFAULT_ABILITY_SLOTS;
         foreach (bool slotUnlocked in AdditionalSlotsUnlocked.Values)
         {
             if (slotUnlocked)
@@ -706,8 +704,7 @@ public static class AbilityController
             return;
         }
 
-        bool abilityActivated = ability.ActivateAbility();
-        if(abilityActivated)
+        if(ability.ActivateAbility())
         {
             if(OnAbilityActivated != null)
             {
@@ -946,11 +943,11 @@ public static class AbilityController
 
         if (additionalSlotsUnlocked != null)
         {
-            foreach (AbilitySlotStruct ass in additionalSlotsUnlocked)
+            foreach (AbilitySlotStruct savedSlot in additionalSlotsUnlocked)
             {
                 // Only the origin of each saved slot is used. A saved IsUnlocked value of false
                 // still adds the slot as unlocked.
-                AddAbilitySlot(ass.originSlot, false);
+                AddAbilitySlot(savedSlot.originSlot, false);
             }
         }
 
@@ -1023,8 +1020,8 @@ public static class AbilityController
 
         // The Bucket entry must exist in AbilityCollection and must be a BucketAbility, otherwise
         // this dereferences null.
-        var drillAbility = (AbilityCollection[AbilityType.Bucket] as BucketAbility);
-        drillAbility.CurrentBucketState = bucketState;
+        var bucketAbility = (AbilityCollection[AbilityType.Bucket] as BucketAbility);
+        bucketAbility.CurrentBucketState = bucketState;
 
         //=========
         // The following if statement is for the players that are caught in the ender ability freeze bug.  Their abilities have all been reset
