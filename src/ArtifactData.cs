@@ -48,7 +48,7 @@ public class ArtifactData
     Dictionary<SkillType, int> m_skillBoostDict = new Dictionary<SkillType, int>();
     List<ArtifactController.ArtifactBoostData<SkillType>> m_skillBoostList = new List<ArtifactController.ArtifactBoostData<SkillType>>();
     Dictionary<AbilityType, int> m_abilityBoostDict = new Dictionary<AbilityType, int>();
-    List<ArtifactController.ArtifactBoostData<AbilityType>> m_abiltyBoostList = new List<ArtifactController.ArtifactBoostData<AbilityType>>();
+    List<ArtifactController.ArtifactBoostData<AbilityType>> m_abilityBoostList = new List<ArtifactController.ArtifactBoostData<AbilityType>>();
     Dictionary<Stat, int> m_statBoostDict = new Dictionary<Stat, int>();
     List<ArtifactController.ArtifactBoostData<Stat>> m_statBoostList = new List<ArtifactController.ArtifactBoostData<Stat>>();
     public Dictionary<SkillType, int> skillBoostDict
@@ -79,7 +79,7 @@ public class ArtifactData
     {
         get
         {
-            return m_abiltyBoostList;
+            return m_abilityBoostList;
         }
     }
 
@@ -135,7 +135,7 @@ public class ArtifactData
     {
         // A reroll moves the artifact onto the current roll version, so it uses RollV3_1 from here
         // on.
-        creationVersion = 2;
+        creationVersion = CURR_CREATION_VERSION;
         // A fresh seed is drawn, so the old icon, name and boosts are replaced entirely.
         RollArtifactStats(UnityEngine.Random.Range(0, int.MaxValue));
         ArtifactController.instance.RefreshAffectedStats();
@@ -168,8 +168,6 @@ public class ArtifactData
     /// </summary>
     public void RollArtifactStats(int seed)
     {
-        int version = creationVersion;
-
         m_randomGen = new System.Random(seed);
 
         randomSeedValue = seed;
@@ -177,12 +175,12 @@ public class ArtifactData
         // Icon and name are picked here and again inside RollV3 and RollV3_1 from a freshly seeded
         // generator; both picks take the generator's first value from the same seed, so they
         // agree.
-        int dIndex = m_randomGen.Next(0, ArtifactController.instance.artifactDisplayData.Length);
-        artifactIcon = ArtifactController.instance.artifactDisplayData[dIndex].icon;
-        artifactName = I2.Loc.ScriptLocalization.Get(TAB_ARTIFACT + ArtifactController.instance.artifactDisplayData[dIndex].localizeNameKey);
+        int displayIndex = m_randomGen.Next(0, ArtifactController.instance.artifactDisplayData.Length);
+        artifactIcon = ArtifactController.instance.artifactDisplayData[displayIndex].icon;
+        artifactName = I2.Loc.ScriptLocalization.Get(TAB_ARTIFACT + ArtifactController.instance.artifactDisplayData[displayIndex].localizeNameKey);
         
         // Unknown versions fall back to RollV3.
-        switch(version)
+        switch(creationVersion)
         {
         case 1:
             RollV3(seed);
@@ -205,7 +203,7 @@ public class ArtifactData
         m_abilityBoostDict.Clear();
 
         m_statBoostList.Clear();
-        m_abiltyBoostList.Clear();
+        m_abilityBoostList.Clear();
         var abilityBoostData = new ArtifactController.ArtifactBoostData<AbilityType>();
         abilityBoostData.boostType = AbilityType.Drill;
         abilityBoostData.amount = 200;
@@ -222,9 +220,9 @@ public class ArtifactData
 
         randomSeedValue = seed;
 
-        int dIndex = m_randomGen.Next(0, ArtifactController.instance.artifactDisplayData.Length);
-        artifactIcon = ArtifactController.instance.artifactDisplayData[dIndex].icon;
-        artifactName = I2.Loc.ScriptLocalization.Get(TAB_ARTIFACT + ArtifactController.instance.artifactDisplayData[dIndex].localizeNameKey);
+        int displayIndex = m_randomGen.Next(0, ArtifactController.instance.artifactDisplayData.Length);
+        artifactIcon = ArtifactController.instance.artifactDisplayData[displayIndex].icon;
+        artifactName = I2.Loc.ScriptLocalization.Get(TAB_ARTIFACT + ArtifactController.instance.artifactDisplayData[displayIndex].localizeNameKey);
 
         m_skillBoostDict.Clear();
         m_skillBoostList.Clear();
@@ -233,7 +231,7 @@ public class ArtifactData
         m_abilityBoostDict.Clear();
 
         m_statBoostList.Clear();
-        m_abiltyBoostList.Clear();
+        m_abilityBoostList.Clear();
 
 
         int powerLevelToRollThrough = basePowerLevel;
@@ -243,8 +241,7 @@ public class ArtifactData
         System.Random rollRandomStatAbility = new System.Random(m_randomGen.Next(0, int.MaxValue));
         while (powerLevelToRollThrough > 0)
         {
-            int randomStuff = rollRandomStatAbility.Next(0, 2);
-            switch(randomStuff)
+            switch(rollRandomStatAbility.Next(0, 2))
             {
                 case 0:
                     RollAbilityV3();
@@ -269,9 +266,9 @@ public class ArtifactData
 
         randomSeedValue = seed;
 
-        int dIndex = m_randomGen.Next(0, ArtifactController.instance.artifactDisplayData.Length);
-        artifactIcon = ArtifactController.instance.artifactDisplayData[dIndex].icon;
-        artifactName = I2.Loc.ScriptLocalization.Get(TAB_ARTIFACT + ArtifactController.instance.artifactDisplayData[dIndex].localizeNameKey);
+        int displayIndex = m_randomGen.Next(0, ArtifactController.instance.artifactDisplayData.Length);
+        artifactIcon = ArtifactController.instance.artifactDisplayData[displayIndex].icon;
+        artifactName = I2.Loc.ScriptLocalization.Get(TAB_ARTIFACT + ArtifactController.instance.artifactDisplayData[displayIndex].localizeNameKey);
 
         m_skillBoostDict.Clear();
         m_skillBoostList.Clear();
@@ -280,7 +277,7 @@ public class ArtifactData
         m_abilityBoostDict.Clear();
 
         m_statBoostList.Clear();
-        m_abiltyBoostList.Clear();
+        m_abilityBoostList.Clear();
 
 
         int powerLevelToRollThrough = basePowerLevel;
@@ -289,8 +286,7 @@ public class ArtifactData
         System.Random rollRandomStatAbility = new System.Random(m_randomGen.Next(0, int.MaxValue));
         while (powerLevelToRollThrough > 0)
         {
-            int randomStuff = rollRandomStatAbility.Next(0, 2);
-            switch(randomStuff)
+            switch(rollRandomStatAbility.Next(0, 2))
             {
                 case 0:
                     RollAbilityV3_1(rollNum);
@@ -317,9 +313,9 @@ public class ArtifactData
             var boostData = new ArtifactController.ArtifactBoostData<AbilityType>();
             boostData.boostType = v.Key;
             boostData.amount = v.Value;
-            m_abiltyBoostList.Add(boostData);
+            m_abilityBoostList.Add(boostData);
         }
-        m_abiltyBoostList.Sort((x, y) =>
+        m_abilityBoostList.Sort((x, y) =>
         {
             // This comparer never returns 0, so equal amounts end in no fixed order.
             return (x.amount > y.amount) ? -1 : 1;
@@ -436,35 +432,34 @@ public class ArtifactData
 
         // This first draw only sets a fallback, used if the cumulative loop never matches, and it
         // still advances the generator.
-        SkillType stype = (SkillType)m_randomGen.Next(0, skillArrayLength);
+        SkillType skillType = (SkillType)m_randomGen.Next(0, skillArrayLength);
         // Example: weights 3 and 5 give a total of 8 and a draw in 0 to 7; draws 0 to 3 pick the
         // first skill and 4 to 7 the second, since the test is <= rather than <.
-        int finalNum = m_randomGen.Next(0, totalWeight);
-        int cummulative = 0;
+        int weightRoll = m_randomGen.Next(0, totalWeight);
+        int cumulative = 0;
         for (int i = 0; i < skillArray.Count; i++)
         {
 
-            cummulative += GetSkillWeightV3(skillArray[i]);
-            if (finalNum <= cummulative)
+            cumulative += GetSkillWeightV3(skillArray[i]);
+            if (weightRoll <= cumulative)
             {
-                stype = skillArray[i];
+                skillType = skillArray[i];
                 break;
             }
         }
         // Redraws uniformly, with no weights, until the skill is boostable; if no skill in the
         // list is boostable this never ends.
-        while (!SkillController.IsSkillBoostable(stype))
+        while (!SkillController.IsSkillBoostable(skillType))
         {
-            stype = skillArray[m_randomGen.Next(0, skillArrayLength)];
+            skillType = skillArray[m_randomGen.Next(0, skillArrayLength)];
         }
-        if (!m_skillBoostDict.ContainsKey(stype))
+        if (!m_skillBoostDict.ContainsKey(skillType))
         {
-            m_skillBoostDict.Add(stype, 1);
+            m_skillBoostDict.Add(skillType, 1);
         }
         else
         {
-            int tempVal = m_skillBoostDict[stype];
-            m_skillBoostDict[stype] = tempVal + 1;
+            m_skillBoostDict[skillType]++;
         }
     }
     int GetSkillWeightV3(SkillType skillType)
@@ -481,74 +476,70 @@ public class ArtifactData
     void RollAbilityV3()
     {
         var abilities = ArtifactRollConstants.abilityV3;
-        var possibleAbilites = new List<AbilityType>(abilities);
+        var possibleAbilities = new List<AbilityType>(abilities);
         if (basePowerLevel < POWER_LEVEL_COMMON)
         {
-            abilities = possibleAbilites.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] == Rarity.Common).ToArray();
+            abilities = possibleAbilities.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] == Rarity.Common).ToArray();
         }
         else if (basePowerLevel < POWER_LEVEL_UNCOMMON)
         {
-            abilities = possibleAbilites.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] <= Rarity.Common).ToArray();
+            abilities = possibleAbilities.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] <= Rarity.Common).ToArray();
         }
         else if (basePowerLevel < POWER_LEVEL_RARE)
         {
-            abilities = possibleAbilites.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] <= Rarity.Rare).ToArray();
+            abilities = possibleAbilities.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] <= Rarity.Rare).ToArray();
         }
         var abilitiesLength = abilities.Length;
-        AbilityType atype = abilities[m_randomGen.Next(0, abilitiesLength)];
+        AbilityType abilityType = abilities[m_randomGen.Next(0, abilitiesLength)];
         int counter = 0;
         // Up to 25 redraws for an ability present in AbilityCollection; after that the last draw
         // is kept even if it is absent.
-        while (!AbilityController.AbilityCollection.ContainsKey(atype) && counter < 25)
+        while (!AbilityController.AbilityCollection.ContainsKey(abilityType) && counter < 25)
         {
-            atype = abilities[m_randomGen.Next(0, abilitiesLength)];
+            abilityType = abilities[m_randomGen.Next(0, abilitiesLength)];
             counter++;
         }
-        if (!m_abilityBoostDict.ContainsKey(atype))
+        if (!m_abilityBoostDict.ContainsKey(abilityType))
         {
-            m_abilityBoostDict.Add(atype, 1);
+            m_abilityBoostDict.Add(abilityType, 1);
         }
         else
         {
-            int tempVal;
-            tempVal = m_abilityBoostDict[atype];
-            m_abilityBoostDict[atype] = ++tempVal;
+            m_abilityBoostDict[abilityType]++;
         }
     }
 
     void RollAbilityV3_1(int rollNum)
     {
         var abilities = ArtifactRollConstants.abilityV3;
-        var possibleAbilites = new List<AbilityType>(abilities);
+        var possibleAbilities = new List<AbilityType>(abilities);
         if (rollNum < POWER_LEVEL_COMMON)
         {
-            abilities = possibleAbilites.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] == Rarity.Common).ToArray();
+            abilities = possibleAbilities.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] == Rarity.Common).ToArray();
         }
         else if (rollNum < POWER_LEVEL_UNCOMMON)
         {
-            abilities = possibleAbilites.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] <= Rarity.Common).ToArray();
+            abilities = possibleAbilities.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] <= Rarity.Common).ToArray();
         }
         else if (rollNum < POWER_LEVEL_RARE)
         {
-            abilities = possibleAbilites.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] <= Rarity.Rare).ToArray();
+            abilities = possibleAbilities.Where((t) => ArtifactRollConstants.abilityV3Rarity.ContainsKey(t) && ArtifactRollConstants.abilityV3Rarity[t] <= Rarity.Rare).ToArray();
         }
         var abilitiesLength = abilities.Length;
-        AbilityType atype = abilities[m_randomGen.Next(0, abilitiesLength)];
+        AbilityType abilityType = abilities[m_randomGen.Next(0, abilitiesLength)];
         int counter = 0;
-        while (!AbilityController.AbilityCollection.ContainsKey(atype) && counter < 25)
+        while (!AbilityController.AbilityCollection.ContainsKey(abilityType) && counter < 25)
         {
-            atype = abilities[m_randomGen.Next(0, abilitiesLength)];
+            abilityType = abilities[m_randomGen.Next(0, abilitiesLength)];
             counter++;
         }
-        if (!m_abilityBoostDict.ContainsKey(atype))
+        if (!m_abilityBoostDict.ContainsKey(abilityType))
         {
-            m_abilityBoostDict.Add(atype, 1);
+            m_abilityBoostDict.Add(abilityType, 1);
         }
         else
         {
-            int tempVal;
-            tempVal = m_abilityBoostDict[atype];
-            m_abilityBoostDict[atype] = ++tempVal;
+            m_abilityBoostDict[abilityType]++;
         }
     }
 
@@ -558,17 +549,15 @@ public class ArtifactData
     void RollStat()
     {
         int enumLength = Enum.GetValues(typeof(Stat)).Length;
-        Stat stype = (Stat)m_randomGen.Next(0, enumLength);
+        Stat statType = (Stat)m_randomGen.Next(0, enumLength);
 
-        if (!m_statBoostDict.ContainsKey(stype))
+        if (!m_statBoostDict.ContainsKey(statType))
         {
-            m_statBoostDict.Add(stype, 1);
+            m_statBoostDict.Add(statType, 1);
         }
         else
         {
-            int tempVal;
-            tempVal = m_statBoostDict[stype];
-            m_statBoostDict[stype] = ++tempVal;
+            m_statBoostDict[statType]++;
         }
     }
 
