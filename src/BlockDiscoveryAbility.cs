@@ -109,8 +109,8 @@ public class BlockDiscoveryAbility : Ability
 
 	private void RollRandomBlockChoices()
 	{
-		int iRng;
-		int MaximumIndex = 0;
+		int weightRoll;
+		int totalWeight = 0;
 		// Reset before the level lookup, so a level without an AdditionalBlock entry yields 0
 		// extra blocks.
 		additionalBlocks = 0;
@@ -121,48 +121,48 @@ public class BlockDiscoveryAbility : Ability
 
 		foreach (Dictionary<BlockIndex,Block> BlockLevelPool in GameBalance.gameBalance.BiomeDef.Values)
 		{
-			foreach (Block blk in BlockLevelPool.Values)
+			foreach (Block block in BlockLevelPool.Values)
 			{
 				// Runic blocks are never offered.
-				if (blk.BlockType.Equals(BlockIndex.Runic))
+				if (block.BlockType.Equals(BlockIndex.Runic))
 					continue;
 
 				// The same type can appear in several biomes. Only its first occurrence is kept,
 				// so its weight is counted once.
-				if (!BlockCollection.ContainsKey(blk.BlockType))
+				if (!BlockCollection.ContainsKey(block.BlockType))
 				{
-					BlockCollection.Add(blk.BlockType, blk);
-					MaximumIndex += blk.BlockCurrentWeight;
+					BlockCollection.Add(block.BlockType, block);
+					totalWeight += block.BlockCurrentWeight;
 				}
 			}
 		}
 
 		for(int i = 0; i < 3; i++)
 		{
-			// The upper bound is exclusive, so iRng ranges from 0 to MaximumIndex minus 1,
+			// The upper bound is exclusive, so weightRoll ranges from 0 to totalWeight minus 1,
 			// matching the summed weights.
-			iRng = ResourceManager.rand.Next(0, MaximumIndex);
+			weightRoll = ResourceManager.rand.Next(0, totalWeight);
 
 			// Walks cumulative weights. For example, with weights 5, 3 and 2 (total 10), a roll of
 			// 6 skips the first block (6 minus 5 leaves 1) and picks the second, since 1 is below
 			// 3.
-			foreach (Block blockBlk in BlockCollection.Values)
+			foreach (Block block in BlockCollection.Values)
 			{
-				if (iRng < blockBlk.BlockCurrentWeight)
+				if (weightRoll < block.BlockCurrentWeight)
 				{
-					chosenBlock = blockBlk;
-					RandomChosenBlocks.Add(blockBlk.BlockType);
-					blockBlk.UpdateStats();
+					chosenBlock = block;
+					RandomChosenBlocks.Add(block.BlockType);
+					block.UpdateStats();
 					break;
 				}
 
-				iRng -= blockBlk.BlockCurrentWeight;
+				weightRoll -= block.BlockCurrentWeight;
 			}
 			
 			// Removing the pick and its weight from the pool keeps the three choices distinct. The
 			// next roll then covers only the remaining weight.
 			BlockCollection.Remove(chosenBlock.BlockType);
-			MaximumIndex -= chosenBlock.BlockCurrentWeight;
+			totalWeight -= chosenBlock.BlockCurrentWeight;
 		}
         int currLevel = GetClampedLevel();
         foreach (var item in AbilityLevelCollection[currLevel].AbilityStat)

@@ -102,8 +102,8 @@ public class BlockRandomizerAbility : Ability
 
 	private void RollRandomBlock()
 	{
-		int iRng;
-		int MaximumIndex = 0;
+		int weightRoll;
+		int totalWeight = 0;
 
         BlockCollection.Clear();
 		// Reset first, so a level without an AdditionalBlock entry gives 0 extra blocks.
@@ -118,38 +118,38 @@ public class BlockRandomizerAbility : Ability
 
 		foreach (Dictionary<BlockIndex,Block> BlockLevelPool in GameBalance.gameBalance.BiomeDef.Values)
 		{
-			foreach (Block blk in BlockLevelPool.Values)
+			foreach (Block block in BlockLevelPool.Values)
 			{
 				// Runic blocks are excluded from the roll.
-				if (blk.BlockType.Equals(BlockIndex.Runic))
+				if (block.BlockType.Equals(BlockIndex.Runic))
 					continue;
 
 				// A type present in several biomes is counted once, using its first occurrence's
 				// weight.
-				if (!BlockCollection.ContainsKey(blk.BlockType))
+				if (!BlockCollection.ContainsKey(block.BlockType))
 				{
-					BlockCollection.Add(blk.BlockType, blk);
-					MaximumIndex += blk.BlockCurrentWeight;
+					BlockCollection.Add(block.BlockType, block);
+					totalWeight += block.BlockCurrentWeight;
 				}
 			}
 		}
 
-		// The exclusive upper bound keeps iRng below the total weight, so the walk below lands
+		// The exclusive upper bound keeps weightRoll below the total weight, so the walk below lands
 		// inside some block's range.
-		iRng = ResourceManager.rand.Next(0, MaximumIndex);
+		weightRoll = ResourceManager.rand.Next(0, totalWeight);
 
 		// Cumulative-weight walk. For example, with weights 4 and 6, a roll of 4 passes the first
 		// block (4 is not below 4), leaves 0, and picks the second.
-		foreach (Block blockBlk in BlockCollection.Values)
+		foreach (Block block in BlockCollection.Values)
 		{
-			if (iRng < blockBlk.BlockCurrentWeight)
+			if (weightRoll < block.BlockCurrentWeight)
             {
-                blockBlk.UpdateStats();
-                StartEffectForBlock(blockBlk.BlockType);
+                block.UpdateStats();
+                StartEffectForBlock(block.BlockType);
 				break;
             }
 
-			iRng -= blockBlk.BlockCurrentWeight;
+			weightRoll -= block.BlockCurrentWeight;
 		}
 	}
 
