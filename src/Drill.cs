@@ -4,8 +4,7 @@ using System.Collections.Generic;
 public class Drill : Ability 
 {
 	/// <summary>
-	/// Serves as the max level and the key of the level-10 entry. It also supplies the level-4
-	/// upgrade cost of 10, so changing it changes that cost too.
+	/// Serves as the max level and the key of the level-10 entry.
 	/// </summary>
 	private const int DRILL_MAX_LEVEL = 10;
 	public Drill(int baseCoolDownValue): base(baseCoolDownValue) 
@@ -55,7 +54,7 @@ public class Drill : Ability
 					{
 						{AbilityStatType.Duration, 30}
 					},
-					AmountToUpgrade = DRILL_MAX_LEVEL
+					AmountToUpgrade = 10
 				}
 			},
 			{5, new AbilityLevelStruct()

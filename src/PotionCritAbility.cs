@@ -9,8 +9,8 @@ using UnityEngine;
 public class PotionCritAbility : Ability {
 
     /// <summary>
-    /// Used both as the max level passed to SetMaxLevel and as a table key and cost, so changing it
-    /// also moves the level-10 row and the level-4 upgrade cost.
+    /// Used both as the max level passed to SetMaxLevel and as a table key, so changing it also
+    /// moves the level-10 row.
     /// </summary>
     const int POTION_MAX_LEVEL = 10;
 
@@ -56,7 +56,7 @@ public class PotionCritAbility : Ability {
                     {4,new AbilityLevelStruct()
                         {
                             AbilityStat = new Dictionary<AbilityStatType, float>(){{AbilityStatType.CritPercent,20}},
-                            AmountToUpgrade = POTION_MAX_LEVEL,
+                            AmountToUpgrade = 10,
                         }
                         
                     },

@@ -9,9 +9,6 @@ using UnityEngine;
 public class TNTAbility : Ability {
 
     List<GameObject> TNTBlocks;
-    /// <summary>
-    /// Doubles as the level-4 upgrade cost in the table, so changing it changes that price.
-    /// </summary>
     const int TNT_MAX_LEVEL = 10;
 
     int TotalTNTToThrow;
@@ -60,7 +57,7 @@ public class TNTAbility : Ability {
                     {4,new AbilityLevelStruct()
                         {
                             AbilityStat = new Dictionary<AbilityStatType, float>(){{AbilityStatType.TNTThrow,7}},
-                            AmountToUpgrade = TNT_MAX_LEVEL,
+                            AmountToUpgrade = 10,
                         }
                         
                     },
