@@ -238,11 +238,11 @@ public class TNTAbility : Ability {
 
         // Negative when fewer blocks are needed than held; then nothing is created and the extras
         // stay unused.
-        int InstantiationcCount = TotalTNTToThrow - ActiveTNTObjects;
+        int InstantiationCount = TotalTNTToThrow - ActiveTNTObjects;
 
-        if (InstantiationcCount > 0) {
+        if (InstantiationCount > 0) {
 
-            for (int Total = 0; Total < InstantiationcCount; Total++) {
+            for (int i = 0; i < InstantiationCount; i++) {
                 TNTBlocks.Add(Object.Instantiate(Resources.Load("Abilities/TNT/TNT")) as GameObject);
             }
 
@@ -258,11 +258,11 @@ public class TNTAbility : Ability {
         // Waits a frame end so newly instantiated blocks are set up before being activated.
         yield return new WaitForEndOfFrame();
 
-        for (int Count = 0; Count < TotalTNTToThrow; Count++) {
+        for (int i = 0; i < TotalTNTToThrow; i++) {
 
             // Reused blocks are assumed inactive here; SetActive on an already active block does
             // not fire OnEnable again.
-            TNTBlocks[Count].SetActive(true);
+            TNTBlocks[i].SetActive(true);
 
             // Throws are spaced THROW_TIME apart, e.g. 7 blocks take about 1.75 s.
             yield return new WaitForSeconds(THROW_TIME);
