@@ -244,7 +244,7 @@ public class StatusEffectStrengthAbility : Ability {
                 StatusEffectForAbility = StatusEffectForAbilityInstance.GetComponent<StatusEffect>();
             }
 
-            float CurrentExistingEffect = GetStatusEffectForStat(AbilityStatType.StatusEffectAdder);
+            float StatusEffectAdder = GetStatusEffectForStat(AbilityStatType.StatusEffectAdder);
 
             // Effect lasts twice the cooldown, so it is still active when the next use is ready
             // and can stack.
@@ -255,7 +255,7 @@ public class StatusEffectStrengthAbility : Ability {
 
                 // Stacks onto the current value and clamps to the level cap, e.g. level 1 with
                 // adder 1 and cap 3 goes 1, 2, 3, 3.
-                StatusEffectForAbility.StatIncrementValue = Mathf.Clamp((CurrentExistingEffect + StatusEffectForAbility.StatIncrementValue), 0, GetStatusEffectForStat(AbilityStatType.MaxStatusEffectAdder));
+                StatusEffectForAbility.StatIncrementValue = Mathf.Clamp((StatusEffectAdder + StatusEffectForAbility.StatIncrementValue), 0, GetStatusEffectForStat(AbilityStatType.MaxStatusEffectAdder));
 
                 // Refresh reapplies the new value and restarts the timer; a new instance applies
                 // its value in Start instead.
@@ -264,7 +264,7 @@ public class StatusEffectStrengthAbility : Ability {
             }
 
             else {
-                StatusEffectForAbility.StatIncrementValue = Mathf.Clamp((CurrentExistingEffect), 0, GetStatusEffectForStat(AbilityStatType.MaxStatusEffectAdder));
+                StatusEffectForAbility.StatIncrementValue = Mathf.Clamp((StatusEffectAdder), 0, GetStatusEffectForStat(AbilityStatType.MaxStatusEffectAdder));
             }
         }
 
