@@ -166,18 +166,18 @@ public class BuffAbility : Ability
 	/// </summary>
 	private void SetBuffParticleEffect(int abilityIndex)
 	{
-		bool isActive = AbilityController.NextAbilityBuffedLevel > 0 ? true : false;
+		bool isActive = AbilityController.NextAbilityBuffedLevel > 0;
 		
 		UIAbilityButton[] abilityButtons = UIAbilityScreen.Instance.abilitybuttons;
 		
-		foreach(UIAbilityButton ability in abilityButtons)
+		foreach(UIAbilityButton abilityButton in abilityButtons)
 		{
-			if (AbilityController.AbilitiesEquipped[ability.abilityIndex] != null && AbilityController.AbilitiesEquipped[ability.abilityIndex].IsUnlocked())
+			if (AbilityController.AbilitiesEquipped[abilityButton.abilityIndex] != null && AbilityController.AbilitiesEquipped[abilityButton.abilityIndex].IsUnlocked())
 			{
 				// Particle effects are skipped at the lowest graphics quality setting.
 				if (GameData.gfxQualitySetting > 0)
 				{
-					ability.BuffParticleEffect.SetActive(isActive);
+					abilityButton.BuffParticleEffect.SetActive(isActive);
 				}
 			}
 		}

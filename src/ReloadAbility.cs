@@ -224,11 +224,11 @@ public class ReloadAbility : Ability {
 
                 // Button captured in a local so the delayed callback hides the particle effect on
                 // the button it was shown on.
-                var cache = buttonsEquipped[i];
+                var reloadedButton = buttonsEquipped[i];
 
                 GameLogic.Instance.StartCoroutineWithDelay(() => {
 
-                    cache.ReloadParticleEffect.SetActive(false);
+                    reloadedButton.ReloadParticleEffect.SetActive(false);
 
                 }, 5f);
             }
