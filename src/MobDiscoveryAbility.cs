@@ -53,7 +53,7 @@ public class MobDiscoveryAbility : Ability
     /// </summary>
     private void RollRandomMob()
     {
-        int random;
+        int weightRoll;
         int totalWeight = 0;
         int quantity    = 0;
 
@@ -73,16 +73,16 @@ public class MobDiscoveryAbility : Ability
             luckyMob = null;
             // Next's upper bound is exclusive, so the roll is in [0, totalWeight) and always falls
             // inside one creature's band while weights are positive.
-            random = ResourceManager.rand.Next(0, totalWeight);
+            weightRoll = ResourceManager.rand.Next(0, totalWeight);
             foreach (var mob in currentMobsList)
             {
-                if (random < mob.CurrentMobWeight)
+                if (weightRoll < mob.CurrentMobWeight)
                 {
                     luckyMob = mob;
                     mobsPool.Add(mob.MobType);
                     break;
                 }
-                random -= mob.CurrentMobWeight;
+                weightRoll -= mob.CurrentMobWeight;
             }
 
             // Removing the pick and its weight keeps later picks distinct and the roll range

@@ -66,13 +66,13 @@ public class PotionEmpty : MonoBehaviour
         potionRigidBody.AddForce(new Vector3(xForce, yForce, zForce));
     }
 
-    private void OnTriggerEnter(Collider colider)
+    private void OnTriggerEnter(Collider other)
     {
         if (hasBroken)
             return;
 
         // Floor contact breaks the bottle once; afterwards all triggers are ignored.
-        if (colider.name == "Quad_Floor")
+        if (other.name == "Quad_Floor")
         {
             hasBroken = true;
             AudioManager.Play(GlassBreakSound, 0);
@@ -81,9 +81,9 @@ public class PotionEmpty : MonoBehaviour
 
         // Same-named collider twice in a row plays no sound, and nothing plays while the lockout
         // is active.
-        if (colliderName != colider.name && !AudioBreakThreshold)
+        if (colliderName != other.name && !AudioBreakThreshold)
         {
-            colliderName = colider.name;
+            colliderName = other.name;
             hasHit = true;
             AudioManager.Play(GlassHitSound, 0);
             AudioBreakThreshold = true;

@@ -25,14 +25,14 @@ public class psSparkle : MonoBehaviour {
         // does.
         if (GameData.loadSucceeded && BlockLevelManager.BlockDataDict[BiomeController.CurrentBiome.currentBlock.BlockType].isRareBlock)
         {
-            BlockScriptableObject b = BlockLevelManager.Instance.GetBlockResource(BiomeController.CurrentBiome.currentBlock.BlockType);
-            if(b.SparkleColors != null && b.SparkleColors.Length == 5)
+            BlockScriptableObject blockResource = BlockLevelManager.Instance.GetBlockResource(BiomeController.CurrentBiome.currentBlock.BlockType);
+            if(blockResource.SparkleColors != null && blockResource.SparkleColors.Length == 5)
             {
                 // The sound plays on every refresh that lands on a qualifying rare block.
                 AudioManager.Play(discoverGem, 0f);
                 pRenderer.enabled = true;
                 pEmitter.emit = true;
-                pAnimator.colorAnimation = b.SparkleColors;
+                pAnimator.colorAnimation = blockResource.SparkleColors;
             }
             else
             {
