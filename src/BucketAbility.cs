@@ -205,7 +205,6 @@ public class BucketAbility : Ability
 	/// </summary>
 	public override bool ActivateAbility()
 	{
-		bool success = true;
 		int blocksToAdd = 1; //Obsidian/diluted waste/nuclear waste always start with 1.
 		// Base of 1 plus the level's extra blocks. At level 3 that is 1 + 5 = 6 blocks. Level 1
 		// has no AdditionalBucketBlock entry, so it yields 1 if the lookup returns 0.

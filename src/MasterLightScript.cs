@@ -133,7 +133,7 @@ public class MasterLightScript : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 			// Advancing by frame time makes the fade last about one second whatever the frame
 			// rate; the last step can stop short of endIntensity.
-			t += Time.deltaTime / 1.0f;
+			t += Time.deltaTime;
 		}
 	}
 

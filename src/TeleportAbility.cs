@@ -233,7 +233,7 @@ public class TeleportAbility : Ability
         {
             InterruptedAbility = false;
 
-            GameObject TeleportEffectObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Abilities/TeleportEffect") as GameObject) as GameObject;
+            GameObject TeleportEffectObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Abilities/TeleportEffect") as GameObject);
             TeleportEffectObject.GetComponent<TeleportEffect>().CallBack = StartEffect;
             // The effect object is destroyed after 5 seconds whether or not its callback has run.
             UnityEngine.Object.Destroy(TeleportEffectObject, 5);
