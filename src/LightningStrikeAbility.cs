@@ -11,7 +11,7 @@ public class LightningStrikeAbility : Ability
     public LightningStrikeAbility(int baseCoolDownDuration) : base(baseCoolDownDuration)
     {
         CurrentAbility          = AbilityType.LightningStrike;
-        AbilityIcon             = Resources.Load<Sprite>("Textures/Abilities/icons/Anvil");
+        AbilityIcon             = Resources.Load<Sprite>(AbilityIconPathPrefix + "Anvil");
         Duration                = 0.25f;
         BaseDuration = 0.25f;
         Rarity                  = Rarity.Epic;

@@ -49,7 +49,7 @@ public class ParticleSystemManager : MonoBehaviour
             BiomeController.CurrentBiome.biomeLocation != Biomes.Ocean &&
             BiomeController.CurrentBiome.biomeLocation != Biomes.Mars)
         {
-            GameData.CurrentBiomeGravity = 9.8f;
+            GameData.CurrentBiomeGravity = GameData.GRAVITY_CONSTANT;
         }
 
         GameData.UpdateGravity();
