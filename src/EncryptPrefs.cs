@@ -598,40 +598,40 @@ public class EncryptPrefs
 
     private string EncryptSalt()
     {
-        string str = string.Join(",", new List<int>(this.activeBlockInventory).Select(i => i.ToString()).ToArray());
-        string str2 = string.Join(",", new List<bool>(this.achievementsEarned).Select(i => i.ToString()).ToArray());
-        string str3 = string.Join(",", new List<int>(this.totalBlockInventory).Select(i => i.ToString()).ToArray());
-        string str4 = string.Join(",", new List<bool>(this.GachievementsEarned).Select(i => i.ToString()).ToArray());
-        string str5 = string.Join(",", new List<bool>(this.biomesUnlocked).Select(i => i.ToString()).ToArray());
-        string str6 = string.Join(",", new List<int>(this.biomeItems).Select(i => i.ToString()).ToArray());
-        string str7 = string.Join(",", new List<bool>(this.pickAxesUnlocked).Select(i => i.ToString()).ToArray());
-        string str8 = string.Join(",", new List<int>(this.pickaxeLevels).Select(i => i.ToString()).ToArray());
-        string str9 = string.Join(",", new List<int>(this.ppsEquipmentLevels).Select(i => i.ToString()).ToArray());
-        string str10 = string.Join(",", new List<int>(this.ppsCompanionLevels).Select(i => i.ToString()).ToArray());
-        string str11 = string.Join(",", new List<int>(this.seasonalItemLevels).Select(i => i.ToString()).ToArray());
-        string str12 = string.Join(",", new List<bool>(this.chestTreasures).Select(i => i.ToString()).ToArray());
-        string str13 = string.Join(",", new List<bool>(this.seasonalTreasures).Select(i => i.ToString()).ToArray());
-        string str14 = string.Join(",", new List<bool>(this.easterUIEggsCollected).Select(i => i.ToString()).ToArray());
-        string str15 = string.Empty;
-        string str16 = string.Empty;
-        string str17 = string.Empty;
+        string activeBlockInventoryString = string.Join(",", new List<int>(this.activeBlockInventory).Select(i => i.ToString()).ToArray());
+        string achievementsEarnedString = string.Join(",", new List<bool>(this.achievementsEarned).Select(i => i.ToString()).ToArray());
+        string totalBlockInventoryString = string.Join(",", new List<int>(this.totalBlockInventory).Select(i => i.ToString()).ToArray());
+        string gAchievementsEarnedString = string.Join(",", new List<bool>(this.GachievementsEarned).Select(i => i.ToString()).ToArray());
+        string biomesUnlockedString = string.Join(",", new List<bool>(this.biomesUnlocked).Select(i => i.ToString()).ToArray());
+        string biomeItemsString = string.Join(",", new List<int>(this.biomeItems).Select(i => i.ToString()).ToArray());
+        string pickAxesUnlockedString = string.Join(",", new List<bool>(this.pickAxesUnlocked).Select(i => i.ToString()).ToArray());
+        string pickaxeLevelsString = string.Join(",", new List<int>(this.pickaxeLevels).Select(i => i.ToString()).ToArray());
+        string ppsEquipmentLevelsString = string.Join(",", new List<int>(this.ppsEquipmentLevels).Select(i => i.ToString()).ToArray());
+        string ppsCompanionLevelsString = string.Join(",", new List<int>(this.ppsCompanionLevels).Select(i => i.ToString()).ToArray());
+        string seasonalItemLevelsString = string.Join(",", new List<int>(this.seasonalItemLevels).Select(i => i.ToString()).ToArray());
+        string chestTreasuresString = string.Join(",", new List<bool>(this.chestTreasures).Select(i => i.ToString()).ToArray());
+        string seasonalTreasuresString = string.Join(",", new List<bool>(this.seasonalTreasures).Select(i => i.ToString()).ToArray());
+        string easterUIEggsCollectedString = string.Join(",", new List<bool>(this.easterUIEggsCollected).Select(i => i.ToString()).ToArray());
+        string ppsUnlocksLevelsString = string.Empty;
+        string upgradeItemsUnlockedString = string.Empty;
+        string ppsItemLevelsString = string.Empty;
         if (this.ppsUnlocksLevels != null)
         {
-            str15 = string.Join(",", new List<int>(this.ppsUnlocksLevels).Select(i => i.ToString()).ToArray());
+            ppsUnlocksLevelsString = string.Join(",", new List<int>(this.ppsUnlocksLevels).Select(i => i.ToString()).ToArray());
         }
         if (this.upgradeItemsUnlocked != null)
         {
-            str16 = string.Join(",", new List<bool>(this.upgradeItemsUnlocked).Select(i => i.ToString()).ToArray());
+            upgradeItemsUnlockedString = string.Join(",", new List<bool>(this.upgradeItemsUnlocked).Select(i => i.ToString()).ToArray());
         }
         if (this.ppsItemLevels != null)
         {
-            str17 = string.Join(",", new List<int>(this.ppsItemLevels).Select(i => i.ToString()).ToArray());
+            ppsItemLevelsString = string.Join(",", new List<int>(this.ppsItemLevels).Select(i => i.ToString()).ToArray());
         }
 
         beforeHash = (totalPicks - 122).ToString() + currentPicks.ToString() + salt + pepper + pepper + salt + truePicks.ToString()
-            + activePickaxe.ToString() + str17 + firstLaunch + (picksPS + 42).ToString() + lastSaveTime + totalBlocks.ToString()
-            + lastAdDayOfTheYear.ToString() + str + str2 + lastShareDayOfTheYear.ToString()
-        + str3 + str4 + str5 + randPPSitem.ToString() + platformID.ToString() + str7 + str16 + str15 + randBlockPPSitemIndex.ToString()
+            + activePickaxe.ToString() + ppsItemLevelsString + firstLaunch + (picksPS + 42).ToString() + lastSaveTime + totalBlocks.ToString()
+            + lastAdDayOfTheYear.ToString() + activeBlockInventoryString + achievementsEarnedString + lastShareDayOfTheYear.ToString()
+        + totalBlockInventoryString + gAchievementsEarnedString + biomesUnlockedString + randPPSitem.ToString() + platformID.ToString() + pickAxesUnlockedString + upgradeItemsUnlockedString + ppsUnlocksLevelsString + randBlockPPSitemIndex.ToString()
         + randPPSitemCost.ToString() + totalBlocksBroken.ToString() + chestsOpened.ToString() + glassPicksBroken.ToString()
         + onFireCount.ToString() + creepersExploded.ToString() + currentSMChestCostText + currentSMChestCost.ToString()
         + IsChestPending.ToString() + blockDoublerEnabled.ToString() + FuelMultiplier.ToString() + LighterMultiplier.ToString() + onFireCoolDown.ToString();
@@ -684,7 +684,7 @@ public class EncryptPrefs
                 beforeHash += skillTreePrestige + furnaceBoostTime.ToString() + furnaceQueueTotal.ToString();
                 goto case "2.23";
             case "2.23":
-                beforeHash += str14 + bunnyDefeats.ToString();
+                beforeHash += easterUIEggsCollectedString + bunnyDefeats.ToString();
                 goto case "2.19";
             case "2.22":
                 goto case "2.19";
@@ -710,12 +710,12 @@ public class EncryptPrefs
                 beforeHash += runicSaleOffered.ToString() + runicSaleEnabled.ToString();
                 beforeHash += critHitPotionCounter.ToString() + drillUsageCounter.ToString();
                 beforeHash += tumbleweedKilled + starfishKilled + guardianKilled + asteroidKilled;
-                beforeHash += pendingPicks.ToString() + str8;
-                beforeHash += str9 + str10 + str11 + str12 + str13;
+                beforeHash += pendingPicks.ToString() + pickaxeLevelsString;
+                beforeHash += ppsEquipmentLevelsString + ppsCompanionLevelsString + seasonalItemLevelsString + chestTreasuresString + seasonalTreasuresString;
                 beforeHash += prestigeLevel.ToString() + BlockDoublerLevel.ToString();
                 beforeHash += tntLevel.ToString() + potionLevel.ToString() + enchantLevel.ToString() + drillLevel.ToString();
                 beforeHash += tntCoolDown + potionCoolDown + enchantCoolDown + drillCoolDown;
-                beforeHash += str6 + totalRunicEarned.ToString();
+                beforeHash += biomeItemsString + totalRunicEarned.ToString();
                 beforeHash += runicDust + runicHash + AppVersion;
                 goto case "1.18";
             case "1.18":
@@ -780,9 +780,7 @@ public class EncryptPrefs
     {
         try
         {
-            EncryptPrefs serialized = JsonConvert.DeserializeObject<EncryptPrefs>(jsonSave);
-
-            return serialized;
+            return JsonConvert.DeserializeObject<EncryptPrefs>(jsonSave);
         }
         catch (Exception e)
         {
@@ -821,9 +819,7 @@ public class EncryptPrefs
             using (MemoryStream readStream = new MemoryStream(bytes))
             {
 
-                EncryptPrefs encPref = reader.Deserialize(CreateSafeReader(readStream)) as EncryptPrefs;
-
-                return encPref;
+                return reader.Deserialize(CreateSafeReader(readStream)) as EncryptPrefs;
             }
         }
         catch (Exception e)
