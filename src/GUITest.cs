@@ -141,7 +141,7 @@ public class GUITest : MonoBehaviour
         int totalColumns = 3;
         int totalRows = 6;
         
-        // The array has one slot more than the 3x6 grid. Index 18 (3 * totalRows) is the extra
+        // The array has one slot more than the 3x6 grid. Index 18 (totalColumns * totalRows) is the extra
         // Back/Hide button, placed on its own below the grid.
         buttonLocations = new Rect[totalColumns * totalRows + 1];
         buttonStyles = new GUIStyle[totalColumns * totalRows + 1];
@@ -165,7 +165,7 @@ public class GUITest : MonoBehaviour
             buttonStartX += buttonWidth + buttonMargin;
         }
 
-        buttonLocations[3 * totalRows] = GUIextensions.IsLandscape ? 
+        buttonLocations[totalColumns * totalRows] = GUIextensions.IsLandscape ? 
             new Rect(safeArea.xMax + (Screen.width - safeArea.width) / 2f - buttonWidth / 2f, 
                 Screen.height * 0.8f, 
                 buttonWidth, 
@@ -593,16 +593,16 @@ public class GUITest : MonoBehaviour
     {
     }
 
-    void UnlockBiome(Biomes b)
+    void UnlockBiome(Biomes biome)
     {
         // Plain is never written here, so loops over every Biomes value can pass it without a
         // check.
-        if (b == Biomes.Plain)
+        if (biome == Biomes.Plain)
             return;
 
         // biomesUnlocked is indexed by the enum's integer value. The array must be at least as
         // long as the highest Biomes value.
-        GameData.biomesUnlocked[(int)b] = true;
+        GameData.biomesUnlocked[(int)biome] = true;
     }
 
     IEnumerator takeScreenshot()
@@ -628,11 +628,9 @@ public class GUITest : MonoBehaviour
         yield break;
     }
 
-    void ChestTest(ChestSize sz)
+    void ChestTest(ChestSize size)
     {
-        ChestDrops cd = GameBalance.gameBalance.ChestDef;
-
-        cd.CalculateRolls(sz);
+        GameBalance.gameBalance.ChestDef.CalculateRolls(size);
     }
 
     void DustUnequippedArtifacts()
@@ -769,7 +767,7 @@ public class GUITest : MonoBehaviour
         GameData.RateStatus = RatePopUp.Pending;
         GameData.ratePopUpDayOfYear = 0;
         GameData.rateDisabled = false;
-        GameData.biomesUnlocked[1] = true;
+        GameData.biomesUnlocked[(int)Biomes.Desert] = true;
 
     }
 
@@ -897,8 +895,8 @@ public class GUITest : MonoBehaviour
             // The int form of Random.Range excludes the upper bound, so listId is always a valid
             // index.
             int listId = UnityEngine.Random.Range(0, levelableList.Count);
-            Pickaxe p = levelableList.ElementAt(listId);
-            PickaxeController.UpgradePickaxe(p);
+            Pickaxe pickaxe = levelableList.ElementAt(listId);
+            PickaxeController.UpgradePickaxe(pickaxe);
         }
     }
 
@@ -908,8 +906,8 @@ public class GUITest : MonoBehaviour
         if (dropableList.Count > 0)
         {
             int listId = UnityEngine.Random.Range(0, dropableList.Count);
-            Pickaxe p = dropableList.ElementAt(listId);
-            PickaxeController.UnlockPickaxe(p);
+            Pickaxe pickaxe = dropableList.ElementAt(listId);
+            PickaxeController.UnlockPickaxe(pickaxe);
         }
     }
 
@@ -948,9 +946,9 @@ public class GUITest : MonoBehaviour
         {
             // Clipboard text must be Base64 of UTF-8 JSON for an EncryptPrefs. Any decode or parse
             // failure is swallowed, and the press then does nothing.
-            byte[] data = System.Convert.FromBase64String(GUIUtility.systemCopyBuffer);
-            string data2 = System.Text.Encoding.UTF8.GetString(data);
-            EncryptPrefs encryptPrefs = JsonConvert.DeserializeObject<EncryptPrefs>(data2);
+            byte[] saveBytes = System.Convert.FromBase64String(GUIUtility.systemCopyBuffer);
+            string saveJson = System.Text.Encoding.UTF8.GetString(saveBytes);
+            EncryptPrefs encryptPrefs = JsonConvert.DeserializeObject<EncryptPrefs>(saveJson);
             // Loads the pasted save, then re-authenticates with CustomID "EDITOR" two seconds
             // later, so the UI has finished loading first.
             GameData.CloudLoadEncryptPrefs(encryptPrefs);
@@ -964,9 +962,9 @@ public class GUITest : MonoBehaviour
     {
         try
         {
-            byte[] data = System.Convert.FromBase64String(GUIUtility.systemCopyBuffer);
-            string data2 = System.Text.Encoding.UTF8.GetString(data);
-            EncryptPrefs encryptPrefs = JsonConvert.DeserializeObject<EncryptPrefs>(data2);
+            byte[] saveBytes = System.Convert.FromBase64String(GUIUtility.systemCopyBuffer);
+            string saveJson = System.Text.Encoding.UTF8.GetString(saveBytes);
+            EncryptPrefs encryptPrefs = JsonConvert.DeserializeObject<EncryptPrefs>(saveJson);
             // Passes false so the loaded save keeps the current ID. The other paste path
             // overwrites it with "EDITOR".
             GameData.CloudLoadEncryptPrefs(encryptPrefs, false);
@@ -1002,9 +1000,9 @@ public class GUITest : MonoBehaviour
         {
             // A player with no save on the server has no "saveData" key: nothing to load.
             if (!userResult.Data.ContainsKey("saveData")) return;
-            byte[] data = System.Convert.FromBase64String(userResult.Data["saveData"].Value);
-            string data2 = System.Text.Encoding.UTF8.GetString(data);
-            EncryptPrefs encryptPrefs = JsonConvert.DeserializeObject<EncryptPrefs>(data2);
+            byte[] saveBytes = System.Convert.FromBase64String(userResult.Data["saveData"].Value);
+            string saveJson = System.Text.Encoding.UTF8.GetString(saveBytes);
+            EncryptPrefs encryptPrefs = JsonConvert.DeserializeObject<EncryptPrefs>(saveJson);
             GameData.CloudLoadEncryptPrefs(encryptPrefs, false);
         }, (PlayFabError e) =>
         {
@@ -1109,8 +1107,8 @@ public class GUITest : MonoBehaviour
     {
         // Fixed permission response in JSON, used to exercise the MiniJSON parsing path without a
         // live login.
-        string _data = @"{""data"":[{""permission"":""publish_actions"",""status"":""granted""},{""permission"":""public_profile"",""status"":""granted""},{""permission"":""installed"",""status"":""granted""}]}";
-        Dictionary<string, object> resultDictionary = MiniJSON.Json.Deserialize(_data) as Dictionary<string, object>;
+        string permissionsJson = @"{""data"":[{""permission"":""publish_actions"",""status"":""granted""},{""permission"":""public_profile"",""status"":""granted""},{""permission"":""installed"",""status"":""granted""}]}";
+        Dictionary<string, object> resultDictionary = MiniJSON.Json.Deserialize(permissionsJson) as Dictionary<string, object>;
 
         object data;
 
