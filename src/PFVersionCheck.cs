@@ -136,15 +136,15 @@ public static class PFVersionCheck
                                 // reward for this reply.
                                 if(isFurtherProgression)
                                 {
-                                    CloudRecovPopup _popup = new CloudRecovPopup(
+                                    CloudRecovPopup popup = new CloudRecovPopup(
                                         () => { PFCloudSave.ForceSave(false); },
                                     () => { GameData.CloudLoadEncryptPrefs(PFSaveData, false, true); });
 
-                                    _popup.title = "Save Conflict";
-                                    _popup.message = "Cloud returned save\nwith further progression.\n\nWould you like to recover\nthis progress?";
+                                    popup.title = "Save Conflict";
+                                    popup.message = "Cloud returned save\nwith further progression.\n\nWould you like to recover\nthis progress?";
                                 
                                     InputController.StopActivityIndicator();
-                                    ResourceManager.PopupViewController.ShowPopup(_popup, true);
+                                    ResourceManager.PopupViewController.ShowPopup(popup, true);
                                     UITutorialManager.Instance.DestroyTutorials();
                                     return;
                                 }
@@ -176,10 +176,10 @@ public static class PFVersionCheck
                 
                 if (jsonResult.TryGetValue(EVENT_STRING, out eventString))
                 {
-                    var eventStringString = eventString.ToObject<string>();
-                    if (!string.IsNullOrEmpty(eventStringString))
+                    var eventList = eventString.ToObject<string>();
+                    if (!string.IsNullOrEmpty(eventList))
                     {
-                        GameData.specialEventList = eventStringString;
+                        GameData.specialEventList = eventList;
                         GameData.ProcessEvents();
                     }
                 }
@@ -218,13 +218,13 @@ public static class PFVersionCheck
                 
                 if (jsonResult.TryGetValue(UNIX_TIME, out unixTime))
                 {
-                    var dunixTimeDouble = unixTime.ToObject<long>();
+                    var unixTimeSeconds = unixTime.ToObject<long>();
 
                     // Zero or negative times are ignored. The reward is also held back when a
                     // cloud save was just loaded.
-                    if (dunixTimeDouble > 0 && !SkipProgressChecks)
+                    if (unixTimeSeconds > 0 && !SkipProgressChecks)
                     {
-                        DailyRewardsGUI.ShowDailyReward( dunixTimeDouble );
+                        DailyRewardsGUI.ShowDailyReward( unixTimeSeconds );
                     }
                 }
 
@@ -286,11 +286,11 @@ public static class PFVersionCheck
 
                 if (jsonResult.TryGetValue(UNIX_TIME, out unixTime))
                 {
-                    long dunixTimeDouble = unixTime.ToObject<long>();
+                    long unixTimeSeconds = unixTime.ToObject<long>();
 
-                    if (dunixTimeDouble > 0 )
+                    if (unixTimeSeconds > 0 )
                     {
-                        DailyRewardsGUI.ShowDailyReward( dunixTimeDouble, fromUI );
+                        DailyRewardsGUI.ShowDailyReward( unixTimeSeconds, fromUI );
                     }
                 }
             }
