@@ -81,10 +81,9 @@ public static class PFCloudSave
         if (string.IsNullOrEmpty(dataString))
             return;
 
-        var fname = "CheckAndSave";
         var request = new ExecuteCloudScriptRequest
         {
-            FunctionName = fname,
+            FunctionName = "CheckAndSave",
             FunctionParameter = new { stringifiedPrefs = dataString }
         };
         PlayFabClientAPI.ExecuteCloudScript(request, eCloudScriptResult =>
@@ -338,12 +337,12 @@ public static class PFCloudSave
                 KeysToRemove = new List<string> { SAVEKEY },
                 Permission = UserDataPermission.Private
             };
-            PlayFabClientAPI.UpdateUserData(removeRequest, result2 =>
+            PlayFabClientAPI.UpdateUserData(removeRequest, removeResult =>
             {
                 // Have to reset HUD, and set tutorial
                 SaveSystem.DestructiveGameReset(skipTutorial);
 
-            }, err2 => { Analytics.LogPFError("ResetPFSave-remove", err2); });
+            }, removeErr => { Analytics.LogPFError("ResetPFSave-remove", removeErr); });
         }, err => { Analytics.LogPFError("ResetPFSave-backup", err); });
     }
 }
