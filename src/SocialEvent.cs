@@ -199,7 +199,7 @@ public class SocialEvent
 			// The builder's delay is in milliseconds, so seconds are multiplied by 1000.
 			long interval = intervalSeconds * 1000;
 
-			NotificationBuilder polyNotificationObj = new NotificationBuilder((int)notificationId, title, body);
+			NotificationBuilder polyNotificationObj = new NotificationBuilder(notificationId, title, body);
 			polyNotificationObj.setTicker(title).
 									setDefaults(-1).
 									setAlertOnlyOnce(false).
@@ -278,7 +278,7 @@ public class SocialEvent
 		// boundary.
 		if (RateSwitchCounter == 3 && (!GameData.rateDisabled && (Math.Abs(UnbiasedTime.Instance.UtcNow().DayOfYear - GameData.ratePopUpDayOfYear) >= 4
 	           || GameData.RateStatus == Struts.RatePopUp.PendingFiveStar)
-		       && (GameData.biomesUnlocked[1] || (PrestigeController.Level > 0) )
+		       && (GameData.biomesUnlocked[(int)Biomes.Desert] || (PrestigeController.Level > 0) )
 		       && !PickaxePowerController.IsActive
 		       && (Application.internetReachability != NetworkReachability.NotReachable))
 		   )
@@ -315,8 +315,7 @@ public class SocialEvent
 			{
 				// Shown when the daily reward is already used, or when publish permission is known
 				// to be denied.
-				string Platform = type.ToString();
-				UISimplePopup.CreatePopupWithParam("UI_POPUP/SHARE_PLATFORM_TITLE", "UI_POPUP/SHARE_PLATFORM_BODY", Localizer.PLATFORM_KEY, Platform, false);
+				UISimplePopup.CreatePopupWithParam("UI_POPUP/SHARE_PLATFORM_TITLE", "UI_POPUP/SHARE_PLATFORM_BODY", Localizer.PLATFORM_KEY, type.ToString(), false);
 			}
 		}
 	}
@@ -364,10 +363,8 @@ public class SocialEvent
 
 	public static string shareCaption()
 	{
-		string ShareMessage = "I have mined " + TruncateDoubleForShare(RecordsController.GetDoubleRecord(Record.LifetimePicks)) + " picks, equipped with the "
+		return "I have mined " + TruncateDoubleForShare(RecordsController.GetDoubleRecord(Record.LifetimePicks)) + " picks, equipped with the "
 																+ PickaxeController.GetName(PickaxeController.ActivePickaxe) + "! #PickCrafter";
-
-		return ShareMessage;
 	}
 
 	public static void TwitterShare()
@@ -533,18 +530,18 @@ public class SocialEvent
                     List<object> dataArray = _data as List<object>;
 
                     //for each object in the response
-                    foreach (Dictionary<string, object> test in dataArray)
+                    foreach (Dictionary<string, object> permissionEntry in dataArray)
                     {
                         // get permission
                         // get status - granted, declined, etc
                         object _permission, _status;
 
-                        if (test.TryGetValue("permission", out _permission))
+                        if (permissionEntry.TryGetValue("permission", out _permission))
                         {
                             string permission = _permission as string;
 
                             if (permission == "publish_actions" &&
-                                test.TryGetValue("status", out _status))
+                                permissionEntry.TryGetValue("status", out _status))
                             {
                                 string status = _status as string;
                                 if (status == "granted")
@@ -618,9 +615,9 @@ public class SocialEvent
     }
 
     //@ Formats right number of decimal sig figs on large values, not so much in small values
-    private static string TruncateDoubleForShare(double num)
+    private static string TruncateDoubleForShare(double value)
     {
-        if (num < 1)
+        if (value < 1)
         {
             return "0";
         }
@@ -628,26 +625,26 @@ public class SocialEvent
         const int exDigitWithDecimal = 1;
         //We will not round here because there are end points within precision that might round too optimistically as 1000 M instead of B
 
-        double exponent = Math.Log10(Math.Abs(num));
+        double exponent = Math.Log10(Math.Abs(value));
         switch ((int)Math.Floor(exponent))
         {
             case 0: case 1: case 2: case 3:
                 // Up to 9,999 is shown whole with the fraction dropped; 12,345 becomes "12.3 K".
-                num = (int)num;
-                return num.ToString();
+                value = (int)value;
+                return value.ToString();
             case 4: case 5:
-                num = Math.Round(num / 1e3, exDigitWithDecimal);
-                return num.ToString() + " K";
+                value = Math.Round(value / 1e3, exDigitWithDecimal);
+                return value.ToString() + " K";
             case 6: case 7: case 8:
-                num = Math.Round(num / 1e6, exDigitWithDecimal);
-                return num.ToString() + " Mil";
+                value = Math.Round(value / 1e6, exDigitWithDecimal);
+                return value.ToString() + " Mil";
             case 9: case 10: case 11:
-                num = Math.Round(num / 1e9, exDigitWithDecimal);
-                return num.ToString() + " Bil";
+                value = Math.Round(value / 1e9, exDigitWithDecimal);
+                return value.ToString() + " Bil";
             default: //Trillion
-                num = Math.Round(num / 1e12, exDigitWithDecimal);
+                value = Math.Round(value / 1e12, exDigitWithDecimal);
                 // Anything from 1e12 up is shown in trillions, so 2.5e15 becomes "2500 Tril".
-                return num.ToString() + " Tril";
+                return value.ToString() + " Tril";
         }
     }
 
