@@ -35,15 +35,15 @@ namespace Fentetix {
             }
         }
 
-        static void HandleResponse(string webRequest, string responseHash, string timeStamp) {
+        static void HandleResponse(string responseText, string responseHash, string timeStamp) {
             //Update UTC time
             versionChecked = UnbiasedTime.Instance.UtcNow();
 
             // Convert JSON into a C# hash
-            var json = Json.Deserialize(webRequest) as Dictionary<string, object>;
-            string h1 = Encryption.GenHashForAMPResponse(json, timeStamp, GameData.userID, "pickcrafter");
+            var json = Json.Deserialize(responseText) as Dictionary<string, object>;
+            string expectedHash = Encryption.GenHashForAMPResponse(json, timeStamp, GameData.userID, "pickcrafter");
 
-            if (h1 != responseHash) {
+            if (expectedHash != responseHash) {
                 Analytics.LogHashFailure("AmpResponse-version");
                 return;
             }
