@@ -15,8 +15,7 @@ namespace Fentetix
         {
             get
             {
-                string result = UnityEngine.Application.version;
-                return result;
+                return UnityEngine.Application.version;
             }
         }
 
