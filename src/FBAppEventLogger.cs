@@ -59,13 +59,12 @@ public static class FBAppEventLogger {
     /// keys.
     /// </summary>
     private static Dictionary<string, object> InitParamDict() {
-        var result = new Dictionary<string, object>() {
+        return new Dictionary<string, object>() {
             {"pps",GameData.picksPS.ToString()},
             {"level",PrestigeController.GetLevelForAnalytics()},
             {"prestige",PrestigeController.Level},
             {"pick_rank",PickaxeController.GetStrRank(PickaxeController.CachedBestPick)}
         };
-        return result;
     }
     #endregion base event logging functions
 
@@ -108,9 +107,8 @@ public static class FBAppEventLogger {
     public static void _logBiomeUnlock(Biomes biome) {
         // The biome's enum ordinal is sent as fb_level, so reordering the Biomes enum changes the
         // reported progress numbers.
-        int prog = (int)biome;
         Dictionary<string, object> eventParam = InitParamDict();
-        eventParam["fb_level"] = prog.ToString();
+        eventParam["fb_level"] = ((int)biome).ToString();
         eventParam["fb_content_id"] = biome.ToString();
         eventParam["fb_content_type"] = "biome";
         LogEvent("fb_mobile_level_achieved", 1, eventParam);

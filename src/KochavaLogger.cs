@@ -39,17 +39,16 @@ public static class KochavaLogger  {
   }
   
   private static Event InitParamDict(EventType eventType) {
-    var result = new Event(eventType) {
+    return new Event(eventType) {
       level = PrestigeController.GetLevelForAnalytics(),
       score = GameData.picksPS.ToString(),
       destination = PickaxeController.GetStrRank(PickaxeController.CachedBestPick).ToString()
     };
-    return result;
   }
 
   public static void _logValidPurchase(Struts.IAP iap) {
     var eventData = InitParamDict(EventType.Purchase);
-    eventData.price = (double)Struts.PurchaseIntToFloat(Struts.CostIntForIAP(iap));
+    eventData.price = Struts.PurchaseIntToFloat(Struts.CostIntForIAP(iap));
     eventData.currency = "USD";
     eventData.name = iap.ToString();
     LogEvent(eventData);
