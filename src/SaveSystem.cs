@@ -95,7 +95,7 @@ public static class SaveSystem
                     GameLogic.Instance.StartCoroutineWithDelay(delegate
                     {
                         //@ FTE 1
-                        GameData.tutorialsCompleted[0] = false;
+                        GameData.tutorialsCompleted[(int)TutorialType.FTE1_swing] = false;
                         UIScreenManager.Instance.BackToRoot();
                         FTETutorial_1.CreateTutorial();
                     }, 1);
