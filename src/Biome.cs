@@ -25,8 +25,7 @@ public class Biome
         {
             // Offline time is scaled to 10% plus the hopper efficiency percent, and never above
             // the real time: 1000 s at efficiency 40 gives 500 s.
-            int recalcSeconds = Math.Min(seconds, (int)(seconds * (.1f + (StatController.CalculatedStats[Stat.HopperEfficiency] / 100f))));
-            seconds = recalcSeconds;
+            seconds = Math.Min(seconds, (int)(seconds * (.1f + (StatController.CalculatedStats[Stat.HopperEfficiency] / 100f))));
         }
         else
         {
@@ -58,9 +57,9 @@ public class Biome
             Dictionary<BlockIndex, int> blocksDictionary = new Dictionary<BlockIndex, int>();
             IdleDamageController.RecalcIdleDamage();
 
-            double seconedsDamageApplied = IdleDamageController.currentIdleHitDamage * seconds;
+            double remainingDamage = IdleDamageController.currentIdleHitDamage * seconds;
 
-            if (seconedsDamageApplied <= 0)
+            if (remainingDamage <= 0)
             {
                 UnityMainThreadDispatcher.Instance().Enqueue(() => {
                     callback(null);
@@ -68,7 +67,7 @@ public class Biome
                 return;
             }
 
-            while (seconedsDamageApplied > 0)
+            while (remainingDamage > 0)
             {
                 if (watchDogExpired)
                 {
@@ -101,7 +100,7 @@ public class Biome
 
                 // Counts a block only when enough damage remains to break it whole; the last,
                 // partly damaged block is not counted.
-                if (seconedsDamageApplied >= nextBlock.BlockBaseHealth)
+                if (remainingDamage >= nextBlock.BlockBaseHealth)
                 {
                     if (blocksDictionary.ContainsKey(nextBlock.BlockType))
                     {
@@ -118,9 +117,9 @@ public class Biome
                 // ended here.
                 if (nextBlock.BlockBaseHealth <= 0)
                 {
-                    seconedsDamageApplied = 0;
+                    remainingDamage = 0;
                 }
-                seconedsDamageApplied -= nextBlock.BlockBaseHealth;
+                remainingDamage -= nextBlock.BlockBaseHealth;
             }
 
             if(blocksDictionary.Count == 0)
@@ -150,15 +149,15 @@ public class Biome
     {
         // Keeps the current block across the rebuild, since InitBlockData only picks a block when
         // none is set.
-        Block wasLastBlockHit = null;
+        Block lastBlockHit = null;
         if (currentBlock != null)
         {
-            wasLastBlockHit = currentBlock;
+            lastBlockHit = currentBlock;
         }
         InitBlockData();
-        if (wasLastBlockHit != null)
+        if (lastBlockHit != null)
         {
-            currentBlock = wasLastBlockHit;
+            currentBlock = lastBlockHit;
         }
     }
 
