@@ -35,7 +35,7 @@ public class BiomeEffectController : MonoBehaviour
 		}
 		if(replacementBiomeEffect != null)
 		{
-			CurrentBiomeEffect = Instantiate(replacementBiomeEffect) as GameObject;
+			CurrentBiomeEffect = Instantiate(replacementBiomeEffect);
 		}
 
 		// Gravity is reapplied on every biome change, whether or not an effect exists.
@@ -53,7 +53,7 @@ public class BiomeEffectController : MonoBehaviour
 			Debug.LogError("Biome needs a transition!!!");
 		}
 
-		temporaryEffectHolder = Instantiate(temporaryEffectHolder) as GameObject;
+		temporaryEffectHolder = Instantiate(temporaryEffectHolder);
 
 		BiomeEffectTransitionChild biomeEffectChildScript = temporaryEffectHolder.GetComponent<BiomeEffectTransitionChild>();
 
