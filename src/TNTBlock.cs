@@ -23,10 +23,10 @@ public class TNTBlock : MonoBehaviour {
     private bool hasExploded;
     private ParticleSystem explodeEffect;
     private Renderer sparksEffect;
-    private Quaternion initialPosition;
+    private Quaternion initialRotation;
 
     private void Awake() {
-        initialPosition = transform.rotation;
+        initialRotation = transform.rotation;
 
         BlockRigidbody = GetComponent<Rigidbody> ();
 
@@ -67,7 +67,7 @@ public class TNTBlock : MonoBehaviour {
 
     private void ResetRotationAndVelocity(){
         //reset the rotation of the gameobject
-        transform.rotation = initialPosition;
+        transform.rotation = initialRotation;
 
         BlockRigidbody.velocity = Vector3.zero;
         BlockRigidbody.isKinematic = true;
@@ -97,14 +97,14 @@ public class TNTBlock : MonoBehaviour {
 
         int randomDirection = CalculateRandomDirection ();
 
-        // Side is 1 or -1, so the block starts at x = 2.689 or x = -2.689. The push at line 105 is
+        // Side is 1 or -1, so the block starts at x = 2.689 or x = -2.689. The push below is
         // mirrored the same way so it flies toward the middle.
         float xPositionForce = 2.689f * randomDirection; //The horizontal distance for the TNT block to fly to the left or right. (This was result of level/table of X and Z axis, A/B magic)
         float xForceMultiplied = xForce * randomDirection;
         transform.position = new Vector3 (xPositionForce, -2.43f, -5.117f);  //NOTE: Table of X and Z axis: (Y axis always same) -- Side A: -3.45, -4.162 // Side B: 2.689, -5.117
 
         //reset the rotation
-        transform.rotation = initialPosition;
+        transform.rotation = initialRotation;
 
         BlockRigidbody.AddForce(new Vector3(xForceMultiplied,yForce,zForce));
         //Add the TNT block some force (Z-axis is always forward, Y-axis is always up)
