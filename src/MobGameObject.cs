@@ -127,13 +127,13 @@ public class MobGameObject : MonoBehaviour {
 
         // ScreenYRangePercent is out of 100: with |y| = 5 and 40, the height is random in -2 to 2.
         float yPos = Mathf.Abs(startPositionRanges[0].y);
-        StartPositionCalculated = new Vector3(startPositionRanges[0].x, Random.Range(-1f * (yPos * MobDataToUse.ScreenYRangePercent/100), 1f * (yPos * (MobDataToUse.ScreenYRangePercent/100))), startPositionRanges[0].z);
-        EndPositionCalculated = new Vector3(endPositionRanges[0].x, Random.Range(-1f * (yPos * (MobDataToUse.ScreenYRangePercent / 100)), 1f * (yPos * (MobDataToUse.ScreenYRangePercent / 100))), endPositionRanges[0].z);
+        StartPositionCalculated = new Vector3(startPositionRanges[0].x, Random.Range(-(yPos * MobDataToUse.ScreenYRangePercent/100), yPos * (MobDataToUse.ScreenYRangePercent/100)), startPositionRanges[0].z);
+        EndPositionCalculated = new Vector3(endPositionRanges[0].x, Random.Range(-(yPos * (MobDataToUse.ScreenYRangePercent / 100)), yPos * (MobDataToUse.ScreenYRangePercent / 100)), endPositionRanges[0].z);
 
         // Half of the time the start and end points swap so the mob enters from either side;
-        // fixedVal also picks the matching start rotation.
-        int fixedVal = Random.Range(0, 2);
-        if (fixedVal > 0)
+        // sideIndex also picks the matching start rotation.
+        int sideIndex = Random.Range(0, 2);
+        if (sideIndex > 0)
         {
             Vector3 temp = StartPositionCalculated;
             StartPositionCalculated = EndPositionCalculated;
@@ -143,17 +143,17 @@ public class MobGameObject : MonoBehaviour {
         if (MobDataToUse.SpinSpeed > 0f
              || MobDataToUse.MobAnimation == MobAnimationType.WaveAway)
         {
-            StartRotationCalculated = StartRotationAngles[fixedVal];
+            StartRotationCalculated = StartRotationAngles[sideIndex];
         }
         
         gameObject.transform.eulerAngles = StartRotationCalculated;
 
-        // x + x/1 doubles x, spawning the mob off screen at twice the configured x.
-        gameObject.transform.position = new Vector3(StartPositionCalculated.x + (1f * (StartPositionCalculated.x / 1f)), StartPositionCalculated.y, StartPositionCalculated.z);
+        // x + x doubles x, spawning the mob off screen at twice the configured x.
+        gameObject.transform.position = new Vector3(StartPositionCalculated.x + StartPositionCalculated.x, StartPositionCalculated.y, StartPositionCalculated.z);
         StartPositionedTweenedFrom = this.transform.position;
         if (MobDataToUse.MobAnimation == MobAnimationType.FlyBy)
         {
-            EndPositionCalculated = new Vector3(EndPositionCalculated.x + (1f * (EndPositionCalculated.x / 1f)), EndPositionCalculated.y, EndPositionCalculated.z);
+            EndPositionCalculated = new Vector3(EndPositionCalculated.x + EndPositionCalculated.x, EndPositionCalculated.y, EndPositionCalculated.z);
         }
 
         if(MobDataToUse.MobAnimation == MobAnimationType.FlyBy)
@@ -220,8 +220,8 @@ public class MobGameObject : MonoBehaviour {
 
     private void ShakeTransform()
     {
-        Vector3 newPositionOffsetVector = new Vector3();
-        Vector3 newVector = this.transform.localPosition;
+        Vector3 shakeOffset = new Vector3();
+        Vector3 restPosition = this.transform.localPosition;
 
         LeanTween.value(0, 0, 0.2f)
             .setOnUpdate((float value) =>
@@ -229,9 +229,9 @@ public class MobGameObject : MonoBehaviour {
                 // The tween can outlive the mob; this check stops writes to a destroyed transform.
                 if(this != null)
                 {
-                    newPositionOffsetVector.x = (Random.insideUnitCircle * 0.03f).x;
-                    newPositionOffsetVector.y = (Random.insideUnitCircle * 0.03f).y;
-                    transform.localPosition = newVector + newPositionOffsetVector;
+                    shakeOffset.x = (Random.insideUnitCircle * 0.03f).x;
+                    shakeOffset.y = (Random.insideUnitCircle * 0.03f).y;
+                    transform.localPosition = restPosition + shakeOffset;
                 }
             });
     }
@@ -246,8 +246,8 @@ public class MobGameObject : MonoBehaviour {
         {
             AudioManager.Play(MobDataToUse.DeathEffect);
 
-            Vector3 TargetPosition = new Vector3(transform.position.x, transform.position.y - 1);
-            LeanTween.move(gameObject, TargetPosition, 0.5f)
+            Vector3 targetPosition = new Vector3(transform.position.x, transform.position.y - 1);
+            LeanTween.move(gameObject, targetPosition, 0.5f)
                 .setOnComplete(() =>
                 {
                     callback();
@@ -342,46 +342,46 @@ public class MobGameObject : MonoBehaviour {
 
             {
                 // Roll a blocktype from the available blocktypes, weighted by it's weight attribute
-                int rand;
+                int blockCount;
                 int maxWeight = 0;
                 // Always-drop entries skip the weight total: with weights 3 and 1, a roll of 0-2
                 // picks the first and 3 the second.
-                foreach (BlockIndexQuantityMap ac in MobDataToUse.BlockTypeAward) {
-                    if (!ac.ShouldAlwaysDrop) {
-                        maxWeight += ac.Weight;
+                foreach (BlockIndexQuantityMap award in MobDataToUse.BlockTypeAward) {
+                    if (!award.ShouldAlwaysDrop) {
+                        maxWeight += award.Weight;
                     }
                 }
                 // A zero total weight gives a roll of 0, which no weighted entry can match, so
                 // only always-drop entries pay out.
-                int blocktype_rand = ResourceManager.rand.Next(0, maxWeight);
+                int weightRoll = ResourceManager.rand.Next(0, maxWeight);
                 bool blockTypeFound = false;
 
                 for (int i = 0; i < MobDataToUse.BlockTypeAward.Count; i++) {
-                    BlockIndexQuantityMap tmpBlockIndexQuantityMap = MobDataToUse.BlockTypeAward[i];
-                    if (!tmpBlockIndexQuantityMap.ShouldAlwaysDrop) {
+                    BlockIndexQuantityMap award = MobDataToUse.BlockTypeAward[i];
+                    if (!award.ShouldAlwaysDrop) {
                         if (blockTypeFound) {
                             continue;
                         }
 
-                        if (blocktype_rand < tmpBlockIndexQuantityMap.Weight) {
+                        if (weightRoll < award.Weight) {
                             blockTypeFound = true;
                         } else {
-                            blocktype_rand -= tmpBlockIndexQuantityMap.Weight;
+                            weightRoll -= award.Weight;
                             continue;
                         }
                     }
 
-                    if (tmpBlockIndexQuantityMap.NumberRange.Min != tmpBlockIndexQuantityMap.NumberRange.Max) {
+                    if (award.NumberRange.Min != award.NumberRange.Max) {
                         // Unity's int Random.Range excludes Max, so Max itself is never rolled in
                         // this branch.
-                        rand = Random.Range(tmpBlockIndexQuantityMap.NumberRange.Min, tmpBlockIndexQuantityMap.NumberRange.Max);
+                        blockCount = Random.Range(award.NumberRange.Min, award.NumberRange.Max);
                     } else {
-                        rand = tmpBlockIndexQuantityMap.NumberRange.Min;
+                        blockCount = award.NumberRange.Min;
                     }
 
 
-                    int blockAwarded = MobControllerNew.AwardBlocksFromMob(tmpBlockIndexQuantityMap.BlockIndexToUse, rand);
-                    MobControllerNew.BlockDropAnimation(tmpBlockIndexQuantityMap.BlockIndexToUse, blockAwarded, locationOfHit);
+                    int blockAwarded = MobControllerNew.AwardBlocksFromMob(award.BlockIndexToUse, blockCount);
+                    MobControllerNew.BlockDropAnimation(award.BlockIndexToUse, blockAwarded, locationOfHit);
                 }
             }
 
