@@ -506,7 +506,7 @@ public static class GameData
     public static void InitPath()
     {
         string datapath = "";
-        string extpath2 = "";
+        string externalPath = "";
 
         List<string> listofpath = new List<string>();
         listofpath.Add(Application.persistentDataPath);
@@ -529,13 +529,13 @@ public static class GameData
                 IntPtr getAbsolutePathMethodID = AndroidJNIHelper.GetMethodID(classFile, "getAbsolutePath", "()Ljava/lang/String;");
 
                 StoragePath = AndroidJNI.CallStringMethod(getFilesDirMethodResult, getAbsolutePathMethodID, new jvalue[0]);
-                extpath2 = AndroidJNI.CallStringMethod(getExtFilesDirMethodResult, getAbsolutePathMethodID, new jvalue[0]);
+                externalPath = AndroidJNI.CallStringMethod(getExtFilesDirMethodResult, getAbsolutePathMethodID, new jvalue[0]);
                 datapath = AndroidJNI.CallStringMethod(getFilesDirMethodResult, getAbsolutePathMethodID, new jvalue[0]);
             }
 
 
-            if (!listofpath.Contains(extpath2))
-                listofpath.Add(extpath2);
+            if (!listofpath.Contains(externalPath))
+                listofpath.Add(externalPath);
 
             if (!listofpath.Contains(datapath))
                 listofpath.Add(datapath);
@@ -547,7 +547,7 @@ public static class GameData
 
         try
         {
-            Dictionary<string, KeyValuePair<string, double>> d = new Dictionary<string, KeyValuePair<string, double>>();
+            Dictionary<string, KeyValuePair<string, double>> newestSaveByPath = new Dictionary<string, KeyValuePair<string, double>>();
             // With only persistentDataPath found, that folder is used. When two folders exist and
             // exactly one holds "pc*" save files, that one wins.
             if (listofpath.Count == 1)
@@ -599,28 +599,28 @@ public static class GameData
                         EncryptPrefs item = EncryptPrefs.LoadSingleFileFromDisk(info[a].FullName);
                         if (item != null)
                         {
-                            d.Add(listofpath[i], new KeyValuePair<string, double>(info[a].FullName, item.totalPicks));
+                            newestSaveByPath.Add(listofpath[i], new KeyValuePair<string, double>(info[a].FullName, item.totalPicks));
                             break;
                         }
                     }
                 }
 
-                if (d.Count == 0)
+                if (newestSaveByPath.Count == 0)
                 {
                     StoragePath = Application.persistentDataPath;
                 }
                 else
                 {
-                    List<string> keyList = d.Keys.ToList();
+                    List<string> keyList = newestSaveByPath.Keys.ToList();
 
                     // The folder whose candidate has the most total picks becomes StoragePath.
-                    KeyValuePair<string, double> topPicks = new KeyValuePair<string, double>(keyList[0], d[keyList[0]].Value);
+                    KeyValuePair<string, double> topPicks = new KeyValuePair<string, double>(keyList[0], newestSaveByPath[keyList[0]].Value);
                     
                     for (int i=1; i < keyList.Count; i++)
                     {
-                        if (d[keyList[i]].Value > topPicks.Value)
+                        if (newestSaveByPath[keyList[i]].Value > topPicks.Value)
                         {
-                            topPicks = new KeyValuePair<string, double>(keyList[i], d[keyList[i]].Value);
+                            topPicks = new KeyValuePair<string, double>(keyList[i], newestSaveByPath[keyList[i]].Value);
                         }
                     }
 
@@ -1890,11 +1890,11 @@ public static class GameData
             updatePPS();
 
 
-            long tmpTime;
+            long fileTime;
 
             // Recovery loads skip idle credit and every cooldown/timer resume. Otherwise a
             // restored cloud save would credit the time since its own save stamp.
-            if (!fromRecovery && Int64.TryParse(encprefs.lastSaveTime, out tmpTime))
+            if (!fromRecovery && Int64.TryParse(encprefs.lastSaveTime, out fileTime))
             {
                 if (encprefs.AppVersion != Fentetix.Common.AppVersion && !TutorialController.IsTutorialEnabled(TutorialType.FTE1_swing))
                 {
@@ -1903,7 +1903,7 @@ public static class GameData
                 
                 // lastSaveTime is stored as a Windows file-time tick string. An unparsable value
                 // skips all resume handling.
-                lastSaveTime = DateTime.FromFileTimeUtc(tmpTime);
+                lastSaveTime = DateTime.FromFileTimeUtc(fileTime);
                 HandleIdlePPSgain(lastSaveTime, encprefs.activeBiome);
                 PickaxePowerController.UpdateCooldownFromResume(lastSaveTime);
                 ChestController.instance.UpdateTimersFromResume(lastSaveTime);
@@ -1917,9 +1917,9 @@ public static class GameData
 
             mainGUI.ClearGUIState();
 
-            if (Int64.TryParse(encprefs.firstLaunch, out tmpTime))
+            if (Int64.TryParse(encprefs.firstLaunch, out fileTime))
             {
-                firstLaunchDate = DateTime.FromFileTimeUtc(tmpTime);
+                firstLaunchDate = DateTime.FromFileTimeUtc(fileTime);
             }
 
             // After an app update, the rate prompt is re-enabled unless the player chose Never.
