@@ -2008,7 +2008,7 @@ public static class GameData
         }
         
         //Update pick array;
-        int[] oldPickLevels = encPrefs.ppsItemLevels;
+        int[] oldEquipmentLevels = encPrefs.ppsItemLevels;
         // The pickaxe arrays are rebuilt from scratch. Wood is always unlocked, and every unlocked
         // pick gets at least level 1.
         pickaxesUnlocked = new bool[Enum.GetNames(typeof(Pickaxe)).Length];
@@ -2019,8 +2019,7 @@ public static class GameData
             if (encPrefs.pickAxesUnlocked[i])
             {
                 Pickaxe pick = Pickaxe.Wood;
-                bool flag = pickMap.TryGetValue(i, out pick);
-                if (flag) pickaxesUnlocked[(int)pick] = true;    //New casting works
+                if (pickMap.TryGetValue(i, out pick)) pickaxesUnlocked[(int)pick] = true;    //New casting works
             }
         }
         for (int i = 0; i < pickaxesUnlocked.Length; ++i)
@@ -2032,54 +2031,54 @@ public static class GameData
         }
         
         //Update equip array
-        if (oldPickLevels != null && oldPickLevels.Length == 8)
+        if (oldEquipmentLevels != null && oldEquipmentLevels.Length == 8)
         {
             for (int a = 0; a < 4; ++a) //armor
             {
-                if (oldPickLevels[a] == 2)
+                if (oldEquipmentLevels[a] == 2)
                 {
-                    oldPickLevels[a] += 1;
+                    oldEquipmentLevels[a] += 1;
                 }
-                else if (oldPickLevels[a] > 2 && oldPickLevels[a] <= 7)
+                else if (oldEquipmentLevels[a] > 2 && oldEquipmentLevels[a] <= 7)
                 {
-                    oldPickLevels[a] += 3;
+                    oldEquipmentLevels[a] += 3;
                 }
-                else if (oldPickLevels[a] == 8)
+                else if (oldEquipmentLevels[a] == 8)
                 {
-                    oldPickLevels[a] += 4;
+                    oldEquipmentLevels[a] += 4;
                 }
             }
             for (int w = 4; w < 8; ++w) //weapons
             {
-                if (oldPickLevels[w] > 1 && oldPickLevels[w] <= 6)
+                if (oldEquipmentLevels[w] > 1 && oldEquipmentLevels[w] <= 6)
                 {
-                    oldPickLevels[w] += 4;
+                    oldEquipmentLevels[w] += 4;
                 }
-                else if (oldPickLevels[w] == 7)
+                else if (oldEquipmentLevels[w] == 7)
                 {
-                    oldPickLevels[w] += 5;
+                    oldEquipmentLevels[w] += 5;
                 }
             }
             for (int a = 0; a < 8; ++a) //overwriting update
             {
-                ppsEquipmentLevels[a] = oldPickLevels[a];
+                ppsEquipmentLevels[a] = oldEquipmentLevels[a];
             }
         }
 
         //update the unlocks array
-        int[] oldComponantLevels = encPrefs.ppsUnlocksLevels;
-        if (oldComponantLevels != null)
+        int[] oldUnlockLevels = encPrefs.ppsUnlocksLevels;
+        if (oldUnlockLevels != null)
         {
-            for (int i = 0; i < oldComponantLevels.Length; ++i)
+            for (int i = 0; i < oldUnlockLevels.Length; ++i)
             {
                 if (i < ppsCompanionLevels.Length)
                 {
-                    ppsCompanionLevels[i] = oldComponantLevels[i];
+                    ppsCompanionLevels[i] = oldUnlockLevels[i];
                 }
                 else if (i < (ppsCompanionLevels.Length  + seasonalItemLevels.Length) 
                     && i >= ppsCompanionLevels.Length)
                 {
-                    seasonalItemLevels[i - ppsCompanionLevels.Length] = oldComponantLevels[i];
+                    seasonalItemLevels[i - ppsCompanionLevels.Length] = oldUnlockLevels[i];
                 }
             }
         }
@@ -2266,8 +2265,7 @@ public static class GameData
                     wholeTierCount += 1;
                     partialTier = 0;
                 }
-                int nLevel = (wholeTierCount * PPSGear.maxPPSTierLevel) + partialTier;
-                ppsEquipmentLevels[i] = nLevel;
+                ppsEquipmentLevels[i] = (wholeTierCount * PPSGear.maxPPSTierLevel) + partialTier;
             }
         }
 
@@ -2277,8 +2275,7 @@ public static class GameData
         if (encPrefs.blockDoublerEnabled || encPrefs.BlockDoublerLevel > 0)
         {
             ////BlockDoublerTime: bool 1st release, BlockDoublerEnabled: int 2nd release, BlockDoublerLevel: int 3rd release
-            int nLevel = Math.Max(1, encPrefs.BlockDoublerLevel);
-            legacyRelicLevels[0] = nLevel;
+            legacyRelicLevels[0] = Math.Max(1, encPrefs.BlockDoublerLevel);
         }
 
         if (encPrefs.FuelMultiplier > 0.0f)
@@ -2298,8 +2295,7 @@ public static class GameData
         }
         if (encPrefs.HopperLevel > 0)
         {
-            int nLevel = encPrefs.HopperLevel;
-            legacyRelicLevels[3] = nLevel;
+            legacyRelicLevels[3] = encPrefs.HopperLevel;
         }
 
         // A count in old biome item 38 becomes the Biome3 rare key, and the item count is cleared.
