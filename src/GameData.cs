@@ -851,7 +851,7 @@ public static class GameData
     /// Only Companion and SeasonalItem types read a quantity. Any other type leaves quant at 0, so
     /// the chance is not touched.
     /// </summary>
-    public static void recalculateDropChance(ItemType type, int index, ref double GLOBAL_CHANCE, double BASE_CHANCE)
+    public static void recalculateDropChance(ItemType type, int index, ref double globalChance, double baseChance)
     {
         int quant = 0;
         if (type == ItemType.Companion)
@@ -866,18 +866,18 @@ public static class GameData
         if (quant > 0)
         {
             // The drop chance is e^(-0.05*quant - 5.3). With one companion that is e^-5.35 ≈
-            // 0.00475, and with 10 it is e^-5.8 ≈ 0.0030. If quant is 0, GLOBAL_CHANCE is left as
+            // 0.00475, and with 10 it is e^-5.8 ≈ 0.0030. If quant is 0, globalChance is left as
             // it was.
-            double y = -0.05 * quant - 5.3;
-            GLOBAL_CHANCE = System.Math.Pow(System.Math.E, y);
-            if (GLOBAL_CHANCE > BASE_CHANCE)
+            double exponent = -0.05 * quant - 5.3;
+            globalChance = System.Math.Pow(System.Math.E, exponent);
+            if (globalChance > baseChance)
             {
-                GLOBAL_CHANCE = 0;
+                globalChance = 0;
             }
 
-            if (GLOBAL_CHANCE < 0)
+            if (globalChance < 0)
             {
-                GLOBAL_CHANCE = 0;
+                globalChance = 0;
             }
         }
     }
