@@ -19,7 +19,7 @@ public static class GameData
     //Global Values
     public const float GRAVITY_CONSTANT = 9.8f;
     public const string SAVEVERSION = "3.5";
-    public static readonly string lastetVersionScreenName = string.Empty;
+    public static readonly string latestVersionScreenName = string.Empty;
 
     //Properties
     public static event System.Action GravityChanged;
@@ -1149,7 +1149,7 @@ public static class GameData
 		}
 		else
 		{
-			GameObject particle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/RunicPurchased") as GameObject);
+			GameObject particle = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/RunicPurchased") as GameObject);
 			RunicPurchasedParticleSystem beam = particle.GetComponent<RunicPurchasedParticleSystem>();
 			beam.StartRunicFlow(iap);
 			UnityEngine.Object.Destroy(particle, 10.0f);
@@ -1318,8 +1318,8 @@ public static class GameData
         //blocks
         for (int i = 0; i < newChest.generatedBlocks.Length; i++)
         {
-            activeBlockInventory[(int)newChest.generatedBlocks[i]] += (int)newChest.blockQuantity[i];
-            totalBlockInventory[(int)newChest.generatedBlocks[i]] += (int)newChest.blockQuantity[i];
+            activeBlockInventory[(int)newChest.generatedBlocks[i]] += newChest.blockQuantity[i];
+            totalBlockInventory[(int)newChest.generatedBlocks[i]] += newChest.blockQuantity[i];
             RecordsController.AddToRecord(Record.LifetimeBlocks, (double)newChest.blockQuantity[i]);
          }
 

@@ -305,9 +305,9 @@ public class UIScreenManager : MonoBehaviour
     /// </summary>
     public void ShowLatestVersionPopup()
     {
-        if (!string.IsNullOrEmpty(GameData.lastetVersionScreenName))
+        if (!string.IsNullOrEmpty(GameData.latestVersionScreenName))
         {
-            QueueModal(new UIPopupQueueData(GameData.lastetVersionScreenName), false);
+            QueueModal(new UIPopupQueueData(GameData.latestVersionScreenName), false);
         }
     }
 
