@@ -105,7 +105,7 @@ public static class PrestigeController
     /// </summary>
     public static void BlockArrayReset()
     {
-        var belowBedrock = new Dictionary<BlockIndex, int>();
+        var keptBlockCounts = new Dictionary<BlockIndex, int>();
         foreach (var b in BlockLevelManager.BlockDataDict.Keys)
         {
             if (BlockLevelManager.BlockDataDict[b].IsSeasonal && GameData.ACTIVE_SEASON != BlockLevelManager.BlockDataDict[b].Season)
@@ -118,15 +118,15 @@ public static class PrestigeController
             {
                 // The old counts are copied out first because the inventory array is replaced
                 // below.
-                belowBedrock.Add(b, GameData.activeBlockInventory[(int)b]);
+                keptBlockCounts.Add(b, GameData.activeBlockInventory[(int)b]);
             }
         }
 
         // Initialize Array
         GameData.activeBlockInventory = new int[Enum.GetNames(typeof(BlockIndex)).Length];
-        foreach (var b in belowBedrock.Keys)
+        foreach (var b in keptBlockCounts.Keys)
         {
-            GameData.activeBlockInventory[(int)b] = belowBedrock[b];
+            GameData.activeBlockInventory[(int)b] = keptBlockCounts[b];
         }
     }
 
