@@ -120,15 +120,15 @@ public static class StatController
     /// <param name="statToCalculate"></param>
     private static void CalculateStat(Stat statToCalculate)
     {
-        float newCalculations = 0;
+        float statTotal = 0;
 
         // Plain sum. Modifiers with a negative value lower the total.
         foreach (float statModifier in StatModifiers[statToCalculate].Values)
         {
-            newCalculations += statModifier;
+            statTotal += statModifier;
         }
 
-        CalculatedStats[statToCalculate] = newCalculations;
+        CalculatedStats[statToCalculate] = statTotal;
 
         if (StatLimits.ContainsKey(statToCalculate))
         {
