@@ -100,9 +100,9 @@ public static class Struts
     /// <summary>
     /// Casts each value to int, so the enum must be int-backed or the cast throws.
     /// </summary>
-    public static List<int> GetEnumValues(Type enumName)
+    public static List<int> GetEnumValues(Type enumType)
     {
-        Array values = Enum.GetValues(enumName);
+        Array values = Enum.GetValues(enumType);
         int[] result = new int[values.Length];
         for (int i = 0; i < values.Length; i++)
         {
