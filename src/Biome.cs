@@ -228,15 +228,15 @@ public class Biome
         // Weighted pick: weights 3 and 7 give a roll from 0 to 9; 0–2 picks the first block, 3–9
         // the second.
         Block nextBlock = currentBlock;
-        int rand = ResourceManager.rand.Next(0, CurrentTotalBlockWeight);
+        int weightRoll = ResourceManager.rand.Next(0, CurrentTotalBlockWeight);
         for (int i = 0; i < currentBlocks.Count; i++)
         {
-            if (rand < currentBlocks[i].BlockCurrentWeight)
+            if (weightRoll < currentBlocks[i].BlockCurrentWeight)
             {
                 nextBlock = currentBlocks[i];
                 break;
             }
-            rand = rand - currentBlocks[i].BlockCurrentWeight;
+            weightRoll = weightRoll - currentBlocks[i].BlockCurrentWeight;
         }
         // If the total weight does not cover the roll, the previous currentBlock is returned
         // unchanged.
